@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour; Start and Update are empty.
+/// </summary>
+public class BuildPostProduction : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

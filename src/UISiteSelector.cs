@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using TMPro;
+
+public class UISiteSelector : MonoBehaviour, IPointerClickHandler
+{
+    public TMP_Text siteName;
+    public UIPlantSelector plantSelectorPrefab;
+    [SerializeField]
+    Transform plantSelectorBuildPoint;
+    public string identifier;
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        SystemState.OnDomainUpdated.Invoke(identifier, SystemState.Position.Site);
+    }
+
+    /// <summary>
+    /// Rebuilds the plant list from scratch, so calling Set again for another site leaves no stale
+    /// entries.
+    /// </summary>
+    public void Set(string s)
+    {
+        identifier = s;
+        gameObject.name = siteName.text = s;
+        Util.DestroyChildren(plantSelectorBuildPoint, false);
+        foreach (string c in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.plant, s, null, true))
+        {
+            // Each plant entry gets the site identifier too, so it can report both site and plant.
+            Instantiate(plantSelectorPrefab, plantSelectorBuildPoint).Set(identifier, c);
+        }
+    }
+}
