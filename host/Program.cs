@@ -1,0 +1,15 @@
+// The start: takes the settings, loads the scene, then runs frames and the typed commands read
+// from standard input until quit or the end of the input.
+using System;
+using StandIn;
+
+public static class Program
+{
+    public static int Main()
+    {
+        Scene.DataPath = Environment.GetEnvironmentVariable("APP_DATA") ?? ".data";
+        MainScene.Build();
+        Commands.Run(Console.In, Console.Out);
+        return 0;
+    }
+}

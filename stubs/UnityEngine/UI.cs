@@ -1,0 +1,158 @@
+// Stands in for the engine's (Unity) UI: UnityEngine.UI (Selectable, Button, Toggle, ToggleGroup,
+// Graphic, Image, RawImage, ScrollRect, the layout components and LayoutRebuilder; no layout is
+// computed, as there is no renderer), Canvas and CanvasGroup, and the procedural image asset
+// (UnityEngine.UI.ProceduralImage). Clicks reach them through the typed commands.
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] float m_Alpha = 1;
+        [SerializeField] bool m_Interactable = true, m_BlocksRaycasts = true, m_IgnoreParentGroups;
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
+        public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] bool m_Interactable = true;
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public virtual void Select() { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public virtual void OnPointerClick(PointerEventData eventData) => m_OnClick.Invoke();
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group { get => m_Group; set => m_Group = value; }
+        public bool isOn { get => m_IsOn; set => Set(value, true); }
+        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+        void Set(bool value, bool notify)
+        {
+            if (m_IsOn == value)
+                return;
+            m_IsOn = value;
+            if (value && m_Group)
+                foreach (Toggle t in FindObjectsOfType<Toggle>().Where(t => t != this && t.m_Group == m_Group && t.m_IsOn))
+                    t.isOn = false;
+            if (notify)
+                onValueChanged.Invoke(value);
+        }
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!m_IsOn || !m_Group || m_Group.allowSwitchOff)
+                isOn = !m_IsOn;
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+    }
+
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] protected Color m_Color = Color.white;
+        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public bool raycastTarget = true;
+        public RectTransform rectTransform => (RectTransform)transform;
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] Type m_Type;
+        [SerializeField] float m_FillAmount = 1;
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Type type { get => m_Type; set => m_Type = value; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField] Texture m_Texture;
+        public Texture texture { get => m_Texture; set => m_Texture = value; }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [SerializeField] RectTransform m_Content;
+        [SerializeField] Vector2 m_NormalizedPosition = new Vector2(0, 1);
+        /// <summary>Created on demand as a child named "Content", as the engine's scroll view holds it.</summary>
+        public RectTransform content
+        {
+            get
+            {
+                if (!m_Content)
+                {
+                    m_Content = (RectTransform)new GameObject("Content").transform;
+                    m_Content.SetParent(transform, false);
+                }
+                return m_Content;
+            }
+            set => m_Content = value;
+        }
+        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition.y = Mathf.Clamp01(value); }
+        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition.x = Mathf.Clamp01(value); }
+    }
+
+    public abstract class LayoutGroup : UIBehaviour { }
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing;
+    }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class GridLayoutGroup : LayoutGroup { }
+    public class LayoutElement : UIBehaviour { }
+    public class ContentSizeFitter : UIBehaviour { }
+
+    public class AspectRatioFitter : UIBehaviour
+    {
+        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public AspectMode aspectMode;
+        public float aspectRatio = 1;
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+}
+
+namespace UnityEngine.UI.ProceduralImage
+{
+    public class ProceduralImage : Image
+    {
+        [SerializeField] float borderWidth;
+        public float BorderWidth { get => borderWidth; set => borderWidth = value; }
+    }
+}
