@@ -56,9 +56,12 @@ namespace StandIn
         /// <summary>Prints the prompt and reads the answer from the next input line (empty at the end of input).</summary>
         public static string ReadAnswer(string prompt)
         {
-            (output ?? Scene.Log).WriteLine(prompt);
+            Say(prompt);
             return input?.ReadLine()?.Trim() ?? "";
         }
+
+        /// <summary>Prints a note of what the program shows the user (to the commands' output while they run).</summary>
+        public static void Say(string text) => (output ?? Scene.Log).WriteLine(text);
 
         static bool Execute(string line)
         {

@@ -49,7 +49,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;
-        public static void OpenURL(string url) => Scene.Log.WriteLine("open: " + url);
+        public static void OpenURL(string url) => Commands.Say("open: " + url);
         public static void Quit() => Scene.QuitRequested = true;
     }
 
@@ -64,9 +64,17 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static void SetInt(string key, int value) { DeleteKey(key); S.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { DeleteKey(key); S.floats[key] = value; Save(); }
-        public static void SetString(string key, string value) { DeleteKey(key); S.strings[key] = value; Save(); }
+        public static void SetInt(string key, int value) => Put(S.ints, key, value);
+        public static void SetFloat(string key, float value) => Put(S.floats, key, value);
+        public static void SetString(string key, string value) => Put(S.strings, key, value);
+        static void Put<T>(Dictionary<string, T> values, string key, T value)
+        {
+            S.ints.Remove(key);
+            S.floats.Remove(key);
+            S.strings.Remove(key);
+            values[key] = value;
+            Save();
+        }
         public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
         public static void DeleteKey(string key)
         {
