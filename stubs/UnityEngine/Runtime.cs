@@ -49,8 +49,16 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void OpenURL(string url) => Commands.Say("open: " + url);
         public static void Quit() => Scene.QuitRequested = true;
+    }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier => Environment.MachineName;
     }
 
     public static class PlayerPrefs

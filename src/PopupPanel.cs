@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The help popup that the toolbar holds; nothing calls it yet.
+/// </summary>
+public class PopupPanel : MonoBehaviour
+{
+}

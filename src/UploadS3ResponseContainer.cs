@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// Lets the upload coroutine hand back its outcome, since iterators cannot return values.
+/// </summary>
+public class UploadS3ResponseContainer
+{
+    public UploadResponse response;
+
+    public class UploadResponse
+    {
+        public bool Success;
+        public Exception exception;
+    }
+}
