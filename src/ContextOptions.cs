@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using UnityEngine.Windows;
 using System;
 using UnityEngine.UI;
 using Sirenix.OdinInspector;
@@ -42,7 +41,8 @@ public class ContextOptions : SerializedMonoBehaviour
         EditContext,
         Home,
         Delete,
-        Attach
+        Attach,
+        Back
     };
 
     public ContextTarget contextTarget;

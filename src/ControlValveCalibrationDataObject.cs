@@ -8,7 +8,6 @@ using MongoDB.Bson;
 using System.Reflection;
 using PropertyChanged;
 using Paroxe.PdfRenderer;
-using Sirenix.Serialization;
 using Realms;
 
 /// <summary>

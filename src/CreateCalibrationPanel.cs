@@ -240,21 +240,21 @@ public class CreateCalibrationPanel : UIPanel, ISignable
     {
         var cdo = CreateOrUpdateCalibration(currentlyHeldCalibration); 
 
-        Constants.instance.pdfCreator.CreatePDF(cdo, CynotiaRealm.instance.GetSelectedInstrument(), signature);
+        Constants.instance.pdfCreator.CreatePDF(cdo, InspecRealm.instance.GetSelectedInstrument(), signature);
         Constants.onSave.Invoke();
         ClosePanel();
     }
 
     private void SaveCalibration()
     {
-        var selectedInstrument = CynotiaRealm.instance.GetSelectedInstrument();
+        var selectedInstrument = InspecRealm.instance.GetSelectedInstrument();
         
         CreateOrUpdateCalibration(currentlyHeldCalibration);
-        var instrument = CynotiaRealm.instance.GetSelectedInstrument();
+        var instrument = InspecRealm.instance.GetSelectedInstrument();
         if (instrument != null)
         {
             // Saving marks the instrument as not shut.
-            CynotiaRealm.instance.CurrentRealm.Write(() => instrument.shut = false);
+            InspecRealm.instance.CurrentRealm.Write(() => instrument.shut = false);
         }
         Constants.onUIRefresh.Invoke();
         ToastPanel.Toast(ToastPanel.ToastType.NewCalibrationAdded);
@@ -269,8 +269,8 @@ public class CreateCalibrationPanel : UIPanel, ISignable
     /// </summary>
     public ICalibrationDataObject CreateOrUpdateCalibration(ICalibrationDataObject calibration)
     {
-        Realm realm = CynotiaRealm.instance.CurrentRealm;
-        InstrumentObject selectedInstrument = CynotiaRealm.instance.GetSelectedInstrument();
+        Realm realm = InspecRealm.instance.CurrentRealm;
+        InstrumentObject selectedInstrument = InspecRealm.instance.GetSelectedInstrument();
         currentCalibrationMode = InstrumentUtil.GetCalibrationType(selectedInstrument);
         ICalibrationDataObject newCalibration = null;
 
@@ -341,15 +341,15 @@ public class CreateCalibrationPanel : UIPanel, ISignable
             if (newCalibration != null && newCalibration.baseObject != null)
             {
                 var anewdate = newCalibration.baseObject.date;
-                CynotiaRealm.instance.UpdateLastSelectedDate(newCalibration.baseObject.date);
+                InspecRealm.instance.UpdateLastSelectedDate(newCalibration.baseObject.date);
             }
         }
         
         // These run outside the transaction and assume newCalibration is set; if the instrument's
         // mode matched none of the three branches, newCalibration stays null and the earlier
         // linkingID assignment throws first.
-        CynotiaRealm.instance.UpdateLastSelectedUser(newCalibration.baseObject.calibrationConductedBy);
-        CynotiaRealm.instance.UpdateUserTestEquipment(newCalibration.baseObject.testGearData.usedTestGear);
+        InspecRealm.instance.UpdateLastSelectedUser(newCalibration.baseObject.calibrationConductedBy);
+        InspecRealm.instance.UpdateUserTestEquipment(newCalibration.baseObject.testGearData.usedTestGear);
         
         return newCalibration;
     }
@@ -362,7 +362,7 @@ public class CreateCalibrationPanel : UIPanel, ISignable
     /// </summary>
     ICalibrationDataObject RemoveCalibrationIfExists(InstrumentObject selectedInstrument, ICalibrationDataObject calibration)
     {
-        Realm realm = CynotiaRealm.instance.CurrentRealm;
+        Realm realm = InspecRealm.instance.CurrentRealm;
 
         // Debugging helper to display the ID of the calibration being updated
         Debug.Log(calibration == null ? "Cali null" : $"{calibration.ID}");

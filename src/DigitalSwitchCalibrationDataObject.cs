@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JetBrains.Annotations;
 using MongoDB.Bson;
 using Realms;
 using UnityEngine;

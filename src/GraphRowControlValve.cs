@@ -1,7 +1,6 @@
 using BelraVan.Core;
 using UnityEngine;
 using UnityEngine.Events;
-using Util = Constants.Util;
 
 /// <summary>
 /// Row for one control valve test point. The input percentage sets the ideal percentage, the found

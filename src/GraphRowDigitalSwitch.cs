@@ -1,5 +1,4 @@
 using BelraVan.CalibrationServices;
-using BelraVan.Models;
 using UnityEngine;
 
 /// <summary>
@@ -20,7 +19,7 @@ public class GraphRowDigitalSwitch : GraphRow
     /// <summary>
     /// Both the short and the long equipment code count as a pressure switch.
     /// </summary>
-    private bool isPressureSwitch => CynotiaRealm.instance.GetSelectedInstrument().equipmentCode == "PS" ||  CynotiaRealm.instance.GetSelectedInstrument().equipmentCode == "Pressure Switch";
+    private bool isPressureSwitch => InspecRealm.instance.GetSelectedInstrument().equipmentCode == "PS" ||  InspecRealm.instance.GetSelectedInstrument().equipmentCode == "Pressure Switch";
 
 
     public void Set(GraphRowDigitalSwitchDataObject digitalSwitchData)
@@ -49,7 +48,7 @@ public class GraphRowDigitalSwitch : GraphRow
         
         UpdateOnSwitchType();
         Debug.Log(Constants.currentCalibrationMode);
-        Debug.LogError("> ! "+CynotiaRealm.instance.GetSelectedInstrument().equipmentCode);
+        Debug.LogError("> ! "+InspecRealm.instance.GetSelectedInstrument().equipmentCode);
     }
 
     private void UpdateOnSwitchType()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Realms;
 using UnityEngine;
 using System.Linq;
-using Timezone;
 using MongoDB.Bson;
 
 /// <summary>

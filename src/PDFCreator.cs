@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Sirenix.OdinInspector;
-using MeowCoreUnityKit.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 using com.spacepuppygames.PDFSimplePrinter;
@@ -11,7 +10,6 @@ using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using Realms;
 using TMPro;
-using static User;
 
 public partial class PDFCreator : SerializedMonoBehaviour
 {
@@ -94,7 +92,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
  
         // Uses an empty signature and the default path; the returned string is not the save
         // result.
-        return CreatePDF(calibration, CynotiaRealm.instance.FindParentInstrument(calibration), new byte[]{}, path, false, formatSelectors);
+        return CreatePDF(calibration, InspecRealm.instance.FindParentInstrument(calibration), new byte[]{}, path, false, formatSelectors);
     }
     
     public string ExportPDF(ICalibrationDataObject calibration,string path, string s3downloadparam = "", List<TMP_Dropdown> formatSelectors = default(List<TMP_Dropdown>))
@@ -116,7 +114,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
             {
                 try
                 {
-                    var instrument = CynotiaRealm.instance.FindParentInstrument(calibration);
+                    var instrument = InspecRealm.instance.FindParentInstrument(calibration);
                     string sanitizedTagIdentifier = Util.SanitizeFileName(instrument.tagIdentifier);
 
                     // With no selectors the name is the sanitised tag, " _ ", then the
@@ -234,7 +232,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
         
         pdfRuntime.SetupPersistants(instrumentObject.tagIdentifier, currentCheckSheet.Date, instrumentObject.clientIdentifier, "INSPECTION CHECKS", signature);
         this.pages.Add(this.page);
-        XFont font = new XFont("Verdana", 20, XFontStyle.Bold);
+        XFont font = new XFont("Verdana", 20, XFontStyleEx.Bold);
         yPoint = 0;
 
         var compassHeight = PDFCreatorUtilities.CreateCompass(this, instrumentObject.tagIdentifier,
@@ -438,7 +436,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
         pdfRuntime = new PDFRuntime(this);
      
         pdfRuntime.SetupPersistants(instrument.tagIdentifier, calibration.Date, (instrument).clientIdentifier, "Instrumentation Calibration Sheet", signature);
-        XFont font = new XFont("Verdana", 20, XFontStyle.Bold);
+        XFont font = new XFont("Verdana", 20, XFontStyleEx.Bold);
         float compassHeight = PDFCreatorUtilities.CreateCompass(this, instrument.tagIdentifier,
             calibration.Date.ToLocalDate(), (instrument).clientIdentifier, "Page 1");
         //Instrument Header
@@ -755,7 +753,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
             // The record is stored even when the upload failed, with UploadedToS3 false. Inside
             // the write, boundCalibration is set to checkSheet.ID, replacing the linking
             // identifier assigned above.
-            CynotiaRealm.instance.CurrentRealm.Write(() =>
+            InspecRealm.instance.CurrentRealm.Write(() =>
             {
                 pdfObject.boundCalibration = checkSheet.ID;                
                 instrument.performedPDFCalibrations.Add(pdfObject);

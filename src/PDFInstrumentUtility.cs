@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using OSA_DataParser;
 using PdfSharp.Pdf;
 using UnityEngine;
-using UnityEngine.U2D;
 using static CheckSheetScriptable;
 using static OSA_DataParser.Globals;
 using static PDFCreatorUtilities;

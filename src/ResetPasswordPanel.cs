@@ -1,10 +1,8 @@
 using System;
-using AWS;
 using Newtonsoft.Json.Linq;
 using Realms;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class ResetPasswordPanel : UIPanel

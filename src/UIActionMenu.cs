@@ -1,4 +1,3 @@
-using Core.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

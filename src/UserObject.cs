@@ -4,9 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Linq;
 using Realms;
-using Realms.Schema;
-using Realms.Exceptions;
-using Realms.Dynamic;
 using MongoDB.Bson;
 
 [global::Realms.Preserve(AllMembers = true)]
