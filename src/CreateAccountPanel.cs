@@ -1,0 +1,6 @@
+/// <summary>
+/// Account creation.
+/// </summary>
+public class CreateAccountPanel : UIPanel
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives the signature captured by the signature panel.
+/// </summary>
+public interface ISignable
+{
+    void OnSign(byte[] signature);
+}

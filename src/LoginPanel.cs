@@ -1,0 +1,6 @@
+/// <summary>
+/// Sign-in.
+/// </summary>
+public class LoginPanel : UIPanel
+{
+}

@@ -1,0 +1,21 @@
+using System;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// One descriptor field of a check sheet: its label and the input that holds its value as text.
+/// </summary>
+public class UIBuildableElement : MonoBehaviour
+{
+    public PropertyDescriptor property;
+    public TMP_Text label;
+    public TMP_InputField inputField;
+
+    /// <summary>
+    /// Shows the descriptor's label and the value; a null value leaves the input empty.
+    /// </summary>
+    public void Set(PropertyDescriptor descriptor, string value)
+    {
+        throw new NotImplementedException();
+    }
+}
