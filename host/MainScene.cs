@@ -1,18 +1,155 @@
 // The one scene: the objects and components that it holds, the values that the inspector would
 // set and the fields that hold prefabs. The engine stand-in fills every other empty reference.
+// Each part of the program adds its panels in a MainScene*.cs file of its own.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.spacepuppygames.PDFSimplePrinter;
 using StandIn;
+using StandIn.S3;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+using Option = ContextOptions.ContextOption;
 
-public static class MainScene
+public static partial class MainScene
 {
-    public static void Build()
+    static S3Server s3;
+    public static Settings settings;
+    static Transform canvas;
+    static Transform panels;
+    static ContextOptions toolbar;
+
+    public static void Build(Settings s)
     {
-        Transform canvas = Scene.Add<Canvas>("Canvas").transform;
+        settings = s;
+        Scene.DataPath = s.DataFolder;
+        PDFPrinter.SpoolFolder = s.SpoolFolder;
+        Constants.mobileBuild = s.MobileBuild;
+        string accounts = Path.Combine(s.DataFolder, "accounts.json");
+        if (!File.Exists(accounts))
+        {
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "SampleAccounts.json"), accounts);
+        }
+        string endpoint = s.S3Endpoint;
+        if (string.IsNullOrEmpty(endpoint))
+        {
+            s3?.Dispose();
+            s3 = new S3Server();
+            string folder = Path.Combine(s.DataFolder, "s3");
+            Directory.CreateDirectory(Path.Combine(folder, s.S3Bucket));
+            endpoint = s3.Start(folder);
+        }
+
+        // Everything is made inside one build step, as a scene loads: every reference is set
+        // before the first Awake runs.
+        Scene.Add<Canvas>("Canvas", null, c =>
+        {
+            canvas = c.transform;
+            Layout();
+            var header = Scene.Add<ContextFramingWindow>("Header", canvas, f => f.systemState = Scene.Add<SystemState>("State", f.transform));
+            Scene.Add<ContextTarget>("Panels", canvas, t =>
+            {
+                panels = t.transform;
+                toolbar = Toolbar(header, t);
+                Services(endpoint);
+                t.screensByOption[Option.Home] = Panel<UIPanel>("Home", "HOME", Option.EditContext, Option.Home, Option.BulkFileManager, Option.SettingsPanel, Option.Connection, Option.LogOut);
+                t.screensByOption[Option.LogOut] = t.startPanel = Panel<LoginPanel>("Login", "SIGN IN");
+            });
+            Scene.Add<ToastPanel>("Toast", canvas, p => Scene.Set(p, "canvasGroup", p.gameObject.AddComponent<CanvasGroup>()));
+            Scene.Add<ModalPanel>("Modal", canvas, p => Scene.Set(p, "canvasGroup", p.gameObject.AddComponent<CanvasGroup>()));
+        });
+        Scene.Frame();
+    }
+
+    public static void Stop()
+    {
+        s3?.Dispose();
+        s3 = null;
+    }
+
+    static void Services(string endpoint)
+    {
+        Transform services = new GameObject("Services").transform;
+        Scene.Add<Constants>("Constants", services, c =>
+        {
+            c.contextOptions = toolbar;
+            c.pdfCreator = Scene.Add<PDFCreator>("PDFCreator", services);
+        });
+        Scene.Add<InspecRealm>("Realm", services, r =>
+        {
+            r.appId = "calibration-records";
+            r.realmPath = settings.RealmFile;
+            r.seedPath = Path.Combine(AppContext.BaseDirectory, "SampleData.json");
+        });
+        Scene.Add<AWSBucket>("Bucket", services, b =>
+        {
+            b.serviceURL = endpoint;
+            b.bucketName = settings.S3Bucket;
+            b.identityPoolId = "us-east-1:00000000-0000-0000-0000-000000000000";
+        });
+    }
+
+    static void Layout()
+    {
         Scene.Add<AspectRatioMaxHeight>("Preview", canvas, a =>
         {
             Scene.Set(a, "rectTransform1", Rect("Picture", a.transform, 400, 300));
             Scene.Set(a, "rectTransform2", Rect("Frame", a.transform, 400, 200));
         });
+    }
+
+    /// <summary>
+    /// One toolbar button per option; the editor's Gather fills the option map from them.
+    /// </summary>
+    static ContextOptions Toolbar(ContextFramingWindow header, ContextTarget target)
+    {
+        return Scene.Add<ContextOptions>("Toolbar", canvas, o =>
+        {
+            o.framingWindow = header;
+            o.contextTarget = target;
+            foreach (Option option in Enum.GetValues(typeof(Option)))
+            {
+                if (option == Option._defunct)
+                    continue;
+                Type type = option == Option.SaveChanges ? typeof(ContextSave)
+                    : option == Option.Attach ? typeof(ContextAttach)
+                    : option == Option.EditContext ? typeof(ContextButtonEdit) : typeof(ContextButton);
+                var go = new GameObject(option.ToString());
+                go.transform.SetParent(o.transform, false);
+                var button = (ContextButton)go.AddComponent(type);
+                button.OptionType = option;
+                button.button = go.AddComponent<Button>();
+            }
+            o.Gather();
+        });
+    }
+
+    /// <summary>
+    /// A panel with its own canvas group, the toolbar as its controller, a title and the
+    /// toolbar options it shows.
+    /// </summary>
+    public static T Panel<T>(string name, string title, params Option[] options) where T : UIPanel => Panel<T>(name, title, null, options);
+
+    public static T Panel<T>(string name, string title, Action<T> setup, params Option[] options) where T : UIPanel
+    {
+        return Scene.Add<T>(name, panels, p =>
+        {
+            p.canvasGroup = p.gameObject.AddComponent<CanvasGroup>();
+            p.controller = toolbar;
+            p.ModalTitle = title;
+            p.contextOptions = Options(options);
+            setup?.Invoke(p);
+        });
+    }
+
+    public static List<ContextOptions.ContextOptionAvailablility> Options(params Option[] options)
+    {
+        return options.Select(o => new ContextOptions.ContextOptionAvailablility(o)
+        {
+            availability = ContextOptions.ContextOptionAvailablility.Availability.always
+        }).ToList();
     }
 
     static RectTransform Rect(string name, Transform parent, float width, float height)

@@ -31,11 +31,11 @@ public static class InstrumentUtil
     /// <summary>
     /// The client's stored equipment codes, or a new unstored set; null means the current client.
     /// </summary>
-    public static EquipmentCodeObject LoadEquipmentObject(string clientIdentifier)
+    public static ClientEquipmentCodeObject LoadEquipmentObject(string clientIdentifier)
     {
         clientIdentifier ??= Constants.clientIdentifier;
-        return InspecRealm.instance.CurrentRealm.Find<EquipmentCodeObject>(clientIdentifier)
-            ?? new EquipmentCodeObject() { clientIdentifier = clientIdentifier };
+        return InspecRealm.instance.CurrentRealm.Find<ClientEquipmentCodeObject>(clientIdentifier)
+            ?? new ClientEquipmentCodeObject(clientIdentifier);
     }
 
     /// <summary>

@@ -241,6 +241,34 @@ public static class Util
     /// </summary>
     public static void HandleAttachedFiles(IHasAttachedFiles record, AttachPanel attachPanel, Realm realm)
     {
-        throw new NotImplementedException();
+        var kept = new List<AttachedFileObject>();
+        foreach (UIAttachedPhotograph.PhotographData photo in attachPanel.photoDatas)
+        {
+            AttachedFileObject file = record.attachedFileObjects.FirstOrDefault(f => f.urlLink == photo.urlLink);
+            bool added = file == null;
+            if (added)
+            {
+                file = new AttachedFileObject() { urlLink = photo.urlLink };
+                record.attachedFileObjects.Add(file);
+            }
+            file.rotation = photo.rotation;
+            file.comment = photo.comment;
+            kept.Add(file);
+
+            string cachePath = GetPlatformPath(Constants.clientLocation + "/" + photo.urlLink);
+            if (File.Exists(photo.localPath) && Path.GetFullPath(photo.localPath) != Path.GetFullPath(cachePath))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(cachePath));
+                File.Copy(photo.localPath, cachePath, true);
+            }
+            if (added && realm != null && File.Exists(cachePath))
+            {
+                AWSBucket.instance.StartCoroutine(AWSBucket.instance.UploadFile(cachePath, photo.urlLink, new UploadS3ResponseContainer()));
+            }
+        }
+        foreach (AttachedFileObject removed in record.attachedFileObjects.Except(kept).ToList())
+        {
+            record.attachedFileObjects.Remove(removed);
+        }
     }
 }

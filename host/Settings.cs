@@ -1,0 +1,33 @@
+// The program's settings: environment variables with defaults (the README lists them).
+using System;
+using System.IO;
+
+public class Settings
+{
+    public string DataFolder;
+    public string RealmFile;
+    public string S3Endpoint;
+    public string S3Bucket;
+    public string SpoolFolder;
+    public bool MobileBuild;
+
+    public static Settings FromEnvironment()
+    {
+        string data = Path.GetFullPath(Get("APP_DATA", ".data"));
+        return new Settings
+        {
+            DataFolder = data,
+            RealmFile = Path.GetFullPath(Get("APP_REALM", Path.Combine(data, "calibration.realm"))),
+            S3Endpoint = Get("APP_S3_ENDPOINT", ""),
+            S3Bucket = Get("APP_S3_BUCKET", "calibration-records"),
+            SpoolFolder = Path.GetFullPath(Get("APP_SPOOL", Path.Combine(data, "spool"))),
+            MobileBuild = Get("APP_MOBILE", "") == "1",
+        };
+    }
+
+    static string Get(string name, string fallback)
+    {
+        string value = Environment.GetEnvironmentVariable(name);
+        return string.IsNullOrEmpty(value) ? fallback : value;
+    }
+}
