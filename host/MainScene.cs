@@ -19,6 +19,11 @@ public static partial class MainScene
     public static Settings settings;
     static Transform canvas;
     static Transform panels;
+    /// <summary>
+    /// The action menu's add-calibration area, set by Navigation: the buttons that start work on
+    /// the selected instrument (a calibration, a check sheet, a PDF certificate) go here.
+    /// </summary>
+    public static Transform actionButtons;
     static ContextOptions toolbar;
 
     public static void Build(Settings s)
@@ -54,14 +59,42 @@ public static partial class MainScene
                 panels = t.transform;
                 toolbar = Toolbar(header, t);
                 Services(endpoint);
-                t.screensByOption[Option.Home] = Panel<UIPanel>("Home", "HOME", Option.EditContext, Option.Home, Option.BulkFileManager, Option.SettingsPanel, Option.Connection, Option.LogOut);
+                var home = Panel<UIPanel>("Home", "HOME", Option.EditContext, Option.Home, Option.BulkFileManager, Option.SettingsPanel, Option.Connection, Option.LogOut);
+                var settingsPanel = Panel<UIPanel>("Settings", "SETTINGS", Option.Home, Option.LogOut);
+                var files = Panel<CreateFilesPanel>("Files", "FILES", Option.Home, Option.LogOut);
+                t.screensByOption[Option.Home] = home;
+                t.screensByOption[Option.SettingsPanel] = settingsPanel;
+                t.screensByOption[Option.BulkFileManager] = files;
+                t.screensByOption[Option.Connection] = Panel<ConnectionPanel>("Connection", "CONNECTION", Option.Home, Option.LogOut);
                 t.screensByOption[Option.LogOut] = t.startPanel = Panel<LoginPanel>("Login", "SIGN IN");
+                // Each part of the program adds its objects here, in its own MainScene*.cs file.
+                Navigation(home);
+                Calibrations();
+                CheckSheets();
+                Attachments();
+                Pdfs();
+                History();
+                Projects(files);
+                Export(files);
+                Users(settingsPanel);
+                Equipment(settingsPanel);
             });
             Scene.Add<ToastPanel>("Toast", canvas, p => Scene.Set(p, "canvasGroup", p.gameObject.AddComponent<CanvasGroup>()));
             Scene.Add<ModalPanel>("Modal", canvas, p => Scene.Set(p, "canvasGroup", p.gameObject.AddComponent<CanvasGroup>()));
         });
         Scene.Frame();
     }
+
+    static partial void Navigation(UIPanel home);
+    static partial void Calibrations();
+    static partial void CheckSheets();
+    static partial void Attachments();
+    static partial void Pdfs();
+    static partial void History();
+    static partial void Projects(CreateFilesPanel files);
+    static partial void Export(CreateFilesPanel files);
+    static partial void Users(UIPanel settings);
+    static partial void Equipment(UIPanel settings);
 
     public static void Stop()
     {
@@ -150,6 +183,18 @@ public static partial class MainScene
         {
             availability = ContextOptions.ContextOptionAvailablility.Availability.always
         }).ToList();
+    }
+
+    /// <summary>
+    /// A button wired as an inspector OnClick would be.
+    /// </summary>
+    public static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        var button = go.AddComponent<Button>();
+        button.onClick.AddPersistentListener(onClick);
+        return button;
     }
 
     static RectTransform Rect(string name, Transform parent, float width, float height)
