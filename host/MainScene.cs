@@ -24,6 +24,7 @@ public static partial class MainScene
     /// the selected instrument (a calibration, a check sheet, a PDF certificate) go here.
     /// </summary>
     public static Transform actionButtons;
+    public static PDFCreator pdfCreator;
     static ContextOptions toolbar;
 
     public static void Build(Settings s)
@@ -108,7 +109,7 @@ public static partial class MainScene
         Scene.Add<Constants>("Constants", services, c =>
         {
             c.contextOptions = toolbar;
-            c.pdfCreator = Scene.Add<PDFCreator>("PDFCreator", services);
+            c.pdfCreator = pdfCreator = Scene.Add<PDFCreator>("PDFCreator", services);
         });
         Scene.Add<InspecRealm>("Realm", services, r =>
         {
