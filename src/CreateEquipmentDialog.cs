@@ -181,7 +181,7 @@ public class CreateEquipmentDialog : MonoBehaviour
         currentIndex = index;
         gameObject.SetActive(true);
         deleteButton.gameObject.SetActive(true);
-        cancelDeleteButton.gameObject.SetActive(false);
+        CancelDelete();
         title.text = "Modify Equipment Code";
         createSave.text = "SAVE";
         equipmentCode.text = t.equipmentCode;
