@@ -22,11 +22,13 @@ public class SystemState : MonoBehaviour
     [SerializeField] private CanvasGroup navigation;
 
     /// <summary>
-    /// Moves to the level of the identifier and tells the listeners of the new position.
+    /// Moves to the level of the identifier and tells the listeners of the new position. The
+    /// selected instrument is bound at the asset levels and let go above them.
     /// </summary>
     private static void MoveTo(string identifier, Position newPosition)
     {
         position = newPosition;
+        boundAsset = newPosition >= Position.Asset ? InspecRealm.instance.GetSelectedInstrument() : null;
         UpdatePosition.Invoke(newPosition, true);
     }
 

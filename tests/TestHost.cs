@@ -43,6 +43,13 @@ public sealed class TestHost : IDisposable
 
     public string Run(string script) => Commands.Run(script);
 
+    /// <summary>Once signed in: chooses the client, then the site's plant, searches the tag and opens its action menu.</summary>
+    public string Open(string client, string site, string plant, string tag)
+    {
+        return Run($"click \"Canvas/Panels/Home/clients/{client}\"\nclick \"Canvas/Panels/Home/sites/{site}/plants/{plant}\"\n"
+            + $"type Canvas/Panels/Plant/search {tag}\nclick \"Canvas/Panels/Plant/results/{tag}\"");
+    }
+
     public void Dispose()
     {
         Scene.Reset();

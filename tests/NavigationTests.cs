@@ -1,0 +1,114 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI.ProceduralImage;
+using Xunit;
+using Status = ConnectionStatusTypes.ConnectionStatus;
+
+public class NavigationTests
+{
+    const string Plant = "Canvas/Panels/Plant";
+
+    static string EditLabel(TestHost host) => host.Run("show Canvas/Toolbar/EditContext/text").Trim();
+
+    [Fact]
+    public void ChoosingAClientASiteAndAPlantMovesTheEditLabel()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+
+        host.Run("click \"Canvas/Panels/Home/clients/Harbour Dairy\"");
+        Assert.Equal("Harbour Dairy", Constants.clientIdentifier);
+        Assert.Equal(5, Object.FindObjectOfType<CreateClientClickable>().GetComponent<ProceduralImage>().BorderWidth);
+        Assert.Contains("Boiler House \"Boiler House\"", host.Run("show Canvas/Panels/Home/sites/Northport/plants"));
+        Assert.Equal("text \"EDIT CLIENT\"", EditLabel(host));
+
+        host.Run("click Canvas/Panels/Home/sites/Northport");
+        Assert.Equal(SystemState.Position.Site, SystemState.position);
+        Assert.Equal("text \"EDIT CLIENT\"", EditLabel(host));
+
+        host.Run("click \"Canvas/Panels/Home/sites/Northport/plants/Milk Powder\"");
+        Assert.Equal("text \"EDIT SITE\"", EditLabel(host));
+        Assert.Contains("title \"MILK POWDER\"", host.Run("show Canvas/Header"));
+        string plant = host.Run("show " + Plant + "/results");
+        Assert.Contains("PT-101 [button]", plant);
+        Assert.DoesNotContain("PS-301", plant);
+
+        host.Run("click " + Plant + "/results/PT-101");
+        Assert.Equal("text \"EDIT PLANT\"", EditLabel(host));
+    }
+
+    [Fact]
+    public void APartialTagInAnotherCaseFindsTheInstrumentAndOpensItsActionMenu()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        host.Run("click \"Canvas/Panels/Home/clients/Harbour Dairy\"\nclick \"Canvas/Panels/Home/sites/Northport/plants/Milk Powder\"");
+
+        host.Run("type " + Plant + "/search zz-9");
+        Assert.Contains("noResults \"NO INSTRUMENT HAS A TAG LIKE THAT\"", host.Run("show " + Plant));
+        host.Run("type " + Plant + "/search pt-1");
+        Assert.Equal(new[] { "PT-101" }, Object.FindObjectsOfType<UnityEngine.UI.Button>()
+            .Where(b => b.transform.parent.name == "results").Select(b => b.name));
+
+        host.Run("click " + Plant + "/results/PT-101");
+        string screen = host.Run("show " + Plant);
+        Assert.Contains("overTitle \"PT-101\"", screen);
+        Assert.Contains("noCalibrations \"NO CALIBRATIONS YET\"", screen);
+        Assert.Contains("search [input \"pt-1\"] (off)", screen);
+        Assert.Equal("PT-101", SystemState.boundAsset.tagIdentifier);
+
+        host.Run("click " + Plant + "/actionMenu/menu/addCalibration");
+        Assert.Equal(1, MainScene.actionButtons.GetComponent<CanvasGroup>().alpha);
+        Assert.Contains("menu (hidden)", host.Run("show " + Plant + "/actionMenu"));
+    }
+
+    [Fact]
+    public void BackStepsOutOfTheAreaThenDeselectsTheInstrumentThenLeavesThePlant()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        int deselected = 0;
+        PlantPanel.ViewDeselected += () => deselected++;
+
+        host.Run("click " + Plant + "/actionMenu/menu/addCalibration\nclick Canvas/Toolbar/Back");
+        Assert.Contains("addCalibrationArea (hidden)", host.Run("show " + Plant + "/actionMenu"));
+        Assert.NotNull(SystemState.boundAsset);
+
+        host.Run("click Canvas/Toolbar/Back");
+        string screen = host.Run("show " + Plant);
+        Assert.Contains("overTitle (hidden)", screen);
+        Assert.Contains("menu (hidden)", screen);
+        Assert.Contains("search [input \"PT-101\"]\n", screen);
+        Assert.Null(SystemState.boundAsset);
+        Assert.Equal(1, deselected);
+        Assert.Equal("text \"EDIT SITE\"", EditLabel(host));
+
+        host.Run("click Canvas/Toolbar/Back");
+        Assert.Contains("title \"HOME\"", host.Run("show Canvas/Header"));
+    }
+
+    [Fact]
+    public void AnotherPlantLetsTheInstrumentGoAndStartsAnEmptySearch()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+
+        host.Run("click Canvas/Toolbar/Home\nclick \"Canvas/Panels/Home/sites/Northport/plants/Boiler House\"");
+        string screen = host.Run("show " + Plant);
+        Assert.Contains("search [input \"\"]", screen);
+        Assert.Contains("PS-301 [button]", screen);
+        Assert.Contains("menu (hidden)", screen);
+        Assert.Null(SystemState.boundAsset);
+    }
+
+    [Fact]
+    public void EachConnectionStatusHasItsText()
+    {
+        using var host = new TestHost();
+        var types = Resources.Load<ConnectionStatusTypes>("ConnectionStatusTypes");
+        Assert.Equal(new[] { "DISCONNECTED", "CONNECTION FAILED", "CONNECTING", "CONNECTED" },
+            new[] { Status.disconnected, Status.failed, Status.attemptingConnection, Status.connected }.Select(s => types.GetStatusDetail(s).textDescriptor));
+    }
+}
