@@ -18,7 +18,7 @@ public class NavigationTests
 
         host.Run("click \"Canvas/Panels/Home/clients/Harbour Dairy\"");
         Assert.Equal("Harbour Dairy", Constants.clientIdentifier);
-        Assert.Equal(5, Object.FindObjectOfType<CreateClientClickable>().GetComponent<ProceduralImage>().BorderWidth);
+        Assert.Equal(5, Object.FindObjectOfType<UIClientSelector>().GetComponentInChildren<ProceduralImage>().BorderWidth);
         Assert.Contains("Boiler House \"Boiler House\"", host.Run("show Canvas/Panels/Home/sites/Northport/plants"));
         Assert.Equal("text \"EDIT CLIENT\"", EditLabel(host));
 
