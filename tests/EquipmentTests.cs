@@ -14,8 +14,7 @@ public class EquipmentTests
     {
         var host = new TestHost();
         host.SignIn();
-        Constants.clientIdentifier = "Harbour Dairy";
-        host.Run($"click Toolbar/SettingsPanel\nclick Settings/{tab}\nwait 0.1");
+        host.Run($"click \"Home/clients/Harbour Dairy\"\nclick Toolbar/SettingsPanel\nclick Settings/{tab}\nwait 0.1");
         return host;
     }
 
@@ -98,8 +97,7 @@ public class EquipmentTests
         Assert.Equal(0.4f, StandIn.Scene.Get<Image>(profile, "backing").color.b);
         Assert.False(Directory.Exists(Path.Combine(host.settings.DataFolder, "logos")));
 
-        Constants.clientIdentifier = "Harbour Dairy";
-        host.Run("click Settings/clientProfileTab\nwait 0.1");
+        host.Run("click Toolbar/Home\nclick \"Home/clients/Harbour Dairy\"\nclick Toolbar/SettingsPanel\nclick Settings/clientProfileTab\nwait 0.1");
         Assert.Equal(2, Width());
         Assert.Equal(1, PlayerPrefs.GetInt("Harbour Dairy" + Constants.playerPrefsLogoVersionKey));
 
