@@ -42,11 +42,18 @@ public class SettingsPanelClientProfile : SubPanel
         Constants.onUIRefresh -= ShowClient;
     }
 
+    /// <summary>
+    /// The page belongs to the client chosen on the home screen; without one it stays closed.
+    /// </summary>
     public override void OnOpen()
     {
         base.OnOpen();
-        ShowClient();
-        RefreshList();
+        Show(Constants.clientIdentifier != null);
+        if (Constants.clientIdentifier != null)
+        {
+            ShowClient();
+            RefreshList();
+        }
     }
 
     /// <summary>

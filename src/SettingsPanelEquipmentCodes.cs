@@ -23,10 +23,17 @@ public class SettingsPanelEquipmentCodes : SubPanel
         addButton.onClick.AddListener(() => { equipmentDialog.Set(); });
     }
 
+    /// <summary>
+    /// The page belongs to the client chosen on the home screen; without one it stays closed.
+    /// </summary>
     public override void OnOpen()
     {
         base.OnOpen();
-        RefreshList();
+        Show(Constants.clientIdentifier != null);
+        if (Constants.clientIdentifier != null)
+        {
+            RefreshList();
+        }
     }
 
     /// <summary>
