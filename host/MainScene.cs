@@ -148,6 +148,7 @@ public static partial class MainScene
                     continue;
                 Type type = option == Option.SaveChanges ? typeof(ContextSave)
                     : option == Option.Attach ? typeof(ContextAttach)
+                    : option == Option.Finalize ? typeof(ContextSignCalibrationButton)
                     : option == Option.EditContext ? typeof(ContextButtonEdit) : typeof(ContextButton);
                 var go = new GameObject(option.ToString());
                 go.transform.SetParent(o.transform, false);

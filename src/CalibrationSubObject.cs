@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Builds the test gear and inspection records of a calibration from the form's test gear
 /// section.
@@ -11,6 +9,20 @@ public class CalibrationSubObject
 
     public CalibrationSubObject(TestGearSelection selection)
     {
-        throw new NotImplementedException();
+        testGearData = new TestGearDataObject();
+        foreach (string gear in selection.usedTestGear)
+        {
+            testGearData.usedTestGear.Add(new StringRealmObject() { value = gear });
+        }
+        inspectionData = new CalibrationInspectionDataObject()
+        {
+            inspectionPhysicalCondition = selection.inspectionPhysicalCondition,
+            tagCorrectAndReadable = selection.tagCorrectAndReadable,
+            inspectionOperationRangeCorrect = selection.inspectionOperationRangeCorrect,
+            indicatorRangeCorrect = selection.indicatorRangeCorrect,
+            supplySettingsCorrect = selection.supplySettingsCorrect,
+            hazardousAreaDossierUpdated = selection.hazardousAreaDossierUpdated,
+            airElectricalConnectionsOK = selection.airElectricalConnectionsOK,
+        };
     }
 }

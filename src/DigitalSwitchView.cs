@@ -1,5 +1,7 @@
 using System;
 using UnityEngine.UI;
+using NormalState = UIAddCalibrationReadWrite.DigitalSwitchNormalState;
+using UIUpdateOptions = Constants.UIUpdateOptions;
 
 /// <summary>
 /// The digital switch calibration form.
@@ -10,11 +12,54 @@ public class DigitalSwitchView : EquipmentView
     public UIRadioGroup normalRadio;
     public UIRadioGroup failRadio;
 
+    protected override CalibrationModesTypes Mode => CalibrationModesTypes.digitalSwitch;
+
+    /// <summary>
+    /// The HMI option shows its column; the normal state chosen is what the rows are scored
+    /// against.
+    /// </summary>
+    protected override void Awake()
+    {
+        base.Awake();
+        hmi.onValueChanged.AddListener(on => SetUIState(UIUpdateOptions.LoopCheck, on));
+        foreach (Toggle option in normalRadio.GetComponentsInChildren<Toggle>(true))
+        {
+            option.onValueChanged.AddListener(on => ApplyNormalState());
+        }
+    }
+
+    /// <summary>
+    /// The instrument's range as the switching range; normally open, failing open.
+    /// </summary>
+    public override void SetFresh(InstrumentObject instrument)
+    {
+        base.SetFresh(instrument);
+        inputRangeMin.text = instrument.rangeX.ToString();
+        inputRangeMax.text = instrument.rangeY.ToString();
+        outputRangeMin.text = outputRangeMax.text = "";
+        hmi.SetIsOnWithoutNotify(false);
+        normalRadio.Set(null);
+        failRadio.Set(null);
+        ApplyNormalState();
+    }
+
     /// <summary>
     /// Fills the form from a stored digital switch calibration.
     /// </summary>
     public void Set(DigitalSwitchCalibrationDataObject calibration)
     {
-        throw new NotImplementedException();
+        Set(calibration.baseObject);
+        instrumentAdjusted.SetIsOnWithoutNotify(calibration.instrumentAdjusted);
+        hmi.SetIsOnWithoutNotify(calibration.loopCheck);
+        normalRadio.Set(calibration.normalState);
+        failRadio.Set(calibration.failState);
+        Constants.uiStateByKey[UIUpdateOptions.LoopCheck] = calibration.loopCheck;
+        ApplyNormalState();
+    }
+
+    private void ApplyNormalState()
+    {
+        Constants.readWrite.digitalSwitchNormalState = Enum.TryParse(normalRadio.currentValue, out NormalState state) ? state : NormalState.NO;
+        Constants.controlUIUpdate.Invoke();
     }
 }

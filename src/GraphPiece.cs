@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 
@@ -10,12 +9,12 @@ public class GraphPiece : MonoBehaviour
     public TMP_InputField value;
 
     /// <summary>
-    /// The cell's text as a number.
+    /// The cell's text as a number; blank or non-numeric text gives 0.
     /// </summary>
-    public float parsed => throw new NotImplementedException();
+    public float parsed => float.TryParse(value.text, out float v) ? v : 0;
 
     public void Set(float v)
     {
-        throw new NotImplementedException();
+        value.text = v.ToString("N2");
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 
@@ -9,11 +8,11 @@ public class GraphPieceLabel : MonoBehaviour
 {
     public TMP_Text value;
 
-    public float parsed => throw new NotImplementedException();
+    public float parsed => float.TryParse(value.text, out float v) ? v : 0;
 
     public void Set(float v)
     {
-        throw new NotImplementedException();
+        value.text = v.ToString("N2");
     }
 
     /// <summary>
@@ -21,11 +20,11 @@ public class GraphPieceLabel : MonoBehaviour
     /// </summary>
     public void Set(bool pass)
     {
-        throw new NotImplementedException();
+        value.text = pass ? "Pass" : "Fail";
     }
 
     public void Set(string text)
     {
-        throw new NotImplementedException();
+        value.text = text;
     }
 }

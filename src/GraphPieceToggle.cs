@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,6 +10,6 @@ public class GraphPieceToggle : MonoBehaviour
 
     public void Set(bool on)
     {
-        throw new NotImplementedException();
+        toggle.isOn = on;
     }
 }

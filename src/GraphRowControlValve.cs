@@ -36,7 +36,7 @@ public class GraphRowControlValve : GraphRow
         leftPercentage.Set(item.leftPercentage);
         foundError.Set(item.foundError);
         foundPass.Set(item.foundPass);
-        foundLoop.Set(item.leftLoopMA);
+        foundLoop.Set(item.foundLoopMA);
         foundScada.Set(item.foundSCADA);
         leftError.Set(item.leftError);
         leftPass.Set(item.leftPass);
@@ -85,7 +85,7 @@ public class GraphRowControlValve : GraphRow
         }
         
         inputPercentage.value.text = percentage.ToString(N2);
-        inputValue.value.text = XCalibration.CalibrationValue(percentage, Constants.readWrite.outputSignal)
+        inputValue.value.text = XCalibration.CalibrationValue(percentage, Constants.readWrite.inputSignal)
             .ToString(N2);
         idealPercentage.value.text = percentage.ToString(N2);
     }

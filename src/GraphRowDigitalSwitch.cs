@@ -106,6 +106,7 @@ public class GraphRowDigitalSwitch : GraphRow
         var hmiIsActive = Constants.uiStateByKey[Constants.UIUpdateOptions.LoopCheck];
         foundHMI.gameObject.SetActive(hmiIsActive);
         leftHMI.gameObject.SetActive(hmiIsActive);
+        assessingHMI = hmiIsActive;
     }
 
     /// <summary>

@@ -164,7 +164,7 @@ public class GraphRowTransmitter : GraphRow
             var foundMaV = TryParseOrDefault(e);
             leftUnits.value.text = XCalibration.FoundUnits(readWrite.inputSignal, foundMaV,
                 readWrite.outputSignal.x, readWrite.outputSignalRange).ToString("N2");
-             leftError.value.text = XCalibration.CalculateError(leftUnits.parsed, idealMa.parsed, readWrite.outputSignalRange, false).ToString("N2");
+             leftError.value.text = XCalibration.CalculateError(leftMA.parsed, idealMa.parsed, readWrite.outputSignalRange, false).ToString("N2");
         });
         leftMA.value.onValueChanged.AddListener(e => QueryMaxError());
         
@@ -249,7 +249,7 @@ public class GraphRowTransmitter : GraphRow
             float.TryParse(inputBar.value.text, out var v);
             inputPercentage.value.text = XCalibration.CalibrationPercentage(v, readWrite.inputSignal)
                 .ToString("N2");
-            idealMa.value.text =  XCalibration.CalibrationValue(inputPercentage.parsed, readWrite.outputSignal)
+            idealMa.value.text =  XCalibration.CalibrationValue(inputPercentage.parsed, Constants.uiStateByKey[UIUpdateOptions.SightGauge] ? readWrite.inputSignal : readWrite.outputSignal)
                 .ToString(N2);
         }
     }

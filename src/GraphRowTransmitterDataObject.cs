@@ -249,8 +249,7 @@ public class GraphRowTransmitterDataObject : RealmObject
     
     /// <summary>
     /// Builds an unmanaged row from the chart row on screen. Every field of t that is read must be
-    /// non-null, or this throws. foundHMI is set from t, but leftHMI is never set here and stays 0
-    /// until assigned.
+    /// non-null, or this throws.
     /// </summary>
     public GraphRowTransmitterDataObject (GraphRowTransmitter t) {
         this.inputPercentage = t.inputPercentage.parsed;
@@ -260,6 +259,7 @@ public class GraphRowTransmitterDataObject : RealmObject
         this.foundMa = t.foundMa.parsed;
         this.foundHMI = t.foundHMI.parsed;
         this.leftMA = t.leftMA.parsed;
+        this.leftHMI = t.leftHMI.parsed;
         this.leftUnits = t.leftUnits.parsed;
         this.foundError = t.foundError.parsed;
         this.leftError = t.leftError.parsed;

@@ -1,5 +1,3 @@
-using System;
-
 namespace BelraVan.CalibrationServices
 {
     /// <summary>
@@ -12,7 +10,7 @@ namespace BelraVan.CalibrationServices
         /// </summary>
         public static bool DigitalSwitchState(bool evenRow, bool local, bool hmi)
         {
-            throw new NotImplementedException();
+            return local == Expected(evenRow) && hmi == Expected(evenRow);
         }
 
         /// <summary>
@@ -20,7 +18,18 @@ namespace BelraVan.CalibrationServices
         /// </summary>
         public static bool DigitalSwitchState(bool evenRow, bool local)
         {
-            throw new NotImplementedException();
+            return local == Expected(evenRow);
+        }
+
+        /// <summary>
+        /// The first state (pressure applied, in medium) closes a normally open switch and opens a
+        /// normally closed one; the second state does the opposite.
+        /// </summary>
+        private static bool Expected(bool evenRow)
+        {
+            bool normallyOpen = Constants.readWrite == null
+                || Constants.readWrite.digitalSwitchNormalState == UIAddCalibrationReadWrite.DigitalSwitchNormalState.NO;
+            return evenRow == normallyOpen;
         }
     }
 }

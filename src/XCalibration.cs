@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace BelraVan.Core
@@ -14,7 +13,7 @@ namespace BelraVan.Core
         /// </summary>
         public static float CalibrationValue(float percentage, Vector2 range)
         {
-            throw new NotImplementedException();
+            return range.x + percentage / 100f * (range.y - range.x);
         }
 
         /// <summary>
@@ -22,15 +21,16 @@ namespace BelraVan.Core
         /// </summary>
         public static float CalibrationPercentage(float value, Vector2 range)
         {
-            throw new NotImplementedException();
+            return (value - range.x) / (range.y - range.x) * 100f;
         }
 
         /// <summary>
-        /// The error of a reading against its ideal as a percentage of the span.
+        /// The error of a reading against its ideal as a percentage of the span; readings that are
+        /// already percentages give their plain difference.
         /// </summary>
         public static float CalculateError(float measured, float ideal, float span, bool percentageValues)
         {
-            throw new NotImplementedException();
+            return percentageValues ? measured - ideal : (measured - ideal) / span * 100f;
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace BelraVan.Core
         /// </summary>
         public static float FoundUnits(Vector2 inputSignal, float reading, float outputMin, float outputSpan)
         {
-            throw new NotImplementedException();
+            return inputSignal.x + (reading - outputMin) / outputSpan * (inputSignal.y - inputSignal.x);
         }
     }
 }
