@@ -78,6 +78,8 @@ public static partial class MainScene
                 overrideTitle = "CALIBRATION RECORD",
                 availableOptions = Options(Option.SaveChanges, Option.DiscardChanges, Option.Back, Option.Attach, Option.Finalize),
             };
+            Scene.Set(actionButtons.GetComponentInParent<UIActionMenu>(), "addCalibrationData", data);
+            Button("Calibration", actionButtons, () => StartCalibration(p));
             // On a phone the form and the readings are shown one at a time.
             foreach (var (title, target) in new[] { ("Details", form), ("Readings", graph.transform) })
             {
@@ -88,12 +90,10 @@ public static partial class MainScene
     }
 
     /// <summary>
-    /// Opens the calibration screen for the selected instrument, as the action menu's
-    /// Calibration button does.
+    /// The action menu's Calibration button: the calibration screen for the selected instrument.
     /// </summary>
-    public static void StartCalibration()
+    static void StartCalibration(CreateCalibrationPanel panel)
     {
-        CreateCalibrationPanel panel = ContextTarget.GetPanel<CreateCalibrationPanel>();
         panel.Set(InspecRealm.instance.GetSelectedInstrument());
         ContextTarget.ShowPanel(panel);
     }

@@ -4,20 +4,20 @@ using Xunit;
 
 public class CalibrationTests
 {
-    const string Panel = "Calibration", Rows = "Calibration/Graph/Rows/Row(Clone)";
+    const string Rows = "Canvas/Panels/Calibration/Graph/Rows/Row(Clone)";
 
     /// <summary>The n-th row's cell, as a path.</summary>
     static string Cell(int row, string cell) => $"{Rows}#{row}/{cell}";
 
-    /// <summary>Selects the instrument and opens the calibration screen for it.</summary>
+    /// <summary>Opens the instrument's action menu from the home screen and starts a calibration.</summary>
     static InstrumentObject Start(TestHost host, string tag)
     {
-        InstrumentObject instrument = InspecRealm.instance.CurrentRealm.All<InstrumentObject>().AsEnumerable().First(i => i.tagIdentifier == tag);
-        InspecRealm.instance.SelectInstrument(instrument);
-        SystemState.boundAsset = instrument;
-        MainScene.StartCalibration();
-        host.Run("wait 0.1");
-        return instrument;
+        if (ContextTarget.current is CreateCalibrationPanel)
+            host.Run("click Canvas/Toolbar/DiscardChanges\nclick Modal/Exit");
+        host.Run("click Canvas/Toolbar/Home");
+        host.Open("Harbour Dairy", "Northport", tag == "PS-301" ? "Boiler House" : "Milk Powder", tag);
+        host.Run("click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/Calibration\nwait 0.1");
+        return InspecRealm.instance.GetSelectedInstrument();
     }
 
     /// <summary>Opens a stored calibration as the raw data button of its card does.</summary>
@@ -35,7 +35,7 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         Start(host, "PT-101");
-        string screen = host.Run("show Calibration");
+        string screen = host.Run("show Canvas/Panels/Calibration");
         Assert.Contains("Transmitter", screen);
         Assert.DoesNotContain("ControlValve", screen);
         Assert.Contains("inputRangeMax [input \"10\"]", screen);
@@ -45,10 +45,10 @@ public class CalibrationTests
 
         Start(host, "FCV-201");
         Assert.Contains("inputValue [input \"8.00\"]", host.Run("show " + Cell(2, "inputValue")));
-        Assert.Equal(5, host.Run("show Calibration/Graph").Split("Row(Clone)").Length - 1);
+        Assert.Equal(5, host.Run("show Canvas/Panels/Calibration/Graph").Split("Row(Clone)").Length - 1);
 
         Start(host, "PS-301");
-        screen = host.Run("show Calibration");
+        screen = host.Run("show Canvas/Panels/Calibration");
         Assert.Contains("DigitalSwitch", screen);
         Assert.DoesNotContain("Transmitter", screen);
         Assert.Equal(4, screen.Split("Row(Clone)").Length - 1);
@@ -67,12 +67,12 @@ public class CalibrationTests
         Assert.Contains("foundPass \"Pass\"", row);
         Assert.Contains("leftMA [input \"\"]", row);
 
-        host.Run($"click Calibration/Graph/autofill\ntype {Cell(2, "foundMa")} 8.3");
+        host.Run($"click Canvas/Panels/Calibration/Graph/autofill\ntype {Cell(2, "foundMa")} 8.3");
         row = host.Run($"show {Rows}#2");
         Assert.Contains("leftMA [input \"8.3\"]", row);
         Assert.Contains("leftError \"1.88\"", row);
         Assert.Contains("leftPass \"Fail\"", row);
-        host.Run($"type Calibration/Form/Transmitter/maxPermissableError 2");
+        host.Run($"type Canvas/Panels/Calibration/Form/Transmitter/maxPermissableError 2");
         Assert.Contains("foundPass \"Pass\"", host.Run($"show {Rows}#2"));
         row = host.Run($"type {Cell(2, "leftMA")} abc\nshow {Rows}#2");
         Assert.Contains("leftError \"-50.00\"", row);
@@ -95,7 +95,7 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         Start(host, "PT-101");
-        string row = host.Run($"click Calibration/Form/Transmitter/sightGauge\ntype {Cell(2, "inputBar")} 5\nshow {Rows}#2");
+        string row = host.Run($"click Canvas/Panels/Calibration/Form/Transmitter/sightGauge\ntype {Cell(2, "inputBar")} 5\nshow {Rows}#2");
         Assert.Contains("inputPercentage [input \"50.00\"]", row);
         Assert.Contains("idealMa [input \"5.00\"]", row);
         Assert.DoesNotContain("foundUnits", row);
@@ -107,11 +107,11 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         Start(host, "PS-301");
-        string rows = host.Run("click Calibration/Form/DigitalSwitch/passAll\nshow Calibration/Graph");
+        string rows = host.Run("click Canvas/Panels/Calibration/Form/DigitalSwitch/passAll\nshow Canvas/Panels/Calibration/Graph");
         Assert.Equal(8, rows.Split("Pass \"True\"").Length - 1);
         Assert.Contains("foundLocal [x]", host.Run($"show {Rows}#1"));
 
-        rows = host.Run("click Calibration/Form/DigitalSwitch/normalRadio/NC\nclick Calibration/Form/DigitalSwitch/passAll\nshow Calibration/Graph");
+        rows = host.Run("click Canvas/Panels/Calibration/Form/DigitalSwitch/normalRadio/NC\nclick Canvas/Panels/Calibration/Form/DigitalSwitch/passAll\nshow Canvas/Panels/Calibration/Graph");
         Assert.Equal(8, rows.Split("Pass \"True\"").Length - 1);
         Assert.Contains("foundLocal [ ]", host.Run($"show {Rows}#1"));
     }
@@ -122,9 +122,9 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         InstrumentObject instrument = Start(host, "PT-101");
-        host.Run($"type {Cell(2, "foundMa")} 8.1\ntype {Cell(2, "leftMA")} 8.05\nclick Calibration/Form/Transmitter/loopCheck\n" +
+        host.Run($"type {Cell(2, "foundMa")} 8.1\ntype {Cell(2, "leftMA")} 8.05\nclick Canvas/Panels/Calibration/Form/Transmitter/loopCheck\n" +
             $"type {Cell(2, "foundHMI")} 2.6\ntype {Cell(2, "leftHMI")} 2.52\n" +
-            "click \"Calibration/Form/Transmitter/testGear/gearList/BEAMEX MC6\"\ntype Calibration/Form/Transmitter/notes Zero trimmed");
+            "click \"Canvas/Panels/Calibration/Form/Transmitter/testGear/gearList/BEAMEX MC6\"\ntype Canvas/Panels/Calibration/Form/Transmitter/notes Zero trimmed");
         string shown = host.Run("click Canvas/Toolbar/SaveChanges\nshow Toast\nshow Canvas/Panels");
 
         Assert.Contains("NEW CALIBRATION ADDED", shown);
@@ -146,7 +146,7 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         InstrumentObject instrument = Start(host, "FCV-201");
-        host.Run($"click Calibration/Form/ControlValve/scada\ntype {Cell(2, "foundPercentage")} 25.4\ntype {Cell(2, "leftPercentage")} 25.1\n" +
+        host.Run($"click Canvas/Panels/Calibration/Form/ControlValve/scada\ntype {Cell(2, "foundPercentage")} 25.4\ntype {Cell(2, "leftPercentage")} 25.1\n" +
             $"type {Cell(2, "foundLoop")} 8.8\ntype {Cell(2, "leftLoop")} 8.1\nclick Canvas/Toolbar/SaveChanges");
         ControlValveCalibrationDataObject first = instrument.performedControlValveCalibrations.Single();
         var (id, link) = (first.ID, first.linkingID);
@@ -156,7 +156,7 @@ public class CalibrationTests
         Assert.Contains("foundPercentage [input \"25.40\"]", row);
         Assert.Contains("foundLoop [input \"8.80\"]", row);
         Assert.Contains("leftLoop [input \"8.10\"]", row);
-        Assert.Contains("scada [x]", host.Run("show Calibration/Form/ControlValve/scada"));
+        Assert.Contains("scada [x]", host.Run("show Canvas/Panels/Calibration/Form/ControlValve/scada"));
         Assert.Contains("title \"CALIBRATION RECORD\"", host.Run("show Canvas/Header"));
 
         host.Run($"type {Cell(2, "leftPercentage")} 25.9\nclick Canvas/Toolbar/SaveChanges");
@@ -189,10 +189,10 @@ public class CalibrationTests
         using var host = new TestHost(mobile: true);
         host.SignIn();
         Start(host, "PT-101");
-        string screen = host.Run("click Calibration/Sections/Readings\nshow Calibration");
+        string screen = host.Run("click Canvas/Panels/Calibration/Sections/Readings\nshow Canvas/Panels/Calibration");
         Assert.DoesNotContain("Form", screen);
         Assert.Contains("Graph", screen);
-        screen = host.Run("click Calibration/Sections/Details\nshow Calibration");
+        screen = host.Run("click Canvas/Panels/Calibration/Sections/Details\nshow Canvas/Panels/Calibration");
         Assert.Contains("Form", screen);
         Assert.DoesNotContain("Graph", screen);
     }
@@ -209,7 +209,7 @@ public class CalibrationTests
         Assert.Single(instrument.performedTransmitterCalibrations);
 
         Start(host, "PT-101");
-        panels = host.Run("choose Calibration/Form/Transmitter/calibrationConductor Ben Ngata\nclick Canvas/Toolbar/Finalize\nshow Canvas/Panels");
+        panels = host.Run("choose Canvas/Panels/Calibration/Form/Transmitter/calibrationConductor Ben Ngata\nclick Canvas/Toolbar/Finalize\nshow Canvas/Panels");
         Assert.DoesNotContain("Signature (hidden)", panels);
         host.Run("click Canvas/Toolbar/SaveChanges");
         Assert.Single(instrument.performedTransmitterCalibrations);
@@ -249,8 +249,8 @@ public class CalibrationTests
         host.SignIn("ben.ngata@example.com", "calibrate2");
         Start(host, "PT-101");
         Assert.Contains("DRAW SIGNATURE", host.Run("show Canvas/Toolbar/Finalize"));
-        Assert.Contains("\"FINALIZE\"", host.Run("choose Calibration/Form/Transmitter/calibrationConductor Ann Hill\nshow Canvas/Toolbar/Finalize"));
-        Assert.Contains("DRAW SIGNATURE", host.Run("choose Calibration/Form/Transmitter/calibrationConductor Ben Ngata\nshow Canvas/Toolbar/Finalize"));
+        Assert.Contains("\"FINALIZE\"", host.Run("choose Canvas/Panels/Calibration/Form/Transmitter/calibrationConductor Ann Hill\nshow Canvas/Toolbar/Finalize"));
+        Assert.Contains("DRAW SIGNATURE", host.Run("choose Canvas/Panels/Calibration/Form/Transmitter/calibrationConductor Ben Ngata\nshow Canvas/Toolbar/Finalize"));
     }
 
     [Fact]
@@ -259,7 +259,7 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         InstrumentObject instrument = Start(host, "PT-101");
-        host.Run("choose Calibration/Form/Transmitter/failoutputValue Upscale\nclick Canvas/Toolbar/SaveChanges");
+        host.Run("choose Canvas/Panels/Calibration/Form/Transmitter/failoutputValue Upscale\nclick Canvas/Toolbar/SaveChanges");
         ICalibrationDataObject saved = instrument.performedTransmitterCalibrations.Single();
         Assert.Equal("Upscale", saved.GetFieldValue("failState"));
         Assert.Equal("0-10 bar", saved.GetFieldValue("inputSignal"));
