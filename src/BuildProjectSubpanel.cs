@@ -1,8 +1,12 @@
 using System;
+using System.Linq;
 using MongoDB.Bson;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Hosts the project menus: the list, the editor and the run view.
+/// Hosts the project menus: the list of saved projects (its home), the editor and the run view.
 /// </summary>
 public class BuildProjectSubpanel : SubPanel
 {
@@ -12,17 +16,58 @@ public class BuildProjectSubpanel : SubPanel
     public static Action<ObjectId> actionProject = (id) => { };
 
     /// <summary>
-    /// Opens the editor of a project.
+    /// The project last opened from the list; null when none is, or once it is deleted.
     /// </summary>
-    public static Action<ObjectId> editProject = (id) => { };
+    public static ObjectId? editProject;
 
     public BuildProjectEdit edit;
+    public BuildProjectAction action;
+
+    [SerializeField] GameObject home;
+    [SerializeField] Transform projectList;
+    [SerializeField] Button projectButton;
+    [SerializeField] Button newProject;
+
+    void Awake()
+    {
+        actionProject = id =>
+        {
+            ShowMenu(action);
+            action.Set(id);
+        };
+        newProject.onClick.AddListener(() => ShowMenu(edit));
+    }
+
+    public override void OnOpen()
+    {
+        ShowMenu(null);
+    }
 
     /// <summary>
     /// Shows that menu, or the project list for null.
     /// </summary>
     public void ShowMenu(BuildProjectMenu menu)
     {
-        throw new NotImplementedException();
+        home.SetActive(menu == null);
+        edit.gameObject.SetActive(menu == edit);
+        action.gameObject.SetActive(menu == action);
+        if (menu != null)
+        {
+            menu.OnOpen();
+            return;
+        }
+        Util.DestroyChildren(projectList);
+        foreach (ProjectObject project in InspecRealm.instance.CurrentRealm.All<ProjectObject>().AsEnumerable().OrderBy(p => p.projectName))
+        {
+            Button entry = Instantiate(projectButton, projectList);
+            ObjectId id = project.ID;
+            entry.name = project.projectName;
+            entry.GetComponentInChildren<TMP_Text>().text = project.projectName + " (" + project.includedInstruments.Count + " tags)";
+            entry.onClick.AddListener(() =>
+            {
+                editProject = id;
+                actionProject(id);
+            });
+        }
     }
 }

@@ -1,5 +1,6 @@
 /// <summary>
-/// What one sticker shows: the instrument and the project's printer settings.
+/// What one sticker shows: the instrument and the project's printer settings, with the
+/// instrument's tag and QR text filled in.
 /// </summary>
 public class PrintStickerData
 {
@@ -10,5 +11,7 @@ public class PrintStickerData
     {
         this.instrument = instrument;
         this.definition = definition;
+        definition.tagID = instrument.tagIdentifier;
+        definition.qrCode = instrument.ID.ToString();
     }
 }

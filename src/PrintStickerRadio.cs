@@ -1,9 +1,13 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// One choice of a family of radio buttons or check boxes.
+/// One choice of a family of radio buttons or check boxes, shown and clicked as a toggle. A
+/// click on a radio picks it over the others of its family under the same parent; a click on a
+/// check box turns it on or off.
 /// </summary>
+[RequireComponent(typeof(Toggle))]
 public class PrintStickerRadio : MonoBehaviour
 {
     /// <summary>
@@ -13,10 +17,42 @@ public class PrintStickerRadio : MonoBehaviour
 
     public string familyID;
     public string Value;
-    public bool Selected;
+    public bool checkBox;
+
+    Toggle toggle => GetComponent<Toggle>();
+
+    public bool Selected => toggle.isOn;
+
+    protected virtual bool IsCheckBox => checkBox;
+
+    void Awake()
+    {
+        toggle.onValueChanged.AddListener(OnToggle);
+    }
+
+    void OnToggle(bool on)
+    {
+        if (!IsCheckBox)
+        {
+            toggle.SetIsOnWithoutNotify(true);
+            foreach (PrintStickerRadio other in transform.parent.GetComponentsInChildren<PrintStickerRadio>())
+            {
+                if (other != this && other.familyID == familyID)
+                {
+                    other.Select(false);
+                }
+            }
+        }
+        OnClicked();
+        RadioClickEvent?.Invoke(this);
+    }
+
+    protected virtual void OnClicked()
+    {
+    }
 
     public void Select(bool select)
     {
-        throw new NotImplementedException();
+        toggle.SetIsOnWithoutNotify(select);
     }
 }

@@ -1,5 +1,5 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -10,28 +10,46 @@ public class PrintStickerRadioFamily : MonoBehaviour
 {
     public string familyID;
 
+    /// <summary>
+    /// Picks the radio with that value and clears the others.
+    /// </summary>
     public void SetSelectedValue(string value)
     {
-        throw new NotImplementedException();
+        foreach (PrintStickerRadio radio in GetPrintStickerRadios())
+        {
+            radio.Select(radio.Value == value);
+        }
     }
 
+    /// <summary>
+    /// Sets each check box named in the dictionary to its "True"/"False" value.
+    /// </summary>
     public void SetValuesFromDictionary(Dictionary<string, string> values)
     {
-        throw new NotImplementedException();
+        foreach (PrintStickerRadio radio in GetPrintStickerRadios())
+        {
+            if (values.TryGetValue(radio.Value, out string value))
+            {
+                radio.Select(value == "True");
+            }
+        }
     }
 
+    /// <summary>
+    /// The value of the selected radio, or null.
+    /// </summary>
     public string GetSelectValue()
     {
-        throw new NotImplementedException();
+        return GetPrintStickerRadios().FirstOrDefault(r => r.Selected)?.Value;
     }
 
     public IEnumerable<(string, string)> GetSelectValueSets()
     {
-        throw new NotImplementedException();
+        return GetPrintStickerRadios().Select(r => (r.Value, r.Selected.ToString())).ToList();
     }
 
     public IEnumerable<PrintStickerRadio> GetPrintStickerRadios()
     {
-        throw new NotImplementedException();
+        return GetComponentsInChildren<PrintStickerRadio>().Where(r => r.familyID == familyID).ToList();
     }
 }

@@ -1,15 +1,87 @@
-using System;
+using System.Globalization;
+using System.IO;
+using com.spacepuppygames.PDFSimplePrinter;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using QRCoder;
 using UnityEngine;
 
 /// <summary>
-/// Renders stickers and sends them to the printer.
+/// Renders stickers and sends them to the printer: a page as wide as the chosen sticker width
+/// (mm) and half as high, with the QR code on the left, the tag and date beside it and blank
+/// boxes where the logos go.
 /// </summary>
 public class PrintingUtility : MonoBehaviour
 {
     public static PrintingUtility instance;
 
+    [SerializeField] float defaultWidth = 50f;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
     public void Print(PrintStickerData sticker)
     {
-        throw new NotImplementedException();
+        PDFFontResolver.Install();
+        BuildProjectAction.PrintDefinitionValue d = sticker.definition;
+        if (!float.TryParse(d.stickerWidth, NumberStyles.Float, CultureInfo.InvariantCulture, out float widthMM))
+        {
+            widthMM = defaultWidth;
+        }
+        double width = XUnit.FromMillimeter(widthMM).Point, height = width / 2, margin = height / 10;
+
+        var document = new PdfDocument();
+        document.Info.Title = d.tagID;
+        document.Info.Subject = d.date;
+        PdfPage page = document.AddPage();
+        page.Width = XUnit.FromPoint(width);
+        page.Height = XUnit.FromPoint(height);
+        using (XGraphics g = XGraphics.FromPdfPage(page))
+        {
+            double x = margin, side = height - 2 * margin;
+            if (d.showQRCode)
+            {
+                DrawQRCode(g, d.qrCode, margin, margin, side);
+                x += side + margin;
+            }
+            if (d.showDateAndTag)
+            {
+                g.DrawString(d.tagID, new XFont("Arial", height / 6, XFontStyleEx.Bold), XBrushes.Black, x, margin + height / 6);
+                g.DrawString(d.date, new XFont("Arial", height / 8), XBrushes.Black, x, margin + height / 3);
+            }
+            double logo = side / 3;
+            if (d.showEI)
+            {
+                g.DrawRectangle(XPens.Gray, x, height - margin - logo, logo * 2, logo);
+            }
+            if (d.showIANZ)
+            {
+                g.DrawRectangle(XPens.Gray, width - margin - logo * 2, height - margin - logo, logo * 2, logo);
+            }
+        }
+
+        string folder = Path.Combine(Application.persistentDataPath, "Stickers");
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, Util.SanitizeFileName(d.tagID) + ".pdf");
+        document.Save(path);
+        PDFPrinter.Print(path);
+    }
+
+    static void DrawQRCode(XGraphics g, string text, double x, double y, double side)
+    {
+        QRCodeData code = new QRCodeGenerator().CreateQrCode(text, QRCodeGenerator.ECCLevel.Q);
+        double module = side / code.ModuleMatrix.Count;
+        for (int row = 0; row < code.ModuleMatrix.Count; row++)
+        {
+            for (int column = 0; column < code.ModuleMatrix[row].Count; column++)
+            {
+                if (code.ModuleMatrix[row][column])
+                {
+                    g.DrawRectangle(XBrushes.Black, x + column * module, y + row * module, module, module);
+                }
+            }
+        }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +15,7 @@ public class ProjectTagItem : MonoBehaviour
     /// </summary>
     public Button Set(InstrumentObject instrument)
     {
-        throw new NotImplementedException();
+        name = tagText.text = instrument.tagIdentifier;
+        return button;
     }
 }

@@ -1,6 +1,7 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using Sirenix.OdinInspector;
+using UnityEngine;
 
 /// <summary>
 /// Where the user arranges the CSV columns: the fields on offer per export type and the ones in
@@ -11,9 +12,21 @@ public class UICSVDragController : SerializedMonoBehaviour
     public Dictionary<UICSVCelloutput.ExportTypes, List<FileCreationCSVDataValue>> csvCells =
         new Dictionary<UICSVCelloutput.ExportTypes, List<FileCreationCSVDataValue>>();
 
+    [SerializeField] UICSVDragCell cell;
+    [SerializeField] Transform buildPoint;
+
+    IEnumerable<UICSVDragCell> cells => buildPoint.Cast<Transform>().Select(t => t.GetComponent<UICSVDragCell>()).Where(c => c != null);
+
+    /// <summary>
+    /// One cell per instrument field on offer, none in use.
+    /// </summary>
     public void CreateSet()
     {
-        throw new NotImplementedException();
+        Util.DestroyChildren(buildPoint, true);
+        foreach (FileCreationCSVDataValue value in csvCells[UICSVCelloutput.ExportTypes.instrumentObject])
+        {
+            Instantiate(cell, buildPoint).Set(value);
+        }
     }
 
     /// <summary>
@@ -21,7 +34,16 @@ public class UICSVDragController : SerializedMonoBehaviour
     /// </summary>
     public void SetLayup(IList<ProjectDefinitionItem> items)
     {
-        throw new NotImplementedException();
+        int index = 0;
+        foreach (ProjectDefinitionItem item in items)
+        {
+            UICSVDragCell match = cells.FirstOrDefault(c => c.value.fieldValue == item.name);
+            if (match != null)
+            {
+                match.transform.SetSiblingIndex(index++);
+                match.InUse = item.value == "InUse";
+            }
+        }
     }
 
     /// <summary>
@@ -29,6 +51,6 @@ public class UICSVDragController : SerializedMonoBehaviour
     /// </summary>
     public IEnumerable<DefinitionItem> GetDefinitionItems()
     {
-        throw new NotImplementedException();
+        return cells.Select(c => new DefinitionItem(c.value.fieldValue, c.InUse ? "InUse" : "NotInUse")).ToList();
     }
 }
