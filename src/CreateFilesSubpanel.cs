@@ -275,13 +275,13 @@ public class CreateFilesSubpanel : SubPanel
 
                     break;
                 case 1:
-                    // Every selected site is added under every chosen client, whichever client the
-                    // site came from; plants are added the same way in case 2.
+                    // Each selected site is added under the client it was listed for; plants are
+                    // added the same way in case 2.
                     foreach (string client in data.plantsBySitesByClients.Keys)
                     {
                         foreach (string site in radioFamily.SelectedSites)
                         {
-                            if (!data.plantsBySitesByClients[client].ContainsKey(site))
+                            if (!data.plantsBySitesByClients[client].ContainsKey(site) && radioFamily.IsSelected(client + " - " + site))
                             {
                                 data.plantsBySitesByClients[client][site] =
                                     new Dictionary<string, List<InstrumentObject>>();
@@ -297,7 +297,7 @@ public class CreateFilesSubpanel : SubPanel
                         {
                             foreach (string plant in radioFamily.SelectedPlants)
                             {
-                                if (!data.plantsBySitesByClients[client][site].ContainsKey(plant))
+                                if (!data.plantsBySitesByClients[client][site].ContainsKey(plant) && radioFamily.IsSelected(client + " - " + site + " - " + plant))
                                 {
                                     data.plantsBySitesByClients[client][site][plant] = new List<InstrumentObject>();
                                 }
@@ -575,6 +575,7 @@ public class CreateFilesSubpanel : SubPanel
         if (nextPage.page == FilesPages.Client)
         {
             clientRadioButtons.Clear();
+            data.plantsBySitesByClients.Clear();
             foreach (string client in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.client))
             {
                 FilesRadioButton en = Instantiate(radioButton, buildPoint);

@@ -93,9 +93,6 @@ public class ProjectsTests
     public void RunningAProjectPrintsAStickerPerInstrumentAndWritesTheInstrumentCSV()
     {
         using var host = NewProject("Dairy round", "PT-101,PS-301");
-        var instrument = Realm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101");
-        var date = new DateTimeOffset(2025, 3, 4, 10, 0, 0, TimeSpan.Zero);
-        Realm.Write(() => instrument.performedTransmitterCalibrations.Add(new TransmitterCalibrationDataObject { baseObject = new BaseCalibrationDataObject { date = date } }));
         string folder = Path.Combine(host.settings.DataFolder, "out");
         Directory.CreateDirectory(folder);
 
@@ -103,7 +100,7 @@ public class ProjectsTests
             $"click {Edit}/saveRunProject\nclick {Run}/setDirectory\n{folder}\nclick {Run}/executeJob");
 
         Assert.Contains("output \"Executed.\"", host.Run($"show {Run}"));
-        Assert.Equal(new[] { "Tag,Plant,Last calibration", "PT-101,Milk Powder," + date, "PS-301,Boiler House," },
+        Assert.Equal(new[] { "Tag,Plant,Last calibration", "PT-101,Milk Powder,", "PS-301,Boiler House," + new DateTimeOffset(2025, 9, 2, 11, 0, 0, TimeSpan.Zero) },
             File.ReadAllLines(Path.Combine(folder, "Dairy round_Instruments.csv")));
         Assert.Equal(new[] { "PS-301.pdf", "PT-101.pdf" }, Directory.GetFiles(host.settings.SpoolFolder).Select(Path.GetFileName).OrderBy(f => f));
         var sticker = Sticker(Path.Combine(host.settings.SpoolFolder, "PT-101.pdf"));

@@ -300,7 +300,15 @@ namespace StandIn
             foreach (MonoBehaviour mb in live)
                 if (mb.started && mb.isOn)
                     Call(mb, "LateUpdate");
+            // Destroyed objects go before rendering, so end-of-frame routines no longer see them.
+            DestroyDoomed();
             Resume(true);
+            DestroyDoomed();
+            Time.frameCount++;
+        }
+
+        static void DestroyDoomed()
+        {
             while (doomed.Count > 0)
             {
                 Object[] batch = doomed.ToArray();
@@ -308,7 +316,6 @@ namespace StandIn
                 foreach (Object o in batch)
                     DestroyNow(o);
             }
-            Time.frameCount++;
         }
 
         // ---- destroy ----
