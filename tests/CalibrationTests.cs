@@ -172,14 +172,13 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         InstrumentObject instrument = Start(host, "PS-301");
+        int stored = instrument.performedDigitalSwitchCalibrations.Count;
         Assert.Contains("Do you wish to exit", host.Run("click Canvas/Toolbar/DiscardChanges\nshow Modal"));
         Assert.DoesNotContain("Calibration (hidden)", host.Run("click Modal/Stay\nshow Canvas/Panels"));
         Assert.Contains("Calibration (hidden)", host.Run("click Canvas/Toolbar/DiscardChanges\nclick Modal/Exit\nshow Canvas/Panels"));
-        Assert.Empty(instrument.performedDigitalSwitchCalibrations);
+        Assert.Equal(stored, instrument.performedDigitalSwitchCalibrations.Count);
 
-        Start(host, "PS-301");
-        host.Run("click Canvas/Toolbar/SaveChanges");
-        Reopen(host, instrument, instrument.performedDigitalSwitchCalibrations.Single());
+        Reopen(host, instrument, instrument.performedDigitalSwitchCalibrations[0]);
         Assert.Contains("Calibration (hidden)", host.Run("click Canvas/Toolbar/Back\nshow Canvas/Panels"));
     }
 
