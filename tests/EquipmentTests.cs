@@ -19,7 +19,7 @@ public class EquipmentTests
     }
 
     [Fact]
-    public void AnEquipmentCodeIsAddedEditedAndDeletedAndGivesItsInstrumentsCalibrationType()
+    public void AnEquipmentCodeIsAddedEditedAndDeletedAndItsInstrumentOpensItsCalibrationType()
     {
         using var host = Open("equipmentCodesTab");
         Realm realm = InspecRealm.instance.CurrentRealm;
@@ -34,8 +34,12 @@ public class EquipmentTests
         host.Run($"click {Codes}/buildPoint/TT\ntype {Codes}/CreateEquipmentDialog/calibrationCount 8\n" +
             $"choose {Codes}/CreateEquipmentDialog/calibrationType CONTROL VALVE\nclick {Codes}/CreateEquipmentDialog/createButton");
         Assert.Contains("\"TT: Temperature Transmitter, CONTROL VALVE, 8 points\"", host.Run($"show {Codes}"));
-        Assert.Equal(CalibrationModesTypes.controlValve, InstrumentUtil.GetCalibrationType(pt101));
+        host.Run("click Toolbar/Home");
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        host.Run("click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/Calibration");
+        Assert.Contains("  ControlValve", host.Run("show Canvas/Panels/Calibration/Form"));
 
+        ContextTarget.OpenScreen(ContextOptions.ContextOption.SettingsPanel);
         host.Run($"click {Codes}/buildPoint/TT\nclick {Codes}/CreateEquipmentDialog/deleteButton");
         Assert.Contains("deleteButtonText \"CONFIRM DELETE\"", host.Run($"show {Codes}"));
         host.Run($"click {Codes}/CreateEquipmentDialog/deleteButton");
