@@ -22,6 +22,7 @@ public class PlantPanel : UIPanel
     [SerializeField] private GameObject noResults;
     [SerializeField] private UITagSearchOvertitle overTitle;
     [SerializeField] private UIActionMenu actionMenu;
+    [SerializeField] private UIActionMenuPreviousCalibrations history;
 
     private string site;
     private string plant;
@@ -31,6 +32,7 @@ public class PlantPanel : UIPanel
     {
         SystemState.OnDomainUpdated += OnDomainUpdated;
         search.onValueChanged.AddListener(Search);
+        history.Initalize();
     }
 
     public void EnableInteratabilityOfSearchMenu(bool interactable)

@@ -382,7 +382,7 @@ public class UIActionMenuCalibration : MonoBehaviour {
 
         var toDelete = new List<IDataObject>(linkedDataObjects);
 
-        if (calibrationDataObject != null) {
+        if (calibrationDataObject != null && !toDelete.Contains(calibrationDataObject)) {
             toDelete.Add(calibrationDataObject);
         }
 
@@ -533,7 +533,8 @@ public class UIActionMenuCalibration : MonoBehaviour {
 
     internal void Set(InstrumentObject i, JobPDFObject jobObject) {
         date.text = Util.ToLocalDate(jobObject.Date, false);
-        Debug.Log("Set");
+        instrumentObject = i;
+        Set(jobObject);
     }
 
     /// <summary>

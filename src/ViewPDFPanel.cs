@@ -1,4 +1,3 @@
-using System;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 
@@ -11,6 +10,6 @@ public class ViewPDFPanel : UIPanel
 
     public void OpenPDF(string path)
     {
-        throw new NotImplementedException();
+        viewer.LoadDocumentFromFile(path);
     }
 }

@@ -101,6 +101,8 @@ public class CoreTests
         Assert.Equal("EDIT CLIENT", edit.text);
         SystemState.OnDomainUpdated.Invoke("Milk Powder", SystemState.Position.Plant);
         Assert.Equal("EDIT SITE", edit.text);
+        // As the plant screen does: the instrument is selected before the asset level is reached.
+        InspecRealm.instance.SelectInstrument(InspecRealm.instance.CurrentRealm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101"));
         SystemState.OnDomainUpdated.Invoke("PT-101", SystemState.Position.Asset);
         Assert.Equal("EDIT PLANT", edit.text);
     }

@@ -311,6 +311,7 @@ namespace StandIn
                     TMP_Dropdown d => " [" + string.Join(" | ", d.options.Select((o, i) => i == d.value ? $"*{o.text}*" : o.text)) + "]",
                     Toggle t => t.isOn ? " [x]" : " [ ]",
                     Button _ => " [button]",
+                    Image i when i.enabled && i.sprite && !string.IsNullOrEmpty(i.sprite.name) => $" <{i.sprite.name}>",
                     TMP_Text t when t.enabled => $" \"{Escape(t.text)}\"",
                     DatePickerSettings p => " [dates " + string.Join(", ", Enumerable.Range(0, p.Content.Selection.Count)
                         .Select(i => p.Content.Selection.GetItem(i).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))) + "]",
