@@ -103,6 +103,7 @@ public class AttachPDFPanel : UIPanel
             // never points at a file that was not stored.
             if (container.response.Success)
             {
+                p.UploadedToS3 = true;
                 InstrumentObject localCopyInstrument = InspecRealm.instance.GetSelectedInstrument();
                 Debug.Log(localCopyInstrument.performedPDFCalibrations.Count);
                 // Realm changes must happen inside a write transaction.

@@ -37,16 +37,13 @@ public class AttachPanel : UIPanel
     }
 
     /// <summary>
-    /// Rebuilds the photo list from the checksheet data stored in Realm under the calibration's
-    /// base object ID.
+    /// Rebuilds the photo list from the photos stored on the calibration's base object.
     /// </summary>
     public void Set(InstrumentObject o, ICalibrationDataObject c)
     {
         Util.DestroyChildren(photographBuildPoint,true);
         
-        // Find returns null when no object has that ID, in which case no existing photos are
-        // shown.
-        ChecksheetBaseData currentData = InspecRealm.instance.CurrentRealm.Find<ChecksheetBaseData>(c.baseObject.ID);
+        BaseCalibrationDataObject currentData = c.baseObject;
         if (currentData != null)
         {
             if (currentData.attachedFileObjects != null)

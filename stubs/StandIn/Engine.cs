@@ -100,7 +100,7 @@ namespace StandIn
                         continue;
                     Type make = ft == typeof(GameObject) || ft == typeof(Transform) || ft == typeof(RectTransform) ? typeof(RectTransform)
                         : !ft.IsAbstract ? ft : Scene.concrete.GetValueOrDefault(ft);
-                    if (make == null || depth >= MaxFillDepth || chain.Contains(make))
+                    if (make == null || depth >= MaxFillDepth || chain.Contains(make) || Scene.IsLeftEmpty(c.GetType(), f.Name))
                         continue;
                     var child = new GameObject(f.Name);
                     if (Scene.IsPrefab(c.GetType(), f.Name))

@@ -18,6 +18,7 @@ namespace StandIn
         public static bool QuitRequested { get; internal set; }
         internal static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
         static readonly List<(Type owner, string field)> prefabs = new List<(Type, string)>();
+        static readonly List<(Type owner, string field)> empty = new List<(Type, string)>();
         internal static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
 
         static Scene() => concrete[typeof(TMP_Text)] = typeof(TextMeshProUGUI);
@@ -39,6 +40,10 @@ namespace StandIn
         /// <summary>The field (of Owner or a subclass) gets a template kept out of the scene when it is filled.</summary>
         public static void MarkPrefab(Type owner, string field) => prefabs.Add((owner, field));
         internal static bool IsPrefab(Type type, string field) => prefabs.Any(p => p.field == field && p.owner.IsAssignableFrom(type));
+
+        /// <summary>The field (of Owner or a subclass) stays empty, as the inspector left it: the fill passes it by.</summary>
+        public static void LeaveEmpty(Type owner, string field) => empty.Add((owner, field));
+        internal static bool IsLeftEmpty(Type type, string field) => empty.Any(p => p.field == field && p.owner.IsAssignableFrom(type));
 
         /// <summary>The component that fills an empty field of an abstract type (TMP_Text: TextMeshProUGUI).</summary>
         public static void UseConcrete(Type declared, Type made) => concrete[declared] = made;
@@ -113,6 +118,7 @@ namespace StandIn
             Engine.Reset();
             assets.Clear();
             prefabs.Clear();
+            empty.Clear();
             concrete.Clear();
             concrete[typeof(TMP_Text)] = typeof(TextMeshProUGUI);
             QuitRequested = false;
