@@ -1,4 +1,4 @@
-using System;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -6,18 +6,27 @@ using UnityEngine;
 /// </summary>
 public class BuilderHAColumn : MonoBehaviour
 {
+    [SerializeField] private TMP_Text description;
+    [SerializeField] private UIBuildableSwitchButton result;
+    [SerializeField] private TMP_InputField comment;
+
     public void Set(CheckSheetTableElement element)
     {
-        throw new NotImplementedException();
+        description.text = element.description;
     }
 
     public void Set(BuilderColumnObject stored)
     {
-        throw new NotImplementedException();
+        result.SetValue(stored.result);
+        comment.text = stored.commentInputField ?? "";
     }
 
     public BuilderColumnObject ToRealmObject()
     {
-        throw new NotImplementedException();
+        return new BuilderColumnObject()
+        {
+            result = result.GetValue(),
+            commentInputField = comment.text,
+        };
     }
 }

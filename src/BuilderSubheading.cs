@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 
@@ -11,6 +10,6 @@ public class BuilderSubheading : MonoBehaviour
 
     public void Set(string text)
     {
-        throw new NotImplementedException();
+        title.text = text;
     }
 }

@@ -177,7 +177,7 @@ public abstract class CheckSheetBuildable
     {
         DestroyChildrenExceptRetained(inplayCheckListBuildPoint);
 
-        foreach (CheckSheetTableRow element in panel.scriptableBySheet[CreateCheckSheetPanel.CheckSheetTypes.HazardousArea].getSwitchSet.elementsBySwitchSet[e])
+        foreach (CheckSheetTableRow element in scriptable.getSwitchSet.elementsBySwitchSet[e])
         {
             if(element is CheckSheetTableRowTitle title)
             {
@@ -197,8 +197,8 @@ public abstract class CheckSheetBuildable
         }
     }
     /// <summary>
-    /// Object.Destroy is deferred to the end of the frame, so destroyed children still show up in
-    /// GetComponentsInChildren during the same frame.
+    /// Object.Destroy is deferred to the end of the frame, so children are deactivated first to
+    /// keep them out of GetComponentsInChildren during the same frame.
     /// </summary>
     public void DestroyChildrenExceptRetained(Transform parent)
     {
@@ -206,6 +206,7 @@ public abstract class CheckSheetBuildable
         {
             if (!itemsToRetain.Contains(child))
             {
+                child.gameObject.SetActive(false);
                 Object.Destroy(child.gameObject);
             }
         }

@@ -16,10 +16,17 @@ public class CheckSheetInspectionGroup : CheckSheetTableRow
     public List<CheckSheetInspectionElement> inspectionGroupElements = new List<CheckSheetInspectionElement>();
 
     /// <summary>
-    /// Turns the rows text of an imported inspection set into inspectionGroupElements.
+    /// Turns the rows text of an imported inspection set, one inspection a line, into
+    /// inspectionGroupElements; blank lines are skipped.
     /// </summary>
     public void CreateElements(string rows)
     {
-        throw new NotImplementedException();
+        foreach (string line in rows.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (line.Trim().Length > 0)
+            {
+                inspectionGroupElements.Add(new CheckSheetInspectionElement() { inspection = line.Trim() });
+            }
+        }
     }
 }

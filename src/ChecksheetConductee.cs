@@ -107,6 +107,10 @@ public class ChecksheetConductee : MonoBehaviour
             this.witnessCompany.text = s.signeeWitness.company;
             this.thirdParty.text = s.signeeThirdPartyInspector.user;
             this.thirdPartyCompany.text = s.signeeThirdPartyInspector.company;
+            this.witnessDate.text = s.signeeWitness.dateTime.ToLocalDate();
+            this.thirdPartyDate.text = s.signeeThirdPartyInspector.dateTime.ToLocalDate();
+            witnessSignature.OnSign(s.signeeWitness.signatureData);
+            thirdPartySignature.OnSign(s.signeeThirdPartyInspector.signatureData);
         }
     }
     

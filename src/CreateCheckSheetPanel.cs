@@ -309,7 +309,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                             var converted = currentCheckSheet.ConvertToRealmObject<CheckSheetWindowPair>();
                             // The ID is written back to the same value it already had.
                             originalObject.ID = currentCommonObject.ID;
-                            originalObject.linkingID = currentCommonObject.linkingID;
+                            converted.linkingID = checkSheetLinkingID;
 
                             UpdateExistingSheetProperties(originalObject, converted);
 

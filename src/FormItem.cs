@@ -1,4 +1,5 @@
 using System;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public abstract class FormItem : MonoBehaviour
 {
+    [SerializeField] private TMP_Text title;
+
     public abstract bool GetBoolValue();
 
     public abstract int GetIntValue();
@@ -15,9 +18,13 @@ public abstract class FormItem : MonoBehaviour
 
     public abstract string GetStringValue();
 
+    /// <summary>
+    /// Shows the item's title and takes its starting value.
+    /// </summary>
     public virtual void Set(FormMakeupItem item)
     {
-        throw new NotImplementedException();
+        title.text = item.title;
+        SetValue(item.value);
     }
 
     public abstract void SetValue(string v);

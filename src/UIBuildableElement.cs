@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 
@@ -12,10 +11,17 @@ public class UIBuildableElement : MonoBehaviour
     public TMP_InputField inputField;
 
     /// <summary>
-    /// Shows the descriptor's label and the value; a null value leaves the input empty.
+    /// Shows the descriptor's label and the value; a null value leaves the input empty. A date
+    /// shows as the short date that the field is read back from.
     /// </summary>
     public void Set(PropertyDescriptor descriptor, string value)
     {
-        throw new NotImplementedException();
+        property = descriptor;
+        label.text = descriptor.HumanReadableName;
+        if (descriptor.InputType == CheckSheetScriptable.InputType.Date && !string.IsNullOrEmpty(value))
+        {
+            value = Util.ParseOffsetDate(value).DateTime.ToShortDateString();
+        }
+        inputField.text = value ?? "";
     }
 }

@@ -31,11 +31,16 @@ public static class Util
     }
 
     /// <summary>
-    /// Reads a date typed or shown on screen; text that is no date gives now.
+    /// Reads a date typed or shown on screen, first as the short date that the screen shows;
+    /// text that is no date gives now.
     /// </summary>
     public static DateTimeOffset ParseOffsetDate(string text)
     {
         text = text?.Trim() ?? "";
+        if (DateTime.TryParseExact(text, CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out DateTime shown))
+        {
+            return new DateTimeOffset(shown);
+        }
         if (DateTime.TryParseExact(text, dateFormats, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime exact))
         {
             return new DateTimeOffset(exact);

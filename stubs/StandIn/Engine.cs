@@ -300,7 +300,16 @@ namespace StandIn
             foreach (MonoBehaviour mb in live)
                 if (mb.started && mb.isOn)
                     Call(mb, "LateUpdate");
+            // Objects destroyed during the frame are gone before rendering, so before the
+            // end-of-frame coroutines resume.
+            DestroyDoomed();
             Resume(true);
+            DestroyDoomed();
+            Time.frameCount++;
+        }
+
+        static void DestroyDoomed()
+        {
             while (doomed.Count > 0)
             {
                 Object[] batch = doomed.ToArray();
@@ -308,7 +317,6 @@ namespace StandIn
                 foreach (Object o in batch)
                     DestroyNow(o);
             }
-            Time.frameCount++;
         }
 
         // ---- destroy ----
