@@ -56,6 +56,15 @@ public static partial class MainScene
             p.genericScriptablesByName = new Dictionary<string, CheckSheetScriptable>() { [generic.name] = generic };
         }, Option.SaveChanges, Option.DiscardChanges, Option.Attach, Option.Finalize);
 
+        // The action menu's start buttons, one per kind, for the selected instrument.
+        void StartButton(string name, string label, System.Action<CreateCheckSheetPanel, InstrumentObject> start)
+        {
+            Text(null, Button(name, actionButtons, () => start(ContextTarget.ShowPanel<CreateCheckSheetPanel>(), InspecRealm.instance.GetSelectedInstrument())).transform, label);
+        }
+        StartButton("hazardousAreaSheet", "HAZARDOUS AREA CHECKSHEET", (p, i) => p.CreateCheckSheet(i, SheetType.HazardousArea));
+        StartButton("loopSheet", "LOOP CHECKSHEET", (p, i) => p.CreateCheckSheet(i, SheetType.Loop));
+        StartButton(generic.name, generic.name.ToUpper() + " CHECKSHEET", (p, i) => p.CreateCheckSheet(i, generic));
+
         Scene.Set(pdfCreator, "ha", hazard);
         Scene.Set(pdfCreator, "loop", loop);
         pdfCreator.checksheetsByRealmObject ??= new Dictionary<System.Type, CheckSheetScriptable>();
@@ -92,10 +101,17 @@ public static partial class MainScene
         return new ChecksheetConductee.SignableObject() { onSignTitle = title, signButton = button, targetText = Text("label", button.transform, "SIGN") };
     }
 
+    /// <summary>
+    /// A text; without a name it goes on the parent itself.
+    /// </summary>
     static TMP_Text Text(string name, Transform parent, string text)
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
+        GameObject go = parent.gameObject;
+        if (name != null)
+        {
+            go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+        }
         var label = go.AddComponent<TextMeshProUGUI>();
         label.text = text;
         return label;

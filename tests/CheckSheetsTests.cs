@@ -4,7 +4,6 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using SheetType = CreateCheckSheetPanel.CheckSheetTypes;
 
 public class CheckSheetsTests
 {
@@ -12,23 +11,19 @@ public class CheckSheetsTests
 
     static InstrumentObject instrument;
 
-    /// <summary>Signs in, selects PT-101 and starts a sheet of the kind (a type name or a generic template's name).</summary>
-    static CreateCheckSheetPanel Start(TestHost host, string kind)
+    /// <summary>Signs in, opens PT-101's action menu and starts a sheet with the button of that name.</summary>
+    static CreateCheckSheetPanel Start(TestHost host, string button)
     {
         if (InspecRealm.instance.GetUser() == null)
+        {
             host.SignIn();
+            host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        }
         if (ContextTarget.GetPanel<AttachPanel>() == null)
             MainScene.Panel<AttachPanel>("Attach", "ATTACH PHOTO", p => p.photoDatas = new(), ContextOptions.ContextOption.Attach);
-        instrument = InspecRealm.instance.CurrentRealm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101");
-        InspecRealm.instance.SelectInstrument(instrument);
-        SystemState.boundAsset = instrument;
-        var panel = ContextTarget.ShowPanel<CreateCheckSheetPanel>();
-        if (Enum.TryParse(kind, out SheetType type))
-            panel.CreateCheckSheet(instrument, type);
-        else
-            panel.CreateCheckSheet(instrument, panel.genericScriptablesByName[kind]);
-        host.Run("wait 0.1");
-        return panel;
+        host.Run($"click Canvas/Panels/Plant/actionMenu/menu/addCalibration\nclick \"Canvas/Panels/Plant/actionMenu/addCalibrationArea/{button}\"\nwait 0.1");
+        instrument = SystemState.boundAsset;
+        return ContextTarget.GetPanel<CreateCheckSheetPanel>();
     }
 
     static void Reopen(TestHost host, ICheckSheetCommonObject sheet)
@@ -42,8 +37,8 @@ public class CheckSheetsTests
     {
         using var host = new TestHost();
         string today = DateTime.Now.ToShortDateString();
-        foreach (var (kind, title, check) in new[] { ("HazardousArea", "HAZARDOUS AREA CHECKSHEET", "Barrier or isolator matches the drawing"),
-            ("Loop", "LOOP CHECKSHEET", "Signal reaches the control system"), (Generic, "Pressure Equipment CHECKSHEET", "No leaks at the joints") })
+        foreach (var (kind, title, check) in new[] { ("hazardousAreaSheet", "HAZARDOUS AREA CHECKSHEET", "Barrier or isolator matches the drawing"),
+            ("loopSheet", "LOOP CHECKSHEET", "Signal reaches the control system"), (Generic, "Pressure Equipment CHECKSHEET", "No leaks at the joints") })
         {
             Start(host, kind);
             string sheet = host.Run("show CheckSheet");
@@ -53,8 +48,10 @@ public class CheckSheetsTests
             Assert.Contains($"inputField [input \"{today}\"]", sheet);
             Assert.Contains(check, sheet);
             Assert.Contains("*Ann Hill*", sheet);
+            if (kind == Generic)
+                Assert.Contains("witness [input \"\"]", sheet);
+            host.Run("click Canvas/Toolbar/DiscardChanges");
         }
-        Assert.Contains("witness [input \"\"]", host.Run("show CheckSheet"));
         Assert.Empty(instrument.AllPerformedActivities);
     }
 
@@ -62,7 +59,7 @@ public class CheckSheetsTests
     public void TheProtectionSwitchSwapsTheChecklist()
     {
         using var host = new TestHost();
-        Start(host, "HazardousArea");
+        Start(host, "hazardousAreaSheet");
         Assert.Contains("ex_I [button] (off)", host.Run("show haSwitch(Clone)"));
 
         string sheet = host.Run("click haSwitch(Clone)/ex_ID\nshow subsectionChecklist(Clone)");
@@ -81,7 +78,7 @@ public class CheckSheetsTests
     public void SaveStoresTheSheetOnTheInstrumentAndCloses()
     {
         using var host = new TestHost();
-        Start(host, "HazardousArea");
+        Start(host, "hazardousAreaSheet");
         host.Run("click ex_NL\ntype buildElement(Clone)#5/inputField \nclick haColumn(Clone)#2/result/fail\ntype haColumn(Clone)#2/comment loose terminal\n" +
             "choose haConductee(Clone)/conducteeDropdown Ben Ngata\nclick Canvas/Toolbar/SaveChanges");
 
@@ -101,9 +98,9 @@ public class CheckSheetsTests
     public void ASavedSheetOfEachKindReopensAndSavesIntoTheSameRecord()
     {
         using var host = new TestHost();
-        Start(host, "HazardousArea");
+        Start(host, "hazardousAreaSheet");
         host.Run("click ex_ID\nclick haColumn(Clone)#3/result/notApplicable\ntype haColumn(Clone)#3/comment no label\nclick Canvas/Toolbar/SaveChanges");
-        Start(host, "Loop");
+        Start(host, "loopSheet");
         host.Run("type buildElement(Clone)#5/inputField C-17\nclick haColumn(Clone)#1/result/pass\nclick Canvas/Toolbar/SaveChanges");
         Start(host, Generic);
         host.Run("type ckColumnContent(Clone)#2/remarks dry\nclick ckColumnContent(Clone)#2/failPassNA/pass\n" +
@@ -151,7 +148,7 @@ public class CheckSheetsTests
     public void DiscardClosesWithoutStoring()
     {
         using var host = new TestHost();
-        Start(host, "Loop");
+        Start(host, "loopSheet");
         host.Run("type buildElement(Clone)#5/inputField C-17\nclick Canvas/Toolbar/DiscardChanges");
         Assert.Contains("CheckSheet (hidden)", host.Run("show Canvas/Panels"));
         Assert.Empty(instrument.AllPerformedActivities);
@@ -176,7 +173,7 @@ public class CheckSheetsTests
     public void ATemplatesOwnSwitchListsAreShown()
     {
         using var host = new TestHost();
-        var panel = Start(host, "HazardousArea");
+        var panel = Start(host, "hazardousAreaSheet");
         var own = ScriptableObject.CreateInstance<CheckSheetScriptable>();
         own.BuildHazards();
         own.getSwitchSet.elementsBySwitchSet[CheckSheetScriptable.SwitchValue.ex_I] = new() { new CheckSheetTableElement() { description = "Own check" } };
