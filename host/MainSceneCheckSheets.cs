@@ -45,7 +45,7 @@ public static partial class MainScene
             {
                 c.witnessSignature = Signable("witnessSign", c.transform, "WITNESS SIGNATURE");
                 c.thirdPartySignature = Signable("thirdPartySign", c.transform, "THIRD PARTY SIGNATURE");
-                Scene.Set(c, "signContext", new UIPanel.OverrideContext() { availableOptions = Options(Option.SaveChanges, Option.DiscardChanges) });
+                Scene.Set(c, "signContext", new UIPanel.OverrideContext() { availableOptions = Options(Option.SaveChanges, Option.DiscardChanges, Option.CloseWindow) });
             });
             p.scriptableBySheet = new Dictionary<SheetType, CheckSheetScriptable>()
             {

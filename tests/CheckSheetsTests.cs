@@ -19,8 +19,6 @@ public class CheckSheetsTests
             host.SignIn();
             host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
         }
-        if (ContextTarget.GetPanel<AttachPanel>() == null)
-            MainScene.Panel<AttachPanel>("Attach", "ATTACH PHOTO", p => p.photoDatas = new(), ContextOptions.ContextOption.Attach);
         host.Run($"click Canvas/Panels/Plant/actionMenu/menu/addCalibration\nclick \"Canvas/Panels/Plant/actionMenu/addCalibrationArea/{button}\"\nwait 0.1");
         instrument = SystemState.boundAsset;
         return ContextTarget.GetPanel<CreateCheckSheetPanel>();

@@ -300,8 +300,7 @@ namespace StandIn
             foreach (MonoBehaviour mb in live)
                 if (mb.started && mb.isOn)
                     Call(mb, "LateUpdate");
-            // Objects destroyed during the frame are gone before rendering, so before the
-            // end-of-frame coroutines resume.
+            // Destroyed objects go before rendering, so end-of-frame routines no longer see them.
             DestroyDoomed();
             Resume(true);
             DestroyDoomed();
