@@ -143,6 +143,46 @@ public class CheckSheetsTests
     }
 
     [Fact]
+    public void FinalizeSavesThenSignsThroughTheSignaturePanel()
+    {
+        using var host = new TestHost();
+        Start(host, "loopSheet");
+        host.Run("click haColumn(Clone)#1/result/pass\nclick Canvas/Toolbar/Finalize");
+        Assert.Equal("Pass", instrument.performedCheckSheetLoop.Single().columnValues[0].result);
+        Assert.DoesNotContain("Signature (hidden)", host.Run("show Canvas/Panels"));
+
+        string panels = host.Run("drag Signature/signaturePad 10,10 80,30\nclick Canvas/Toolbar/SaveChanges\nshow Canvas/Panels");
+        Assert.Contains("Signature (hidden)", panels);
+        Assert.Contains("CheckSheet (hidden)", panels);
+        Assert.Contains("message \"CHECKSHEET ADDED\"", host.Run("show Toast"));
+        Assert.Single(instrument.performedCheckSheetLoop);
+    }
+
+    [Fact]
+    public void TheWitnessSignsThroughTheSignaturePanelAndTheThirdPartyMayStayUnsigned()
+    {
+        using var host = new TestHost();
+        Start(host, Generic);
+        host.Run("type ckConductee(Clone)/witness Wendy Witt\ntype ckConductee(Clone)/thirdParty Tom Tait\nclick ckConductee(Clone)/witnessSign");
+        Assert.Contains("title \"WITNESS SIGNATURE\"", host.Run("show Canvas/Header"));
+        host.Run("drag Signature/signaturePad 10,10 80,30\nclick Canvas/Toolbar/SaveChanges");
+        Assert.Contains("label \"REDO SIGN\"", host.Run("show ckConductee(Clone)/witnessSign"));
+        host.Run("click Canvas/Toolbar/SaveChanges");
+
+        CheckSheetWindowPair sheet = instrument.performedGenericChecksheets.Single();
+        byte[] signature = sheet.signeeWitness.signatureData;
+        Assert.NotEmpty(signature);
+        Assert.Equal(("Tom Tait", null), (sheet.signeeThirdPartyInspector.user, sheet.signeeThirdPartyInspector.signatureData));
+        Assert.Equal(DateTime.Today, sheet.Date.Date);
+
+        Reopen(host, sheet);
+        Assert.Contains("label \"REDO SIGN\"", host.Run("show ckConductee(Clone)/witnessSign"));
+        host.Run("click Canvas/Toolbar/SaveChanges");
+        Assert.Equal(signature, sheet.signeeWitness.signatureData);
+        Assert.Null(sheet.signeeThirdPartyInspector.signatureData);
+    }
+
+    [Fact]
     public void DiscardClosesWithoutStoring()
     {
         using var host = new TestHost();
