@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using StandIn;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class CheckSheetsTests
