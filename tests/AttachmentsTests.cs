@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -33,24 +34,18 @@ public class AttachmentsTests
         return InspecRealm.instance.GetSelectedInstrument();
     }
 
-    /// <summary>Saves a new calibration with two photographs, the first turned once.</summary>
-    static TransmitterCalibrationDataObject SaveWithPhotos(TestHost host, InstrumentObject instrument)
+    /// <summary>Starts a record with the add-calibration area's button, attaches two photographs (the first turned once) and saves it.</summary>
+    static void SaveWithPhotos(TestHost host, string start)
     {
         string a = Png(host, "gauge.png", 4, 2), b = Png(host, "valve.png", 3, 5);
-        host.Run($"click Plant/actionMenu/addCalibrationArea/Calibration\nclick Canvas/Toolbar/Attach\nclick Canvas/Panels/Attach/attachPhotograph\n{a};{b}\n"
+        host.Run($"click Plant/actionMenu/addCalibrationArea/{start}\nwait 0.1\nclick Canvas/Toolbar/Attach\nclick Canvas/Panels/Attach/attachPhotograph\n{a};{b}\n"
             + $"click {Photos}/photograph(Clone)#1/rotate\ntype {Photos}/photograph(Clone)#2/comment Valve body\n"
             + "click Canvas/Toolbar/CloseWindow\nclick Canvas/Toolbar/SaveChanges\nwait 0.2");
-        return instrument.performedTransmitterCalibrations.Last();
     }
 
-    [Fact]
-    public void PhotographsOfACalibrationAreSavedUploadedAndListedWhenItIsReopened()
+    /// <summary>The saved photographs are in S3 and the cache; reopened (by reopen) they are listed and counted.</summary>
+    static void AssertSavedAndListed(TestHost host, IList<AttachedFileObject> files, System.Action reopen)
     {
-        using var host = new TestHost();
-        InstrumentObject instrument = Open(host);
-        var calibration = SaveWithPhotos(host, instrument);
-
-        var files = calibration.baseObject.attachedFileObjects;
         Assert.Equal(new[] { 90f, 0f }, files.Select(f => f.rotation));
         Assert.Equal("Valve body", files[1].comment);
         foreach (AttachedFileObject file in files)
@@ -59,14 +54,37 @@ public class AttachmentsTests
             Assert.True(File.Exists(S3(host, file.urlLink)), file.urlLink);
             Assert.True(File.Exists(Cache(file.urlLink)), file.urlLink);
         }
-
-        CreateCalibrationPanel panel = ContextTarget.GetPanel<CreateCalibrationPanel>();
-        panel.Set(instrument, calibration);
-        ContextTarget.ShowPanel(typeof(CreateCalibrationPanel), panel.revisitCalibrationContext);
-        Assert.Contains("numberOfAttachedItems \"2\"", host.Run("show Canvas/Toolbar/Attach"));
+        reopen();
+        Assert.Contains("numberOfAttachedItems \"2\"", host.Run("wait 0.1\nshow Canvas/Toolbar/Attach"));
         string list = host.Run("click Canvas/Toolbar/Attach\nshow " + Photos);
         Assert.Contains("_gauge.png (90°)", list);
         Assert.Contains("comment [input \"Valve body\"]", list);
+    }
+
+    [Fact]
+    public void PhotographsOfACalibrationAreSavedUploadedAndListedWhenItIsReopened()
+    {
+        using var host = new TestHost();
+        InstrumentObject instrument = Open(host);
+        SaveWithPhotos(host, "Calibration");
+        var calibration = instrument.performedTransmitterCalibrations.Last();
+        AssertSavedAndListed(host, calibration.baseObject.attachedFileObjects, () =>
+        {
+            CreateCalibrationPanel panel = ContextTarget.GetPanel<CreateCalibrationPanel>();
+            panel.Set(instrument, calibration);
+            ContextTarget.ShowPanel(typeof(CreateCalibrationPanel), panel.revisitCalibrationContext);
+        });
+    }
+
+    [Fact]
+    public void PhotographsOfACheckSheetAreSavedUploadedAndListedWhenItIsReopened()
+    {
+        using var host = new TestHost();
+        InstrumentObject instrument = Open(host);
+        SaveWithPhotos(host, "loopSheet");
+        var sheet = instrument.performedCheckSheetLoop.Single();
+        AssertSavedAndListed(host, sheet.baseData.attachedFileObjects,
+            () => ContextTarget.ShowPanel<CreateCheckSheetPanel>().CreateCheckSheetWithExistingData(instrument, sheet));
     }
 
     [Fact]
@@ -74,7 +92,8 @@ public class AttachmentsTests
     {
         using var host = new TestHost();
         InstrumentObject instrument = Open(host);
-        var calibration = SaveWithPhotos(host, instrument);
+        SaveWithPhotos(host, "Calibration");
+        var calibration = instrument.performedTransmitterCalibrations.Last();
         string key = calibration.baseObject.attachedFileObjects[0].urlLink;
         File.Delete(Cache(key));
 
