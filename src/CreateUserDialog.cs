@@ -320,7 +320,7 @@ public class CreateUserDialog : MonoBehaviour
         Util.EnableCanvasGroup(canvas, true);
         gameObject.SetActive(true);
         deleteButton.gameObject.SetActive(true);
-        cancelDeleteButton.gameObject.SetActive(false);
+        CancelDelete();
 
         SetSignatureView(t.HasSignature);
         title.text = "Modify Existing User";

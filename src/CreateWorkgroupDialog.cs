@@ -80,6 +80,14 @@ public class CreateWorkgroupDialog : MonoBehaviour
         createWorkgroup.onClick.AddListener(() => { SaveWorkgroup(); });
         cancelCreation.onClick.AddListener(() => { OpenDialog(false); });
         deleteWorkgroup.onClick.AddListener(() => { DeletePressed(); });
+        cancelDeleteButton.onClick.AddListener(CancelDelete);
+    }
+
+    void CancelDelete()
+    {
+        deleteFirstClick = false;
+        cancelDeleteButton.gameObject.SetActive(false);
+        deleteWorkgroupButtonText.text = "DELETE";
     }
     
     void DeletePressed()
@@ -107,7 +115,7 @@ public class CreateWorkgroupDialog : MonoBehaviour
     
     public void OpenDialog(bool b)
     {
-        cancelDeleteButton.gameObject.SetActive(false);
+        CancelDelete();
         ownerNoDeleteLabel.SetActive(false);
         ShowCreateButtons(true);
         gameObject.SetActive(b);

@@ -178,39 +178,185 @@ public class InspecRealm : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// Takes the user out of the workgroups that list it and keeps it as an inactive member, so
+    /// records that name the user still find it.
+    /// </summary>
     public void RemoveUserFromUseGroup(UserObject userObject)
     {
-        throw new NotImplementedException();
+        CurrentRealm.Write(() =>
+        {
+            UserObject stored = CurrentRealm.Find<UserObject>(userObject.ID);
+            foreach (UserGroup group in CurrentRealm.All<UserGroup>().AsEnumerable().Where(g => g.users.Any(u => u.ID == stored.ID)).ToList())
+            {
+                group.users.Remove(group.users.First(u => u.ID == stored.ID));
+                group.inactiveUsers.Add(stored);
+            }
+            stored.isActive = false;
+        });
     }
 
+    /// <summary>
+    /// Adds a user by name to the signed-in user's workgroup.
+    /// </summary>
     public void AddUserToGroup(string firstName, string lastName)
     {
-        throw new NotImplementedException();
+        UserGroup group = user?.useGroup;
+        if (group == null)
+        {
+            return;
+        }
+        CurrentRealm.Write(() =>
+        {
+            var added = new UserObject(firstName, lastName);
+            group.users.Add(added);
+            added.useGroup = group;
+        });
     }
 
+    /// <summary>
+    /// A deleted workgroup is kept inactive, with its members, and is no longer listed.
+    /// </summary>
     public void RemoveUserGroup(UserGroup group)
     {
-        throw new NotImplementedException();
+        CurrentRealm.Write(() => group.isActive = false);
     }
 
+    /// <summary>
+    /// Makes the workgroup (or brings a deleted one of that identifier back) with these members.
+    /// </summary>
     public void CreateNewWorkgroup(string identifier, string workgroupName, List<UserObject> users)
     {
-        throw new NotImplementedException();
+        CurrentRealm.Write(() =>
+        {
+            UserGroup group = CurrentRealm.Find<UserGroup>(identifier) ?? CurrentRealm.Add(new UserGroup(identifier));
+            group.workgroupName = workgroupName;
+            group.isActive = true;
+        });
+        UpdateWorkgroup(identifier, users);
     }
 
+    /// <summary>
+    /// Sets the workgroup's members to the given entries. An entry that matches a member, present
+    /// or former, by e-mail or by name updates that user (keeping its signature and privilege);
+    /// others become new users; members left out become inactive.
+    /// </summary>
     public void UpdateWorkgroup(string identifier, List<UserObject> users)
     {
-        throw new NotImplementedException();
+        UserGroup group = CurrentRealm.Find<UserGroup>(identifier);
+        if (group == null)
+        {
+            Debug.LogError("Workgroup does not exist " + identifier);
+            return;
+        }
+        CurrentRealm.Write(() =>
+        {
+            List<UserObject> known = group.users.Concat(group.inactiveUsers).ToList();
+            var members = new List<UserObject>();
+            foreach (UserObject entry in users)
+            {
+                List<UserObject> free = known.Where(u => members.All(m => m.ID != u.ID)).ToList();
+                UserObject member = free.FirstOrDefault(u => !string.IsNullOrEmpty(entry.email) && string.Equals(u.email, entry.email, StringComparison.OrdinalIgnoreCase))
+                    ?? free.FirstOrDefault(u => string.Equals(u.fullName, entry.fullName, StringComparison.OrdinalIgnoreCase));
+                if (member == null)
+                {
+                    member = CurrentRealm.Add(entry);
+                    member.useGroup = group;
+                }
+                member.firstName = entry.firstName;
+                member.lastName = entry.lastName;
+                member.email = entry.email;
+                member.isActive = true;
+                members.Add(member);
+            }
+            group.users.Clear();
+            group.inactiveUsers.Clear();
+            foreach (UserObject member in members)
+            {
+                group.users.Add(member);
+            }
+            foreach (UserObject former in known.Where(u => members.All(m => m.ID != u.ID)))
+            {
+                former.isActive = false;
+                group.inactiveUsers.Add(former);
+            }
+        });
     }
 
-    public Task<(bool, string)> SetResetTokenAsync(string email)
+    /// <summary>
+    /// Keeps a new reset token, valid for an hour, on the user of that e-mail and mails it. Item1
+    /// tells whether the user was found; Item2 is the token (empty when not).
+    /// </summary>
+    public async Task<(bool, string)> SetResetTokenAsync(string email)
     {
-        throw new NotImplementedException();
+        Realm realm = UserRealm();
+        UserObject account = FindUser(realm, email);
+        if (account == null)
+        {
+            return (false, "");
+        }
+        string token = Util.GetRandomCharacters(8);
+        realm.Write(() =>
+        {
+            account.ResetToken = token;
+            account.ResetTokenExpiration = DateTimeOffset.UtcNow.AddHours(1);
+        });
+        // There is no mail service: the e-mail is printed, as the sign-in service prints its own.
+        Console.WriteLine($"[mail] to {email}: your password reset token is {token}");
+        return (true, token);
     }
 
-    public Task<bool> ResetPassword(string token, string email, string newPassword)
+    /// <summary>
+    /// Sets the new password through the sign-in service when the token is the user's current
+    /// one; the token is then spent.
+    /// </summary>
+    public async Task<bool> ResetPassword(string token, string email, string newPassword)
     {
-        throw new NotImplementedException();
+        Realm realm = UserRealm();
+        UserObject account = FindUser(realm, email);
+        if (account == null || !account.IsResetTokenValid(token))
+        {
+            return false;
+        }
+        try
+        {
+            await app.EmailPasswordAuth.CallResetPasswordFunctionAsync(email, newPassword, token);
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Password reset refused: " + e.Message);
+            return false;
+        }
+        realm.Write(() =>
+        {
+            account.ResetToken = null;
+            account.ResetTokenExpiration = null;
+        });
+        return true;
+    }
+
+    /// <summary>
+    /// The realm of the user records; before anyone signs in (a password reset) it is opened
+    /// from its file.
+    /// </summary>
+    private Realm UserRealm()
+    {
+        if (CurrentRealm != null)
+        {
+            return CurrentRealm;
+        }
+        if (!File.Exists(realmPath) && File.Exists(seedPath))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(realmPath)));
+            File.Copy(seedPath, realmPath);
+        }
+        return Realm.GetInstance(realmPath);
+    }
+
+    private static UserObject FindUser(Realm realm, string email)
+    {
+        return realm.All<UserObject>().AsEnumerable()
+            .FirstOrDefault(u => string.Equals(u.email, email, StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>

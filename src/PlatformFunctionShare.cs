@@ -1,4 +1,4 @@
-using System;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -10,11 +10,17 @@ public class PlatformFunctionShare
     public bool mobile;
 
     /// <summary>
-    /// Pairs the same-named references of the two sets.
+    /// Pairs the same-named references of the two sets: b takes each reference of a that it lacks.
     /// </summary>
     public void Match(PlatformFunctionShare a, PlatformFunctionShare b)
     {
-        throw new NotImplementedException();
+        foreach (FieldInfo field in a.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.DeclaringType != typeof(PlatformFunctionShare) && field.FieldType.IsSubclassOf(typeof(Object)) && field.GetValue(b) as Object == null)
+            {
+                field.SetValue(b, field.GetValue(a));
+            }
+        }
     }
 
     /// <summary>
@@ -22,6 +28,6 @@ public class PlatformFunctionShare
     /// </summary>
     public void SetActive()
     {
-        throw new NotImplementedException();
+        root.SetActive(mobile == Constants.mobileBuild);
     }
 }

@@ -175,14 +175,10 @@ public class UserObject : RealmObject
             return;
         }
 
-        const string addString = "FFF";
-        var addStringRealmObject = new StringRealmObject() { value = addString };
-        LastUsedTestGears.Insert(0, addStringRealmObject);
-
         foreach (var equipment in equipmentList)
         {
             var existingEquipment = LastUsedTestGears
-                .FirstOrDefault(g => g == equipment);
+                .FirstOrDefault(g => g.value == equipment.value);
             if (existingEquipment is not null)
             {
                 LastUsedTestGears.Remove(existingEquipment);

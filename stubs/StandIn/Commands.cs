@@ -311,7 +311,7 @@ namespace StandIn
                     TMP_Dropdown d => " [" + string.Join(" | ", d.options.Select((o, i) => i == d.value ? $"*{o.text}*" : o.text)) + "]",
                     Toggle t => t.isOn ? " [x]" : " [ ]",
                     Button _ => " [button]",
-                    TMP_Text t when t.enabled => $" \"{Escape(t.text)}\"",
+                    TMP_Text t when t.enabled && t.alpha > 0 => $" \"{Escape(t.text)}\"",
                     DatePickerSettings p => " [dates " + string.Join(", ", Enumerable.Range(0, p.Content.Selection.Count)
                         .Select(i => p.Content.Selection.GetItem(i).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))) + "]",
                     _ => "",
