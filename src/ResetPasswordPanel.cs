@@ -128,7 +128,7 @@ public class ResetPasswordPanel : UIPanel
 
     async void SetNewPassword()
     {
-        if (currentPlatform.newPaswordSet.text.Length < 6)
+        if (currentPlatform.newPaswordSet.text.Length < 7)
         {
             currentPlatform.createNewPasswordLabel.text = "Please use a password 7 or more characters long".ToUpper();
             return;

@@ -65,13 +65,22 @@ public class SettingsPanelWorkgroup : SubPanel
         quickAddUser.onClick.AddListener(() => newUserDialog.OpenDialog(true));
         newUserDialog.onNewUserCreated += RefreshUsers;
         UIUserSelectable.onUserObjectSelected += OnUserSelected;
-        Constants.onLogin += RefreshWorkgroup;
+        Constants.onLogin += OnLogin;
     }
 
     void OnDestroy()
     {
         UIUserSelectable.onUserObjectSelected -= OnUserSelected;
-        Constants.onLogin -= RefreshWorkgroup;
+        Constants.onLogin -= OnLogin;
+    }
+
+    /// <summary>
+    /// Each sign-in starts on the signed-in user's own workgroup.
+    /// </summary>
+    void OnLogin()
+    {
+        currentlyTargetedGroup = null;
+        RefreshWorkgroup();
     }
 
     void OnUserSelected(UserObject user)

@@ -41,4 +41,88 @@ public class UsersTests
         }
         Assert.Equal(new[] { "D", "F", "E", "C", "B" }, InspecRealm.instance.GetUser().LastUsedTestGears.Select(g => g.value));
     }
+
+    [Fact]
+    public void CreatingAWorkgroupAddsASpareRowPerFilledOneAndKeepsOnlyIdentifierCharacters()
+    {
+        using var host = OpenSettings("eve.irwin@example.com", "calibrate3");
+        const string D = W + "/WorkgroupDialog";
+        host.Run($"click {W}/createWorkgroup\ntype {D}/workgroupName R&D_Lab #2\n" +
+            $"type {D}/members/member(Clone)/firstName Cara\ntype {D}/members/member(Clone)/lastName Diaz\ntype {D}/members/member(Clone)/emailAddress cara@example.com");
+        Assert.Equal(2, Regex.Matches(host.Run($"show {D}/members"), "member").Count - 1);
+        host.Run($"type {D}/members/member(Clone)#2/firstName Dan\ntype {D}/members/member(Clone)#2/lastName Ede\nclick {D}/createWorkgroup");
+
+        UserGroup group = InspecRealm.instance.CurrentRealm.Find<UserGroup>("R&D_Lab2");
+        Assert.Equal("R&D_Lab #2", group.workgroupName);
+        Assert.Equal(new[] { "Cara Diaz", "Dan Ede" }, group.users.Select(u => u.fullName));
+        Assert.Same(group, group.users[0].useGroup);
+        Assert.Contains("title \"R&D_Lab #2\"", host.Run($"show {W}/workgroupList"));
+    }
+
+    [Fact]
+    public void EditingAWorkgroupKeepsMatchedMembersAndRetiresRemovedOnes()
+    {
+        using var host = OpenSettings("eve.irwin@example.com", "calibrate3", "north-field");
+        const string D = W + "/WorkgroupDialog/members";
+        UserObject ann = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").users[0];
+        host.Run($"click {W}/editWorkgroup\ntype {D}/member(Clone)#1/lastName Hill-Smith\nclick {D}/member(Clone)#2/deleteButton\n" +
+            $"type {D}/member(Clone)#2/firstName Cara\ntype {D}/member(Clone)#2/lastName Diaz\nclick {W}/WorkgroupDialog/createWorkgroup");
+
+        UserGroup group = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field");
+        Assert.Equal(new[] { "Ann Hill-Smith", "Cara Diaz" }, group.users.Select(u => u.fullName));
+        Assert.Equal(ann.ID, group.users[0].ID);
+        Assert.True(group.users[0].HasSignature);
+        Assert.Equal(UserObject.UserPrivilege.Administrator, group.users[0].PrivilegeLevel);
+        Assert.False(Assert.Single(group.inactiveUsers).isActive);
+        string users = host.Run($"show {W}/userList");
+        Assert.Contains("Cara Diaz", users);
+        Assert.DoesNotContain("Ben Ngata", users);
+    }
+
+    [Fact]
+    public void OnlyTheOwnerGroupDeletesAWorkgroupOnTheSecondClick()
+    {
+        using var host = OpenSettings("ann.hill@example.com", "calibrate1", "north-field");
+        const string D = W + "/WorkgroupDialog";
+        string dialog = host.Run($"click {W}/editWorkgroup\nshow {D}");
+        Assert.DoesNotContain("deleteWorkgroup", dialog);
+        Assert.Contains("ownerNoDeleteLabel", dialog);
+
+        host.Run($"click {D}/cancelCreation\nclick Canvas/Toolbar/LogOut");
+        host.SignIn("eve.irwin@example.com", "calibrate3");
+        host.Run("click Canvas/Toolbar/SettingsPanel");
+        Assert.Contains("selectedWorkgroup \"E&I Head Office\"", host.Run($"show {W}/selectedWorkgroup"));
+        dialog = host.Run($"click {W}/editWorkgroup\nshow {D}");
+        Assert.Contains("workgroupName [input \"E&I\"]", dialog);
+        Assert.DoesNotContain("deleteWorkgroup", dialog);
+
+        host.Run($"click {D}/cancelCreation\nclick {W}/workgroupList/workgroup(Clone)#2\nclick {W}/editWorkgroup\nclick {D}/deleteWorkgroup\nclick {D}/cancelDeleteButton\nclick {D}/deleteWorkgroup");
+        Assert.Contains("CONFIRM DELETE", host.Run($"show {D}"));
+        Assert.True(InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").isActive);
+        host.Run($"click {D}/deleteWorkgroup");
+        Assert.False(InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").isActive);
+        Assert.DoesNotContain("North Field Services", host.Run($"show {W}/workgroupList"));
+    }
+
+    [Fact]
+    public void APasswordResetNeedsTheMailedTokenAndALongMatchingPassword()
+    {
+        using var host = new TestHost();
+        const string R = "ResetPassword/Desktop/panelSendToken", P = "ResetPassword/Desktop/panelResetPassword";
+        host.Run($"click Login/resetPassword\ntype {R}/emailAddress ben.ngata@example.com\nclick {R}/resetPasswordButton\n" +
+            $"type {R}/continueWithTokenCanvas/tokenInput WRONG\nclick {R}/continueWithTokenCanvas/continueWithToken");
+        Assert.Contains("pleaseCheckToken \"PLEASE CHECK THE TOKEN\"", host.Run($"show {R}"));
+        Assert.Contains("panelResetPassword (hidden)", host.Run("show ResetPassword"));
+
+        string token = Realm.GetInstance(host.settings.RealmFile).All<UserObject>().First(u => u.firstName == "Ben").ResetToken;
+        host.Run($"type {R}/continueWithTokenCanvas/tokenInput {token}\nclick {R}/continueWithTokenCanvas/continueWithToken\n" +
+            $"type {P}/newPaswordSet secret\ntype {P}/newPasswordSetConfirm secret\nclick {P}/setNewPassword");
+        Assert.Contains("PLEASE USE A PASSWORD 7 OR MORE CHARACTERS LONG", host.Run($"show {P}"));
+        host.Run($"type {P}/newPaswordSet secret77\nclick {P}/setNewPassword");
+        Assert.Contains("PASSWORDS NEED TO MATCH", host.Run($"show {P}"));
+
+        host.Run($"type {P}/newPasswordSetConfirm secret77\nclick {P}/setNewPassword\nwait 0.1\nclick Login/signIn\nwait 0.1");
+        Assert.Equal("Ben", InspecRealm.instance.GetUser().firstName);
+        Assert.Null(InspecRealm.instance.GetUser().ResetToken);
+    }
 }
