@@ -43,6 +43,24 @@ public class UsersTests
     }
 
     [Fact]
+    public void AUserIsDeletedOnTheSecondClickAndCancellingKeepsIt()
+    {
+        using var host = OpenSettings("ann.hill@example.com", "calibrate1");
+        const string U = W + "/UserDialog";
+        host.Run($"click {W}/userList/user(Clone)#2\nclick {W}/editUser\nclick {U}/deleteButton\nclick {U}/cancelDeleteButton\nclick {U}/deleteButton");
+        Assert.Contains("CONFIRM DELETE", host.Run($"show {U}/deleteButton"));
+        UserObject ben = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").users[1];
+        Assert.True(ben.isActive);
+
+        host.Run($"click {U}/cancelButton\nclick {W}/userList/user(Clone)#2\nclick {W}/editUser\nclick {U}/deleteButton");
+        Assert.True(ben.isActive);
+        host.Run($"click {U}/deleteButton");
+        Assert.False(ben.isActive);
+        Assert.Contains(ben, InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").inactiveUsers);
+        Assert.DoesNotContain("Ben Ngata", host.Run($"show {W}/userList"));
+    }
+
+    [Fact]
     public void CreatingAWorkgroupAddsASpareRowPerFilledOneAndKeepsOnlyIdentifierCharacters()
     {
         using var host = OpenSettings("eve.irwin@example.com", "calibrate3");
