@@ -203,6 +203,7 @@ public class CreateUserDialog : MonoBehaviour
 			realm.Write(() =>
 			{
                 UserObject user = new UserObject { firstName = firstName.text, lastName = lastName.text, email = emailAddress.text};
+                user.PrivilegeLevel = (UserObject.UserPrivilege)privledgeLevel.value;
 
                 if (signaturePad.HasSignature)
                 {
@@ -236,6 +237,7 @@ public class CreateUserDialog : MonoBehaviour
                     currentUser.firstName = firstName.text;
                     currentUser.lastName = lastName.text;
                     currentUser.email = emailAddress.text;
+                    currentUser.PrivilegeLevel = (UserObject.UserPrivilege)privledgeLevel.value;
                     if (signaturePad.HasSignature)
                     {
                         currentUser.signatureData = signaturePad.GetSignature();
@@ -301,6 +303,8 @@ public class CreateUserDialog : MonoBehaviour
     public void Set()
     {
         creating = true;
+        currentUser = null;
+        signaturePad.ClearSignature();
         Util.EnableCanvasGroup(canvas, true);
         gameObject.SetActive(true);
         deleteButton.gameObject.SetActive(false);
@@ -328,7 +332,9 @@ public class CreateUserDialog : MonoBehaviour
         firstName.text = t.firstName;
         lastName.text = t.lastName;
         emailAddress.text = t.email;
+        privledgeLevel.value = (int)t.PrivilegeLevel;
         Debug.Log("FRom here");
+        signaturePad.ClearSignature();
         if (t.HasSignature)
         {
             Debug.Log(t.signatureData.Length);

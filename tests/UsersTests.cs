@@ -43,6 +43,54 @@ public class UsersTests
     }
 
     [Fact]
+    public void ANewUserWithADrawnSignatureJoinsTheChosenWorkgroup()
+    {
+        using var host = OpenSettings("ann.hill@example.com", "calibrate1");
+        const string U = W + "/UserDialog";
+        Assert.Contains("createButton [button] (off)", host.Run($"click {W}/createUser\ntype {U}/firstName Cara\nshow {U}"));
+        host.Run($"type {U}/lastName Diaz\ntype {U}/emailAddress cara@example.com\nchoose {U}/privledgeLevel Administrator\n" +
+            $"click {U}/editSignatureCanvas/editSignatureButton\ndrag {U}/signatureView/signaturePad 10,10 80,40\n" +
+            $"click {U}/editInProgressButtons/saveSignatureChangesButton\nclick {U}/createButton");
+
+        UserObject cara = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").users.Single(u => u.firstName == "Cara");
+        Assert.Equal("cara@example.com", cara.email);
+        Assert.True(cara.HasSignature);
+        Assert.Equal(UserObject.UserPrivilege.Administrator, cara.PrivilegeLevel);
+        Assert.Contains("Cara Diaz", host.Run($"show {W}/userList"));
+    }
+
+    [Fact]
+    public void EditingAUserChangesNameAndReplacesOrClearsTheSignature()
+    {
+        using var host = OpenSettings("ann.hill@example.com", "calibrate1");
+        const string U = W + "/UserDialog";
+        host.Run($"click {W}/userList/user(Clone)#2\nclick {W}/editUser\ntype {U}/firstName Benjamin\ntype {U}/emailAddress ben@example.com\n" +
+            $"click {U}/editSignatureCanvas/editSignatureButton\ndrag {U}/signatureView/signaturePad 5,5 50,30\n" +
+            $"click {U}/editInProgressButtons/saveSignatureChangesButton\nclick {U}/createButton");
+        Assert.Contains("*Administrator*", host.Run($"click {W}/userList/user(Clone)#1\nclick {W}/editUser\nshow {U}/privledgeLevel"));
+        host.Run($"click {U}/editSignatureCanvas/editSignatureButton\nclick {U}/editInProgressButtons/saveSignatureChangesButton\nclick {U}/createButton");
+
+        var users = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").users;
+        Assert.Equal(("Benjamin Ngata", "ben@example.com", true), (users[1].fullName, users[1].email, users[1].HasSignature));
+        Assert.False(users[0].HasSignature);
+        Assert.Equal(UserObject.UserPrivilege.Administrator, users[0].PrivilegeLevel);
+    }
+
+    [Fact]
+    public void AnotherUsersSignatureIsNeitherCreatedNorSavedWithAUser()
+    {
+        using var host = OpenSettings("ann.hill@example.com", "calibrate1");
+        const string U = W + "/UserDialog";
+        host.Run($"click {W}/userList/user(Clone)#1\nclick {W}/editUser\nclick {U}/cancelButton\nclick {W}/userList/user(Clone)#2\nclick {W}/editUser\nclick {U}/createButton");
+        string dialog = host.Run($"click {W}/createUser\ntype {U}/firstName Cara\ntype {U}/lastName Diaz\nshow {U}\nclick {U}/createButton");
+        Assert.Contains("ADD SIGNATURE", dialog);
+
+        var users = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").users;
+        Assert.False(users[1].HasSignature);
+        Assert.False(users.Single(u => u.firstName == "Cara").HasSignature);
+    }
+
+    [Fact]
     public void AUserIsDeletedOnTheSecondClickAndCancellingKeepsIt()
     {
         using var host = OpenSettings("ann.hill@example.com", "calibrate1");
