@@ -23,23 +23,24 @@ public class UsersTests
     }
 
     [Fact]
-    public void ACalibrationsTestGearBecomesTheConductorsLastUsedFiveNewestFirst()
+    public void ACalibrationsSaveMakesItsTestGearTheConductorsNewestOfFiveLastUsed()
     {
         using var host = new TestHost();
         host.SignIn();
-        Realm realm = InspecRealm.instance.CurrentRealm;
-        foreach (string[] names in new[] { new[] { "A", "B", "C" }, new[] { "D", "E", "F" }, new[] { "D" } })
+        string[] before = { "HART COMMUNICATOR 475", "BEAMEX MC5IS", "BEAMEX MC6", "Fusion Splicer", "BEAMEX MC5" };
+        InspecRealm.instance.CurrentRealm.Write(() =>
         {
-            var gear = new TestGearDataObject();
-            realm.Write(() =>
-            {
-                realm.Add(gear);
-                foreach (string name in names)
-                    gear.usedTestGear.Add(new StringRealmObject { value = name });
-            });
-            InspecRealm.instance.UpdateUserTestEquipment(gear.usedTestGear);
-        }
-        Assert.Equal(new[] { "D", "F", "E", "C", "B" }, InspecRealm.instance.GetUser().LastUsedTestGears.Select(g => g.value));
+            foreach (string name in before)
+                InspecRealm.instance.GetUser().LastUsedTestGears.Add(new StringRealmObject { value = name });
+        });
+        const string Gear = "Canvas/Panels/Calibration/Form/Transmitter/testGear/gearList";
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        host.Run("click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/Calibration\nwait 0.1\n" +
+            string.Concat(before.Where(g => g != "BEAMEX MC6").Append("Megger MIT230").Select(g => $"click \"{Gear}/{g}\"\n")) + "click Canvas/Toolbar/SaveChanges");
+
+        var used = InspecRealm.instance.GetUser().LastUsedTestGears.Select(g => g.value).ToList();
+        Assert.Equal(new[] { "BEAMEX MC6", "Megger MIT230" }, used.Take(2).OrderBy(g => g));
+        Assert.Equal(new[] { "HART COMMUNICATOR 475", "BEAMEX MC5IS", "Fusion Splicer" }, used.Skip(2));
     }
 
     [Fact]
