@@ -160,29 +160,39 @@ public class HistoryTests
     }
 
     [Fact]
-    public void APdfWhoseLocalCopyIsGoneIsDownloadedFromS3()
+    public void AnAttachedPdfWhoseLocalCopyIsGoneIsDownloadedFromS3()
     {
         using var host = new TestHost();
         InstrumentObject i = Switch(host);
-        PDFCalibrationDataObject pdf = Certificate(i, i.performedDigitalSwitchCalibrations[0], false, true);
-        WritePdf(Path.Combine(host.settings.DataFolder, "s3", host.settings.S3Bucket, pdf.localAndS3Path));
+        string file = Path.Combine(host.settings.DataFolder, "PS-301 certificate 2024-03-15.pdf");
+        WritePdf(file);
         Open(host);
-        Assert.Contains("fileStateIcon <cloudSprite>", host.Run("show " + Card(1)));
+        host.Run($"click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/attachPDF\nclick AttachPDF/attachPDFS\n{file}\n"
+            + "click AttachPDF/uploadPDFS\nwait 0.3\nclick Canvas/Toolbar/Back");
+        PDFCalibrationDataObject pdf = Assert.Single(i.performedPDFCalibrations);
+        Assert.Contains("fileStateIcon <cloudSprite>", host.Run("show " + Card(3)));
 
-        string card = host.Run($"click {Card(1)}/pdfButton\nwait 0.2\nshow {Card(1)}");
+        string card = host.Run($"click {Card(3)}/pdfButton\nwait 0.2\nshow {Card(3)}");
         Assert.Contains("fileStateIcon <pdfSprite>", card);
         Assert.True(Util.IsPdfValid(pdf.localPath));
-        host.Run($"click {Card(1)}/pdfButton");
-        Assert.Contains(": 1 page", host.Run("show Canvas/Panels/ViewPDF"));
+        host.Run($"click {Card(3)}/pdfButton");
+        Assert.Contains("label \"PS-301 certificate 2024-03-15.pdf: 1 page\"", host.Run("show Canvas/Panels/ViewPDF"));
     }
 
     [Fact]
-    public void RawDataOpensTheStoredCalibration()
+    public void ACardOpensItsRawDataOrItsCheckSheet()
     {
         using var host = new TestHost();
         Switch(host);
         Open(host);
-        host.Run($"click {Card(2)}/rawDataButton\nwait 0.1");
+        host.Run("click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/loopSheet\nwait 0.1\n"
+            + "type buildElement(Clone)#5/inputField C-17\nclick Canvas/Toolbar/SaveChanges\nwait 0.1\nclick Canvas/Toolbar/Back");
+
+        host.Run($"click {Card(3)}/checksheetButton\nwait 0.1");
+        Assert.Contains("title \"LOOP CHECKSHEET\"", host.Run("show Canvas/Header"));
+        Assert.Contains("inputField [input \"C-17\"]", host.Run("show CheckSheet"));
+
+        host.Run($"click Canvas/Toolbar/DiscardChanges\nclick Modal/Exit\nclick {Card(2)}/rawDataButton\nwait 0.1");
         Assert.Contains("title \"CALIBRATION RECORD\"", host.Run("show Canvas/Header"));
         string form = host.Run("show Canvas/Panels/Calibration/Form/DigitalSwitch");
         Assert.Contains("calibrationConductor [Ann Hill | *Ben Ngata*]", form);
