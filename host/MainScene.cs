@@ -33,6 +33,7 @@ public static partial class MainScene
         Scene.DataPath = s.DataFolder;
         PDFPrinter.SpoolFolder = s.SpoolFolder;
         Constants.mobileBuild = s.MobileBuild;
+        Scene.Platform = s.MobileBuild ? RuntimePlatform.IPhonePlayer : RuntimePlatform.WindowsPlayer;
         string accounts = Path.Combine(s.DataFolder, "accounts.json");
         if (!File.Exists(accounts))
         {

@@ -12,7 +12,7 @@ namespace OSA_DataParser
         /// </summary>
         public static string ToHumanReadable(this bool value)
         {
-            throw new NotImplementedException();
+            return value ? "Yes" : "No";
         }
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace OSA_DataParser
         /// </summary>
         public static string NextCalibrationDue(this DateTime date, int months)
         {
-            throw new NotImplementedException();
+            return new DateTimeOffset(date.AddMonths(months)).ToLocalDate();
         }
     }
 }

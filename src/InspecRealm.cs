@@ -175,7 +175,15 @@ public class InspecRealm : MonoBehaviour
     /// </summary>
     public void AttemptToClaimJob(JobPDFObject job)
     {
-        throw new NotImplementedException();
+        if (!PDFCreator.CanPerformPDFPrintJob() || !string.IsNullOrEmpty(job.assignedTo))
+        {
+            return;
+        }
+        CurrentRealm.Write(() =>
+        {
+            job.assignedTo = Util.GetComputerID();
+            job.status = "In Progress";
+        });
     }
 
     public void RemoveUserFromUseGroup(UserObject userObject)

@@ -1,4 +1,7 @@
-using System;
+using System.Linq;
+using System.Reflection;
+using MongoDB.Bson;
+using Realms;
 
 public partial class JobController
 {
@@ -8,6 +11,12 @@ public partial class JobController
     /// </summary>
     private object FindDataObject(JobPDFObject job)
     {
-        throw new NotImplementedException();
+        System.Type type = calibrationTypes.Concat(checkSheetTypes).FirstOrDefault(t => t.Name == job.calibrationType);
+        if (type == null)
+        {
+            return null;
+        }
+        MethodInfo find = typeof(Realm).GetMethod(nameof(Realm.Find), new[] { typeof(ObjectId?) }).MakeGenericMethod(type);
+        return find.Invoke(realm, new object[] { (ObjectId?)job.calibrationID });
     }
 }

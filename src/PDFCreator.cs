@@ -231,7 +231,6 @@ public partial class PDFCreator : SerializedMonoBehaviour
         pdfRuntime = new PDFRuntime(this);
         
         pdfRuntime.SetupPersistants(instrumentObject.tagIdentifier, currentCheckSheet.Date, instrumentObject.clientIdentifier, "INSPECTION CHECKS", signature);
-        this.pages.Add(this.page);
         XFont font = new XFont("Verdana", 20, XFontStyleEx.Bold);
         yPoint = 0;
 
@@ -558,10 +557,10 @@ public partial class PDFCreator : SerializedMonoBehaviour
         Debug.Log("Saving PDF to: " + path);
         
         // Ensure directory exists
-        if (!Directory.Exists(localAndS3path))
+        if (!Directory.Exists(Path.GetDirectoryName(path)))
         {
-            Debug.Log("Directory not found. Creating directory: " + localAndS3path);
-            Directory.CreateDirectory(localAndS3path);
+            Debug.Log("Directory not found. Creating directory: " + Path.GetDirectoryName(path));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
         }
         int retries = 3;
         while (retries > 0)
@@ -688,6 +687,14 @@ public partial class PDFCreator : SerializedMonoBehaviour
             }
 
             yield return StartCoroutine(AWSBucket.instance.UploadFile(path, pdfObject.localAndS3Path, (container)));
+            InspecRealm.instance.CurrentRealm.Write(() =>
+            {
+                pdfObject.UploadedToS3 = container.response.Success;
+                if (prevPDF == null)
+                {
+                    i.performedPDFCalibrations.Add(pdfObject);
+                }
+            });
             if(updater != null)
             {
                 updater.UpdateStatus("Uploaded");

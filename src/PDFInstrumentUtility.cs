@@ -286,8 +286,6 @@ public static class PDFInstrumentUtility
             pdf.pages = new List<PdfPage>();
         }
 
-        pdf.pages.Add(newPage);
-
         // Create compass on the new page
         pdf.yPoint = 0;
         var compassLength = pdf.CreateCompass(o.tagIdentifier, checkSheetDate.ToLocalDate(), o.clientIdentifier,
@@ -663,10 +661,8 @@ public static class PDFInstrumentUtility
                 listOfCols.Add(withTab2);
 
                 List<PDFColumn> withTab3 = new List<PDFColumn>();
-                // The as-left checkbox also reads foundLocal. It matches the as-found box and does
-                // not reflect any separate left state.
                 withTab3.Add(new PDFColumnImage("Closed:", 1,
-                    graphRow.foundLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
+                    graphRow.leftLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
                 if (c.loopCheck)
                 {
                     withTab3.Add(new PDFColumn(graphRow.leftHMI.ToString()));
@@ -692,7 +688,7 @@ public static class PDFInstrumentUtility
                 listOfCols.Add(withTab2);
                 List<PDFColumn> withTab3 = new List<PDFColumn>();
                 withTab3.Add(new PDFColumnImage("State:", 1,
-                    graphRow.foundLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
+                    graphRow.leftLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
                 if (c.loopCheck)
                 {
                     withTab3.Add(new PDFColumn(graphRow.leftHMI.ToString()));
@@ -717,6 +713,8 @@ public static class PDFInstrumentUtility
         t.headerValues.Add(new PDFColumn("Input", doubleDrop ? 1 : 2));
 
         t.headerValues.Add(new PDFColumn("Ideal", doubleDrop ? 1 : 2));
+        t.insertValues = new List<List<List<PDFColumn>>>();
+        t.insertValues.Add(new List<List<PDFColumn>>());
 
         if (doubleDrop)
         {
@@ -733,13 +731,6 @@ public static class PDFInstrumentUtility
             t.headerValues.Add(new PDFColumn("Output as left", 3));
             t.insertValues.Add(BuildOpener(c, doubleDrop));
         }
-
-
-        // Replaces the list, so the opener row added in the single-table branch above is
-        // discarded. Every row added below for that layout lands after an empty placeholder entry
-        // instead.
-        t.insertValues = new List<List<List<PDFColumn>>>();
-        t.insertValues.Add(new List<List<PDFColumn>>());
 
 
         // In the split layout, each reading adds one row to both the found and left tables. Both

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PdfSharp;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 
@@ -13,11 +14,20 @@ public class PDFRuntime
     public List<PdfPage> pages = new List<PdfPage>();
     public XGraphics Graphics;
 
+    public string tag;
+    public DateTimeOffset date;
+    public string client;
+    public string title;
+    public byte[] signature;
+
     private PDFCreator creator;
 
     public PDFRuntime(PDFCreator creator)
     {
         this.creator = creator;
+        PDFFontResolver.Install();
+        PDFCreatorUtilities.pdf = creator;
+        document = new PdfDocument();
     }
 
     /// <summary>
@@ -25,7 +35,13 @@ public class PDFRuntime
     /// </summary>
     public void SetupPersistants(string tag, DateTimeOffset date, string client, string title, byte[] signature)
     {
-        throw new NotImplementedException();
+        this.tag = tag;
+        this.date = date;
+        this.client = client;
+        this.title = title;
+        this.signature = signature;
+        document.Info.Title = title + " " + tag;
+        AddPage();
     }
 
     /// <summary>
@@ -33,6 +49,11 @@ public class PDFRuntime
     /// </summary>
     public PdfPage AddPage()
     {
-        throw new NotImplementedException();
+        Graphics?.Dispose();
+        PdfPage page = document.AddPage();
+        page.Size = PageSize.A4;
+        pages.Add(page);
+        Graphics = XGraphics.FromPdfPage(page);
+        return page;
     }
 }

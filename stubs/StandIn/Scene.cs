@@ -16,6 +16,8 @@ namespace StandIn
         /// <summary>Where Debug.Log and the stand-ins' notes go (standard error by default).</summary>
         public static TextWriter Log { get; set; } = Console.Error;
         public static bool QuitRequested { get; internal set; }
+        /// <summary>Application.platform: the platform the build was made for (the desktop build is the Windows player).</summary>
+        public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
         internal static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
         static readonly List<(Type owner, string field)> prefabs = new List<(Type, string)>();
         internal static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();

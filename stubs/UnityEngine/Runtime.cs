@@ -45,10 +45,10 @@ namespace UnityEngine
                 Directory.CreateDirectory(dataPath);
             }
         }
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => Scene.Platform;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
+        public static bool isMobilePlatform => platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void OpenURL(string url) => Commands.Say("open: " + url);
         public static void Quit() => Scene.QuitRequested = true;
