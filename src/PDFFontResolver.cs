@@ -2,15 +2,15 @@ using System.IO;
 using PdfSharp.Fonts;
 
 /// <summary>
-/// Gives PDFsharp the machine's fonts: every family the certificates name (Verdana, Arial...)
-/// is drawn with DejaVu Sans from the system font folder.
+/// Gives PDFsharp the machine's DejaVu Sans for every font family the program names, bold when
+/// bold is asked for.
 /// </summary>
 public class PDFFontResolver : IFontResolver
 {
-    private const string FontFolder = "/usr/share/fonts/truetype/dejavu";
+    const string Folder = "/usr/share/fonts/truetype/dejavu/";
 
     /// <summary>
-    /// Sets the resolver once, before PDFsharp resolves its first font.
+    /// Installs the resolver unless one is already set; PDFsharp takes one only once.
     /// </summary>
     public static void Install()
     {
@@ -20,13 +20,13 @@ public class PDFFontResolver : IFontResolver
         }
     }
 
-    public FontResolverInfo ResolveTypeface(string familyName, bool bold, bool italic)
+    public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
     {
-        return new FontResolverInfo("DejaVuSans" + (bold && italic ? "-BoldOblique" : bold ? "-Bold" : italic ? "-Oblique" : ""));
+        return new FontResolverInfo(isBold ? "DejaVuSans-Bold" : "DejaVuSans");
     }
 
     public byte[] GetFont(string faceName)
     {
-        return File.ReadAllBytes(Path.Combine(FontFolder, faceName + ".ttf"));
+        return File.ReadAllBytes(Folder + faceName + ".ttf");
     }
 }
