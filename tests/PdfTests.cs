@@ -37,66 +37,24 @@ public class PdfTests
 
     static Realm Realm => InspecRealm.instance.CurrentRealm;
 
-    static InstrumentObject Instrument(string tag) => Realm.All<InstrumentObject>().First(i => i.tagIdentifier == tag);
+    const string Form = "Canvas/Panels/Calibration/Form/";
+    const string Rows = "Canvas/Panels/Calibration/Graph/Rows/Row(Clone)";
 
-    static BaseCalibrationDataObject Base(string notes)
-    {
-        var b = new BaseCalibrationDataObject
-        {
-            calibrationConductedBy = Realm.All<UserObject>().First(u => u.firstName == "Ann"),
-            date = When, nextCalibrationDue = 12, notes = notes, maxError = 0.5f,
-            inputMin = "0", inputMax = "10", inputUnit = "bar", outputMin = "4", outputMax = "20", outputUnit = "mA",
-            inspectionData = new CalibrationInspectionDataObject { inspectionPhysicalCondition = true },
-            testGearData = new TestGearDataObject(),
-        };
-        b.testGearData.usedTestGear.Add(new StringRealmObject { value = "BEAMEX MC6" });
-        return b;
-    }
-
-    static TransmitterCalibrationDataObject Transmitter(int rows)
-    {
-        var t = new TransmitterCalibrationDataObject { baseObject = Base("Zero trimmed"), failState = "Low" };
-        for (int i = 0; i < rows; i++)
-            t.values.Add(new GraphRowTransmitterDataObject { inputPercentage = i * 25, inputBar = i * 2.5f, idealMa = 4 + i * 4, foundMa = 4.05f + i * 4, leftMA = 4 + i * 4, foundPass = true, leftPass = true });
-        return t;
-    }
-
-    static ControlValveCalibrationDataObject Valve()
-    {
-        var v = new ControlValveCalibrationDataObject { baseObject = Base("Stroked twice"), timing = true, valveStrokeTimingOpen = 4.5f, valveStrokeTimingClose = 5 };
-        for (int i = 0; i <= 4; i++)
-            v.values.Add(new GraphRowControlValveDataObject { inputPercentage = i * 25, idealPercentage = i * 25, foundPercentage = i * 25 + 0.4f, leftPercentage = i * 25 + 0.1f, foundPass = true, leftPass = true });
-        return v;
-    }
-
-    static DigitalSwitchCalibrationDataObject Switch()
-    {
-        var d = new DigitalSwitchCalibrationDataObject { baseObject = Base("Trip checked"), normalState = "Open", failState = "Closed" };
-        d.values.Add(new GraphRowDigitalSwitchDataObject { simulatedValue = "2.5 bar", foundLocal = false, leftLocal = true, foundPass = "False", leftPass = "True" });
-        return d;
-    }
-
-    /// <summary>Opens the instrument, stores the calibration on it and signs it.</summary>
-    static void Sign(TestHost host, string plant, string tag, ICalibrationDataObject calibration)
+    /// <summary>Starts a calibration of the tag on its calibration screen, dated 14 May 2024, with notes.</summary>
+    static InstrumentObject Start(TestHost host, string plant, string tag, string form, string notes)
     {
         host.Run("click Canvas/Toolbar/Home");
         host.Open("Harbour Dairy", "Northport", plant, tag);
-        InstrumentObject instrument = InspecRealm.instance.GetSelectedInstrument();
-        Realm.Write(() =>
-        {
-            if (calibration is TransmitterCalibrationDataObject t) instrument.performedTransmitterCalibrations.Add(t);
-            if (calibration is ControlValveCalibrationDataObject v) instrument.performedControlValveCalibrations.Add(v);
-            if (calibration is DigitalSwitchCalibrationDataObject d) instrument.performedDigitalSwitchCalibrations.Add(d);
-        });
-        Constants.instance.pdfCreator.CreatePDF(calibration, instrument, InspecRealm.instance.GetUser().signatureData);
-        host.Run("wait 0.2");
+        host.Run($"click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/Calibration\nwait 0.1\n" +
+            $"type {Form}{form}/date 14 May 2024\ntype {Form}{form}/notes {notes}");
+        return InspecRealm.instance.GetSelectedInstrument();
     }
 
     /// <summary>The certificate in the instrument's client/site/plant/tag/date folder.</summary>
     static string Certificate(string plant, string tag, string name)
     {
-        string folder = Path.Combine(Constants.clientLocation, "Harbour Dairy", "Northport", plant, tag, When.Date.ToLocalTime().ToAWSFormat());
-        return Path.Combine(folder, name);
+        DateTimeOffset date = Util.ParseOffsetDate("14 May 2024");
+        return Path.Combine(Constants.clientLocation, "Harbour Dairy", "Northport", plant, tag, date.Date.ToLocalTime().ToAWSFormat(), name);
     }
 
     [Fact]
@@ -104,24 +62,29 @@ public class PdfTests
     {
         using var host = new TestHost();
         host.SignIn();
-        var signed = new (string plant, string tag, ICalibrationDataObject calibration, string[] shown)[]
+        var signed = new (string plant, string tag, string form, string readings, string[] shown)[]
         {
-            ("Milk Powder", "PT-101", Transmitter(5), new[] { "Output as found", "4.05", "16.05", "Zero trimmed" }),
-            ("Milk Powder", "FCV-201", Valve(), new[] { "Position %", "25.4", "Valve Stroke Timing Test", "4.5 s", "Stroked twice" }),
-            ("Boiler House", "PS-301", Switch(), new[] { "2.5 bar", "Fail", "Pass", "Trip checked" }),
+            ("Milk Powder", "PT-101", "Transmitter", $"type {Rows}#2/foundMa 8.1", new[] { "Output as found", "8.1", "Zero trimmed" }),
+            ("Milk Powder", "FCV-201", "ControlValve", $"type {Rows}#2/foundPercentage 25.4\nclick {Form}ControlValve/timing\ntype {Form}ControlValve/valveStrokeOpen 4.5",
+                new[] { "Position %", "25.4", "Valve Stroke Timing Test", "4.5 s", "Zero trimmed" }),
+            ("Boiler House", "PS-301", "DigitalSwitch", $"click {Rows}#1/leftLocal", new[] { "Pressure Applied", "Fail", "Zero trimmed" }),
         };
-        foreach (var (plant, tag, calibration, shown) in signed)
-            Sign(host, plant, tag, calibration);
+        foreach (var (plant, tag, form, readings, shown) in signed)
+        {
+            Start(host, plant, tag, form, "Zero trimmed");
+            host.Run(readings + "\nclick Canvas/Toolbar/Finalize\nwait 0.2");
+        }
 
-        foreach (var (plant, tag, calibration, shown) in signed)
+        foreach (var (plant, tag, form, readings, shown) in signed)
         {
             string pdf = Certificate(plant, tag, tag + " _ 2024-05-14.pdf");
             string text = Text(pdf);
             foreach (string s in shown.Concat(new[] { tag, "Harbour Dairy", "Name: Ann Hill", "Page 1" }))
                 Assert.Contains(s, text);
-            PDFCalibrationDataObject record = Instrument(tag).performedPDFCalibrations.Single();
+            InstrumentObject instrument = Realm.All<InstrumentObject>().First(i => i.tagIdentifier == tag);
+            PDFCalibrationDataObject record = instrument.performedPDFCalibrations.Single();
             Assert.True(record.UploadedToS3);
-            Assert.Equal(calibration.ID, record.boundCalibration);
+            Assert.Equal("Zero trimmed", instrument.performedCalibrations.Single(c => c.ID == record.boundCalibration).baseObject.notes);
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Path.Combine(host.settings.DataFolder, "s3", "calibration-records", record.localAndS3Path)));
         }
     }
@@ -131,7 +94,9 @@ public class PdfTests
     {
         using var host = new TestHost();
         host.SignIn();
-        Sign(host, "Milk Powder", "PT-101", Transmitter(40));
+        Realm.Write(() => Realm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101").calibrationPoints = 40);
+        Start(host, "Milk Powder", "PT-101", "Transmitter", "Forty points");
+        host.Run($"type {Rows}#39/foundMa 19.7\nclick Canvas/Toolbar/Finalize\nwait 0.2");
 
         string pdf = Certificate("Milk Powder", "PT-101", "PT-101 _ 2024-05-14.pdf");
         using (PdfDocument document = PdfReader.Open(pdf, PdfDocumentOpenMode.ReadOnly))
@@ -141,15 +106,15 @@ public class PdfTests
         Assert.True(second > 0);
         Assert.Equal(new[] { "Tag: PT-101    Client: Harbour Dairy    Date: 14 May 2024", "Calibration (cont)", "Input", "Ideal output", "Output as found" },
             text.Skip(second + 1).Take(5));
-        Assert.Contains("156.05", text.Skip(second));
+        Assert.Contains("19.7", text.Skip(second));
     }
 
     [Fact]
     public void TheSwitchesAsLeftStateIsItsOwn()
     {
         using var host = new TestHost();
-        host.SignIn();
-        DigitalSwitchCalibrationDataObject d = Switch();
+        var d = new DigitalSwitchCalibrationDataObject();
+        d.values.Add(new GraphRowDigitalSwitchDataObject { foundLocal = false, leftLocal = true });
         foreach (bool pressureSwitch in new[] { false, true })
         {
             List<List<PDFColumn>> row = PDFInstrumentUtility.ReadCalibration(d, pressureSwitch).insertValues[2];
@@ -163,28 +128,27 @@ public class PdfTests
     {
         using var host = new TestHost(mobile: true);
         host.SignIn();
-        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
-        InstrumentObject instrument = InspecRealm.instance.GetSelectedInstrument();
-        TransmitterCalibrationDataObject calibration = Transmitter(5);
-        Realm.Write(() => instrument.performedTransmitterCalibrations.Add(calibration));
+        InstrumentObject instrument = Start(host, "Milk Powder", "PT-101", "Transmitter", "Zero trimmed");
+        host.Run($"type {Rows}#2/foundMa 8.1");
 
-        // The phone signs: no certificate, a pending job that the phone cannot take.
-        Constants.instance.pdfCreator.CreatePDF(calibration, instrument, null);
+        // The phone signs (a Finalize click without the frame after it): no certificate, and a
+        // pending job that the phone cannot take.
+        Constants.instance.contextOptions.ContextsOptionsByBase[ContextOptions.ContextOption.Finalize].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         JobPDFObject job = Realm.All<JobPDFObject>().Single();
         InspecRealm.instance.AttemptToClaimJob(job);
         Assert.Equal(("Pending", null, "TransmitterCalibrationDataObject"), (job.status, job.assignedTo, job.calibrationType));
         Assert.Same(job, instrument.pdfJobs.Single());
         Assert.False(Directory.Exists(Constants.clientLocation));
 
-        // From here the process is the desktop, which gets the job's insert on the next frame as
-        // sync would bring it.
+        // From here the process is the desktop, which the job's insert reaches on the next frame,
+        // as sync would bring it.
         Scene.Platform = RuntimePlatform.WindowsPlayer;
         var statuses = new List<string>();
         job.PropertyChanged += (s, e) => statuses.Add(e.PropertyName == nameof(job.status) ? job.status : null);
         host.Run("wait 0.3");
         Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Uploaded" }, statuses.Where(s => s != null));
         Assert.Equal(Util.GetComputerID(), job.assignedTo);
-        Assert.Contains("4.05", Text(Certificate("Milk Powder", "PT-101", "PT-101 _ 2024-05-14.pdf")));
+        Assert.Contains("8.1", Text(Certificate("Milk Powder", "PT-101", "PT-101 _ 2024-05-14.pdf")));
         Assert.True(instrument.performedPDFCalibrations.Single().UploadedToS3);
     }
 
@@ -193,13 +157,13 @@ public class PdfTests
     {
         using var host = new TestHost(mobile: true);
         host.SignIn();
-        InstrumentObject instrument = Instrument("PT-101");
-        foreach (var calibration in new[] { Transmitter(1), Transmitter(1) })
+        InstrumentObject instrument = null;
+        foreach (string tag in new[] { "PT-101", "FCV-201" })
         {
-            Realm.Write(() => instrument.performedTransmitterCalibrations.Add(calibration));
-            Constants.instance.pdfCreator.CreatePDF(calibration, instrument, null);
+            instrument = Start(host, "Milk Powder", tag, tag == "PT-101" ? "Transmitter" : "ControlValve", "Queued");
+            host.Run("click Canvas/Toolbar/Finalize");
         }
-        Assert.Equal(2, instrument.pdfJobs.Count);
+        Assert.Equal(2, Realm.All<JobPDFObject>().Count());
 
         host.Run("click Services/Jobs/DeleteAllJobs");
         Assert.Empty(Realm.All<JobPDFObject>());
