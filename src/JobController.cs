@@ -319,6 +319,11 @@ private void InitializeCalibrationTypes()
                 }
 
             }
+            else if (calibration is RealmObject { IsManaged: false } copy)
+            {
+                // A signed check sheet comes as an unstored copy; stored, the taker can find it.
+                realm.Add(copy, true);
+            }
             // Status starts as "Pending" and the job has no assignee until another computer claims
             // it.
             var job = new JobPDFObject

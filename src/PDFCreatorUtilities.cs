@@ -272,17 +272,21 @@ public static class PDFCreatorUtilities
     /// </summary>
     public static void CreateColumnSetTableElement(this PDFCreator c, CheckSheetTableRow element, BuilderColumnObject value, int height, bool bordered)
     {
-        string text = element is CheckSheetTableElement e ? e.description : element is CheckSheetTableRowTitle t ? t.title : "";
-        var cells = new List<List<PDFColumn>>
+        var cells = new List<List<PDFColumn>> { new List<PDFColumn> { new PDFColumn((element as CheckSheetTableElement)?.description) } };
+        if (element is CheckSheetTableRowTitle title)
         {
-            new List<PDFColumn> { new PDFColumn(text) },
-            new List<PDFColumn> { new PDFColumn(value?.result) },
-            new List<PDFColumn> { new PDFColumn(value?.commentInputField) },
-        };
-        double[] widths = Widths(c, new[] { 6, 2, 4 });
-        double rowHeight = Math.Max(height, RowHeight(c, widths, cells, Font(8)));
+            cells[0][0].text = title.title;
+        }
+        else
+        {
+            cells.Add(new List<PDFColumn> { new PDFColumn(value?.result) });
+            cells.Add(new List<PDFColumn> { new PDFColumn(value?.commentInputField) });
+        }
+        double[] widths = element is CheckSheetTableRowTitle ? Widths(c, new[] { 1 }) : Widths(c, new[] { 6, 2, 4 });
+        XFont font = Font(8, element is CheckSheetTableRowTitle);
+        double rowHeight = Math.Max(height, RowHeight(c, widths, cells, font));
         Fit(c, rowHeight);
-        DrawRow(c, widths, cells, Font(8), null, rowHeight, bordered);
+        DrawRow(c, widths, cells, font, element is CheckSheetTableRowTitle ? UnitFill : null, rowHeight, bordered);
     }
 
     /// <summary>

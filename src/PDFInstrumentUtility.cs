@@ -186,9 +186,13 @@ public static class PDFInstrumentUtility
 
                     for (int switchSetI = 0; switchSetI < switchSet.elementsBySwitchSet[value].Count; switchSetI++)
                     {
-                        c.CreateColumnSetTableElement(switchSet.elementsBySwitchSet[value][switchSetI],
-                            hazardousArea.columnValues[checkSheetElementIndex], 20, true);
-                        checkSheetElementIndex++;
+                        // As the sheet lays them out: a title holds no value, a group one per check.
+                        CheckSheetTableRow row = switchSet.elementsBySwitchSet[value][switchSetI];
+                        foreach (CheckSheetTableRow element in row is CheckSheetTable_DetailCloseVisual group ? group.elements.ToArray() : new[] { row })
+                        {
+                            c.CreateColumnSetTableElement(element,
+                                element is CheckSheetTableRowTitle ? null : hazardousArea.columnValues[checkSheetElementIndex++], 20, true);
+                        }
                     }
                 }
                 else

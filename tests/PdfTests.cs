@@ -89,6 +89,44 @@ public class PdfTests
         }
     }
 
+    /// <summary>Starts the sheet of that start button on PT-101's action menu, fills it and signs it through the signature panel.</summary>
+    static string SignSheet(string button, string fill) =>
+        $"click Canvas/Panels/Plant/actionMenu/menu/addCalibration\nclick \"Canvas/Panels/Plant/actionMenu/addCalibrationArea/{button}\"\nwait 0.1\n{fill}\n" +
+        "click Canvas/Toolbar/Finalize\ndrag Signature/signaturePad 10,10 80,30";
+
+    [Fact]
+    public void SigningACheckSheetOfEachKindUploadsAndRecordsItsPdf()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        var kinds = new (string button, string fill, string kind, string[] shown)[]
+        {
+            ("hazardousAreaSheet", "click haSwitch(Clone)/ex_ID\nclick haColumn(Clone)#3/result/fail\ntype haColumn(Clone)#3/comment label faded", "CheckSheetHazardousArea",
+                new[] { "HAZARDOUS AREA", "Ex iD: intrinsic safety, dust", "Cable glands tight and sealed", "Certificate label readable\nFail\nlabel faded", "Name: Ann Hill" }),
+            ("loopSheet", "click haColumn(Clone)#1/result/pass\ntype haColumn(Clone)#2/comment loop ok", "CheckSheetLoop",
+                new[] { "LOOP CHECK", "Wiring matches the loop drawing", "Pass", "loop ok", "Name: Ann Hill" }),
+            ("Pressure Equipment", "type ckColumnContent(Clone)#2/remarks dry\ntype ckConductee(Clone)/witness Wendy Witt", "CheckSheetWindowPair",
+                new[] { "PRESSURE EQUIPMENT", "No leaks at the joints", "dry", "WITNESSED BY", "Wendy Witt", "Ann Hill" }),
+        };
+        foreach (var (button, fill, kind, shown) in kinds)
+            host.Run(SignSheet(button, fill) + "\nclick Canvas/Toolbar/SaveChanges\nwait 0.2");
+
+        InstrumentObject instrument = Realm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101");
+        foreach (var (button, fill, kind, shown) in kinds)
+        {
+            DateTimeOffset date = instrument.AllPerformedActivities.OfType<ICheckSheetCommonObject>().Single(s => s.GetType().Name == kind).Date;
+            string pdf = Path.Combine(Constants.clientLocation, "Harbour Dairy", "Northport", "Milk Powder", "PT-101", date.Date.ToLocalTime().ToAWSFormat(), $"PT-101 _{kind}_ {date.ToAWSFormat()}.pdf");
+            string text = Text(pdf);
+            foreach (string s in shown.Concat(new[] { "PT-101", "Harbour Dairy", "INSPECTION CHECKS" }))
+                Assert.Contains(s, text);
+            PDFCalibrationDataObject record = instrument.performedPDFCalibrations.Single(p => p.localAndS3Path.EndsWith(Path.GetFileName(pdf)));
+            Assert.True(record.UploadedToS3);
+            Assert.Equal(PDFCalibrationDataObject.PDFType.Checksheet, record.PDFValueType);
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Path.Combine(host.settings.DataFolder, "s3", "calibration-records", record.localAndS3Path)));
+        }
+    }
+
     [Fact]
     public void ALongCalibrationRunsOntoASecondPageWithItsHeader()
     {
@@ -123,6 +161,29 @@ public class PdfTests
         }
     }
 
+    /// <summary>
+    /// The phone presses the toolbar option that signs, without the frame after the click: no PDF,
+    /// and a pending job that the phone cannot take. From then on the process is the desktop, which
+    /// the job's insert reaches on the next frame, as sync would bring it; returns the statuses
+    /// that the job then goes through.
+    /// </summary>
+    static List<string> SignOnThePhone(TestHost host, ContextOptions.ContextOption option, string kind)
+    {
+        Constants.instance.contextOptions.ContextsOptionsByBase[option].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        JobPDFObject job = Realm.All<JobPDFObject>().Single();
+        InspecRealm.instance.AttemptToClaimJob(job);
+        Assert.Equal(("Pending", null, kind), (job.status, job.assignedTo, job.calibrationType));
+        Assert.Same(job, InspecRealm.instance.GetSelectedInstrument().pdfJobs.Single());
+        Assert.False(Directory.Exists(Constants.clientLocation));
+
+        Scene.Platform = RuntimePlatform.WindowsPlayer;
+        var statuses = new List<string>();
+        job.PropertyChanged += (s, e) => statuses.Add(e.PropertyName == nameof(job.status) ? job.status : null);
+        host.Run("wait 0.3");
+        Assert.Equal(Util.GetComputerID(), job.assignedTo);
+        return statuses.Where(s => s != null).ToList();
+    }
+
     [Fact]
     public void OnAMobileBuildSigningQueuesAJobThatADesktopClaimsAndUploads()
     {
@@ -131,25 +192,25 @@ public class PdfTests
         InstrumentObject instrument = Start(host, "Milk Powder", "PT-101", "Transmitter", "Zero trimmed");
         host.Run($"type {Rows}#2/foundMa 8.1");
 
-        // The phone signs (a Finalize click without the frame after it): no certificate, and a
-        // pending job that the phone cannot take.
-        Constants.instance.contextOptions.ContextsOptionsByBase[ContextOptions.ContextOption.Finalize].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        JobPDFObject job = Realm.All<JobPDFObject>().Single();
-        InspecRealm.instance.AttemptToClaimJob(job);
-        Assert.Equal(("Pending", null, "TransmitterCalibrationDataObject"), (job.status, job.assignedTo, job.calibrationType));
-        Assert.Same(job, instrument.pdfJobs.Single());
-        Assert.False(Directory.Exists(Constants.clientLocation));
-
-        // From here the process is the desktop, which the job's insert reaches on the next frame,
-        // as sync would bring it.
-        Scene.Platform = RuntimePlatform.WindowsPlayer;
-        var statuses = new List<string>();
-        job.PropertyChanged += (s, e) => statuses.Add(e.PropertyName == nameof(job.status) ? job.status : null);
-        host.Run("wait 0.3");
-        Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Uploaded" }, statuses.Where(s => s != null));
-        Assert.Equal(Util.GetComputerID(), job.assignedTo);
+        List<string> statuses = SignOnThePhone(host, ContextOptions.ContextOption.Finalize, "TransmitterCalibrationDataObject");
+        Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Uploaded" }, statuses);
         Assert.Contains("8.1", Text(Certificate("Milk Powder", "PT-101", "PT-101 _ 2024-05-14.pdf")));
         Assert.True(instrument.performedPDFCalibrations.Single().UploadedToS3);
+    }
+
+    [Fact]
+    public void ACheckSheetsJobIsFoundByItsKindAndRenderedOnTheDesktop()
+    {
+        using var host = new TestHost(mobile: true);
+        host.SignIn();
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        host.Run(SignSheet("loopSheet", "type haColumn(Clone)#2/comment loop ok"));
+
+        List<string> statuses = SignOnThePhone(host, ContextOptions.ContextOption.SaveChanges, "CheckSheetLoop");
+        Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Uploaded" }, statuses);
+        PDFCalibrationDataObject record = InspecRealm.instance.GetSelectedInstrument().performedPDFCalibrations.Single();
+        Assert.True(record.UploadedToS3);
+        Assert.Contains("loop ok", Text(Path.Combine(host.settings.DataFolder, "s3", "calibration-records", record.localAndS3Path)));
     }
 
     [Fact]
