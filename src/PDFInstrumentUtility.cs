@@ -186,9 +186,13 @@ public static class PDFInstrumentUtility
 
                     for (int switchSetI = 0; switchSetI < switchSet.elementsBySwitchSet[value].Count; switchSetI++)
                     {
-                        c.CreateColumnSetTableElement(switchSet.elementsBySwitchSet[value][switchSetI],
-                            hazardousArea.columnValues[checkSheetElementIndex], 20, true);
-                        checkSheetElementIndex++;
+                        // As the sheet lays them out: a title holds no value, a group one per check.
+                        CheckSheetTableRow row = switchSet.elementsBySwitchSet[value][switchSetI];
+                        foreach (CheckSheetTableRow element in row is CheckSheetTable_DetailCloseVisual group ? group.elements.ToArray() : new[] { row })
+                        {
+                            c.CreateColumnSetTableElement(element,
+                                element is CheckSheetTableRowTitle ? null : hazardousArea.columnValues[checkSheetElementIndex++], 20, true);
+                        }
                     }
                 }
                 else
@@ -285,8 +289,6 @@ public static class PDFInstrumentUtility
         {
             pdf.pages = new List<PdfPage>();
         }
-
-        pdf.pages.Add(newPage);
 
         // Create compass on the new page
         pdf.yPoint = 0;
@@ -663,10 +665,8 @@ public static class PDFInstrumentUtility
                 listOfCols.Add(withTab2);
 
                 List<PDFColumn> withTab3 = new List<PDFColumn>();
-                // The as-left checkbox also reads foundLocal. It matches the as-found box and does
-                // not reflect any separate left state.
                 withTab3.Add(new PDFColumnImage("Closed:", 1,
-                    graphRow.foundLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
+                    graphRow.leftLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
                 if (c.loopCheck)
                 {
                     withTab3.Add(new PDFColumn(graphRow.leftHMI.ToString()));
@@ -692,7 +692,7 @@ public static class PDFInstrumentUtility
                 listOfCols.Add(withTab2);
                 List<PDFColumn> withTab3 = new List<PDFColumn>();
                 withTab3.Add(new PDFColumnImage("State:", 1,
-                    graphRow.foundLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
+                    graphRow.leftLocal ? PDFCreator.static_checkboxTick : PDFCreator.static_checkboxEmpty));
                 if (c.loopCheck)
                 {
                     withTab3.Add(new PDFColumn(graphRow.leftHMI.ToString()));
@@ -717,6 +717,8 @@ public static class PDFInstrumentUtility
         t.headerValues.Add(new PDFColumn("Input", doubleDrop ? 1 : 2));
 
         t.headerValues.Add(new PDFColumn("Ideal", doubleDrop ? 1 : 2));
+        t.insertValues = new List<List<List<PDFColumn>>>();
+        t.insertValues.Add(new List<List<PDFColumn>>());
 
         if (doubleDrop)
         {
@@ -733,13 +735,6 @@ public static class PDFInstrumentUtility
             t.headerValues.Add(new PDFColumn("Output as left", 3));
             t.insertValues.Add(BuildOpener(c, doubleDrop));
         }
-
-
-        // Replaces the list, so the opener row added in the single-table branch above is
-        // discarded. Every row added below for that layout lands after an empty placeholder entry
-        // instead.
-        t.insertValues = new List<List<List<PDFColumn>>>();
-        t.insertValues.Add(new List<List<PDFColumn>>());
 
 
         // In the split layout, each reading adds one row to both the found and left tables. Both
