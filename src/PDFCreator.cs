@@ -695,6 +695,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
                     i.performedPDFCalibrations.Add(pdfObject);
                 }
             });
+            Constants.onUIRefresh.Invoke();
             if(updater != null)
             {
                 updater.UpdateStatus("Uploaded");

@@ -198,6 +198,13 @@ public class UIActionMenuCalibration : MonoBehaviour {
             }
             else if (!downloaded && !p.UploadedToS3) {
                 // pls start the upload again
+                if (checkSheetCommonObject != null) {
+                    // A check sheet's PDF is made again by the check-sheet path, which records a
+                    // new PDF in place of this one.
+                    InspecRealm.instance.CurrentRealm.Write(() => p.isDeleted = true);
+                    Constants.instance.pdfCreator.CreatePDF(checkSheetCommonObject, instrumentObject, checkSheetCommonObject.baseData.calibrationConductedBy.signatureData);
+                    return;
+                }
                 PDFCreator.PDFOutcome outcome =
                     Constants.instance.pdfCreator.CreatePDFOutcome(calibrationDataObject, InspecRealm.instance.GetSelectedInstrument(),
                         calibrationDataObject.baseObject.calibrationConductedBy.signatureData, p);

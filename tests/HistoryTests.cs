@@ -19,6 +19,10 @@ public class HistoryTests
 
     static void Open(TestHost host) => host.Open("Harbour Dairy", "Northport", "Boiler House", "PS-301");
 
+    /// <summary>Signs a new calibration of the open instrument with the signature on file, then returns to its menu.</summary>
+    static void Sign(TestHost host) =>
+        host.Run("click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/Calibration\nwait 0.1\nclick Canvas/Toolbar/Finalize\nwait 0.3\nclick Canvas/Toolbar/Back");
+
     static void Write(Action change) => InspecRealm.instance.CurrentRealm.Write(change);
 
     /// <summary>A one-page PDF (no text, so no fonts) at path.</summary>
@@ -50,6 +54,7 @@ public class HistoryTests
     static CheckSheetLoop Loop(InstrumentObject i)
     {
         var sheet = new CheckSheetLoop { linkingID = "loop-1", Date = May };
+        sheet.baseData.calibrationConductedBy = InspecRealm.instance.GetUser();
         Write(() => i.performedCheckSheetLoop.Add(sheet));
         return sheet;
     }
@@ -63,7 +68,8 @@ public class HistoryTests
     [Fact]
     public void TheHistoryListsCalibrationsCheckSheetsPdfsAndPendingJobs()
     {
-        using var host = new TestHost();
+        // On a phone, which leaves the jobs it queues pending.
+        using var host = new TestHost(mobile: true);
         InstrumentObject i = Switch(host);
         host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
         Assert.Contains("noCalibrations \"NO CALIBRATIONS YET\"", host.Run("show Plant/actionMenu/menu/history"));
@@ -85,13 +91,14 @@ public class HistoryTests
         Assert.Equal(new[] { "pdfTitle \"PDF\"", "pdfTitle \"Job - Pending\"", "pdfTitle \"PDF\"", "pdfTitle \"Job - Pending\"" }, Lines(list, "pdfTitle"));
         Assert.Equal(new[] { "fileStateIcon <pdfSprite>", "fileStateIcon <existsAsJob>", "fileStateIcon <notUploaded>", "fileStateIcon <existsAsJob>" }, Lines(list, "fileStateIcon"));
         Assert.Equal(2, Lines(list, "checksheetButton [button]").Length);
+        Assert.Equal(4, Lines(list, "rawDataButton [button]").Length + Lines(list, "checksheetButton [button]").Length);
         Assert.Contains("noCalibrations (hidden)", list);
     }
 
     [Fact]
     public void TheViewButtonsShowAllOrOnlyCalibrationsOrOnlyCheckSheets()
     {
-        using var host = new TestHost();
+        using var host = new TestHost(mobile: true);
         InstrumentObject i = Switch(host);
         Job(i, i.performedDigitalSwitchCalibrations[1].ID);
         CheckSheetLoop sheet = Loop(i);
@@ -121,7 +128,7 @@ public class HistoryTests
     [Fact]
     public void TheArrowsPageThroughACardsPdfsAndJobs()
     {
-        using var host = new TestHost();
+        using var host = new TestHost(mobile: true);
         InstrumentObject i = Switch(host);
         Certificate(i, i.performedDigitalSwitchCalibrations[0], true, true);
         Job(i, i.performedDigitalSwitchCalibrations[0].ID);
@@ -140,19 +147,21 @@ public class HistoryTests
     }
 
     [Fact]
-    public void ALocalPdfOpensInTheViewerAndAnInvalidOneIsDeletedAndMarkedNotUploaded()
+    public void ASignedCertificateOpensInTheViewerAndAnInvalidOneIsDeletedAndMarkedNotUploaded()
     {
         using var host = new TestHost();
         InstrumentObject i = Switch(host);
-        PDFCalibrationDataObject pdf = Certificate(i, i.performedDigitalSwitchCalibrations[0], true, true);
         Open(host);
+        Sign(host);
+        PDFCalibrationDataObject pdf = i.performedPDFCalibrations.Single();
+        Assert.Contains("fileStateIcon <pdfSprite>", host.Run("show " + Card(3)));
 
-        host.Run($"click {Card(1)}/pdfButton");
-        Assert.Contains("label \"PS-301 _ 2025-03-04.pdf: 1 page\"", host.Run("show Canvas/Panels/ViewPDF"));
+        host.Run($"click {Card(3)}/pdfButton");
+        Assert.Matches("label \"PS-301 _ [0-9-]+\\.pdf: 1 page\"", host.Run("show Canvas/Panels/ViewPDF"));
 
         File.WriteAllText(pdf.localPath, new string('x', 100));
         host.Run("click Canvas/Toolbar/CloseWindow");
-        string shown = host.Run($"click {Card(1)}/pdfButton\nshow Toast\nshow {Card(1)}");
+        string shown = host.Run($"click {Card(3)}/pdfButton\nshow Toast\nshow {Card(3)}");
         Assert.Contains("INVALID PDF", shown);
         Assert.Contains("fileStateIcon <notUploaded>", shown);
         Assert.False(File.Exists(pdf.localPath));
@@ -177,6 +186,50 @@ public class HistoryTests
         Assert.True(Util.IsPdfValid(pdf.localPath));
         host.Run($"click {Card(3)}/pdfButton");
         Assert.Contains("label \"PS-301 certificate 2024-03-15.pdf: 1 page\"", host.Run("show Canvas/Panels/ViewPDF"));
+    }
+
+    [Fact]
+    public void ACertificateNeverUploadedIsMadeAgainAndUploaded()
+    {
+        using var host = new TestHost();
+        InstrumentObject i = Switch(host);
+        Open(host);
+        string bucket = Path.Combine(host.settings.DataFolder, "s3", host.settings.S3Bucket);
+        Directory.Delete(bucket, true);
+        Sign(host);
+        Directory.CreateDirectory(bucket);
+        PDFCalibrationDataObject pdf = i.performedPDFCalibrations.Single();
+        Assert.False(pdf.UploadedToS3);
+        File.Delete(pdf.localPath);
+        host.Run("click Canvas/Toolbar/Home");
+        Open(host);
+        Assert.Contains("fileStateIcon <notUploaded>", host.Run("show " + Card(3)));
+
+        string card = host.Run($"click {Card(3)}/pdfButton\nwait 0.3\nshow {Card(3)}");
+        Assert.Contains("fileStateIcon <pdfSprite>", card);
+        Assert.True(pdf.UploadedToS3);
+        Assert.Same(pdf, i.performedPDFCalibrations.Single());
+        Assert.Contains("Ann Hill", PdfTests.Text(Path.Combine(bucket, pdf.localAndS3Path)));
+        host.Run($"click {Card(3)}/rawDataButton\nwait 0.1");
+        Assert.Contains("title \"CALIBRATION RECORD\"", host.Run("show Canvas/Header"));
+    }
+
+    [Fact]
+    public void ACheckSheetsPdfNeverUploadedIsMadeAgainFromTheSheet()
+    {
+        using var host = new TestHost();
+        InstrumentObject i = Switch(host);
+        CheckSheetLoop sheet = Loop(i);
+        var old = new PDFCalibrationDataObject(i, sheet, "loop.pdf") { linkingID = sheet.linkingID };
+        Write(() => i.performedPDFCalibrations.Add(old));
+        Open(host);
+
+        string card = host.Run($"click {Card(3)}/pdfButton\nwait 0.3\nshow {Card(3)}");
+        Assert.True(old.isDeleted);
+        PDFCalibrationDataObject made = i.performedPDFCalibrations.Single(p => !p.isDeleted);
+        Assert.True(made.UploadedToS3);
+        Assert.Equal(sheet.ID, made.boundCalibration);
+        Assert.Equal(new[] { "pdfTitle \"PDF\"" }, Lines(card, "pdfTitle"));
     }
 
     [Fact]
@@ -217,12 +270,16 @@ public class HistoryTests
     }
 
     [Fact]
-    public void DeletingAnImportedPdfCountsItOnce()
+    public void DeletingAnImportedPdfOrAJobOnlyCardCountsEachRecordOnce()
     {
-        using var host = new TestHost();
+        using var host = new TestHost(mobile: true);
         InstrumentObject i = Switch(host);
         Write(() => i.performedPDFCalibrations.Add(new PDFCalibrationDataObject(new IncomingPDFData { filePath = "/tmp/old.pdf", date = May, instrumentObject = i })));
+        JobPDFObject job = Job(i, ObjectId.GenerateNewId());
         Open(host);
         Assert.StartsWith("message \"Delete 1 related item?", host.Run($"click {Card(3)}/deleteButton\nshow Modal/message").Trim());
+        host.Run($"click Modal/No\nclick {Card(4)}/deleteButton\nclick Modal/Yes");
+        Assert.True(job.isDeleted);
+        Assert.Equal(3, Lines(host.Run("show " + List), "titleObject").Length);
     }
 }
