@@ -83,6 +83,19 @@ public class ExportTests
     }
 
     [Fact]
+    public void EachCalibrationGetsANewPDFNamedByTheFormatsBesideTheCSV()
+    {
+        using var host = Wizard();
+        Walk(host, "2025-03-01..2025-09-30");
+        string folder = Folder(host);
+        host.Run($"choose {W}/output/formats/format1 plant\nchoose {W}/output/formats/format2 tag\nchoose {W}/output/formats/format3 YYYYMMDD\nclick {W}/nextButton\nwait 1");
+        string[] files = Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f).ToArray();
+        Assert.Equal(new[] { "Boiler House_PS-301_2025-03-04.pdf", "Boiler House_PS-301_2025-09-02.pdf", "Harbour Dairy_2025-03-01_to_2025-09-30_2cal.csv" }, files);
+        Assert.Contains("Name: Ann Hill", PdfTests.Text(Path.Combine(folder, files[0])));
+        Assert.Contains("Name: Ben Ngata", PdfTests.Text(Path.Combine(folder, files[1])));
+    }
+
+    [Fact]
     public void CancellingARunKeepsThePDFsWrittenAndWritesNoCSV()
     {
         using var host = Wizard();
