@@ -65,8 +65,6 @@ public static partial class MainScene
                 Scene.Set(d, "digitalSwitchView", digitalSwitch);
                 Scene.Set(d, "readWrite", readWrite);
                 Scene.Set(d, "self", p.canvasGroup);
-                foreach (var pair in p.equipmentViewsByMode)
-                    d.sets[pair.Key] = new UIAddCalibrationDataSet() { equipmentView = pair.Value };
             });
             Scene.Set(p, "graphCreation", graph);
             Scene.Set(p, "readWrite", readWrite);

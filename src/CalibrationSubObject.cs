@@ -1,6 +1,5 @@
 /// <summary>
-/// Builds the test gear and inspection records of a calibration from the form's test gear
-/// section.
+/// The test gear and inspection records of a calibration, from the form's test gear section.
 /// </summary>
 public class CalibrationSubObject
 {
@@ -14,15 +13,6 @@ public class CalibrationSubObject
         {
             testGearData.usedTestGear.Add(new StringRealmObject() { value = gear });
         }
-        inspectionData = new CalibrationInspectionDataObject()
-        {
-            inspectionPhysicalCondition = selection.inspectionPhysicalCondition,
-            tagCorrectAndReadable = selection.tagCorrectAndReadable,
-            inspectionOperationRangeCorrect = selection.inspectionOperationRangeCorrect,
-            indicatorRangeCorrect = selection.indicatorRangeCorrect,
-            supplySettingsCorrect = selection.supplySettingsCorrect,
-            hazardousAreaDossierUpdated = selection.hazardousAreaDossierUpdated,
-            airElectricalConnectionsOK = selection.airElectricalConnectionsOK,
-        };
+        inspectionData = selection.inspection;
     }
 }

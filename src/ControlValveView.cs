@@ -59,14 +59,8 @@ public class ControlValveView : EquipmentView
         outputRangeMin.text = instrument.rangeX.ToString();
         outputRangeMax.text = instrument.rangeY.ToString();
         outputUnitValue.Set(instrument.rangeValue);
-        foreach (Toggle option in new[] { zeroAdjusted, spanAdjusted, onUpDownToggle, reverseActing, valveStokedFromControl, valveTravelNonLinear, scada, loop, timing })
-        {
-            option.SetIsOnWithoutNotify(false);
-        }
-        foreach (TMP_InputField field in new[] { valveStrokeOpen, valveStrokeClose, offsetAtFound, offsetAtLeft, closeAtFound, closeAtLeft, supplyAirPressureFound, supplyAirPressureLeft })
-        {
-            field.text = "";
-        }
+        Clear(new[] { zeroAdjusted, spanAdjusted, onUpDownToggle, reverseActing, valveStokedFromControl, valveTravelNonLinear, scada, loop, timing },
+            valveStrokeOpen, valveStrokeClose, offsetAtFound, offsetAtLeft, closeAtFound, closeAtLeft, supplyAirPressureFound, supplyAirPressureLeft);
         airPresureUnit.SetValueWithoutNotify(0);
     }
 
@@ -78,7 +72,6 @@ public class ControlValveView : EquipmentView
         Set(calibration.baseObject);
         inputUnitValue.Set(calibration.baseObject.inputUnit);
         outputUnitValue.Set(calibration.baseObject.outputUnit);
-        instrumentAdjusted.SetIsOnWithoutNotify(calibration.instrumentAdjusted);
         zeroAdjusted.SetIsOnWithoutNotify(calibration.zeroAdjusted);
         spanAdjusted.SetIsOnWithoutNotify(calibration.spanAdjusted);
         onUpDownToggle.SetIsOnWithoutNotify(calibration.upAndDown);

@@ -36,8 +36,7 @@ public class DigitalSwitchView : EquipmentView
         base.SetFresh(instrument);
         inputRangeMin.text = instrument.rangeX.ToString();
         inputRangeMax.text = instrument.rangeY.ToString();
-        outputRangeMin.text = outputRangeMax.text = "";
-        hmi.SetIsOnWithoutNotify(false);
+        Clear(new[] { hmi }, outputRangeMin, outputRangeMax);
         normalRadio.Set(null);
         failRadio.Set(null);
         ApplyNormalState();
@@ -49,7 +48,6 @@ public class DigitalSwitchView : EquipmentView
     public void Set(DigitalSwitchCalibrationDataObject calibration)
     {
         Set(calibration.baseObject);
-        instrumentAdjusted.SetIsOnWithoutNotify(calibration.instrumentAdjusted);
         hmi.SetIsOnWithoutNotify(calibration.loopCheck);
         normalRadio.Set(calibration.normalState);
         failRadio.Set(calibration.failState);

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// The calibration form shared by the three instrument types: conductor, date, test gear, ranges,
 /// points, notes and the graph of test rows.
 /// </summary>
-public class EquipmentView : MonoBehaviour
+public abstract class EquipmentView : MonoBehaviour
 {
     public TMP_Dropdown calibrationConductor;
     public TMP_InputField date;
@@ -30,7 +30,7 @@ public class EquipmentView : MonoBehaviour
     /// <summary>
     /// The calibration type that this form records.
     /// </summary>
-    protected virtual CalibrationModesTypes Mode => CalibrationModesTypes.transmitter;
+    protected abstract CalibrationModesTypes Mode { get; }
 
     /// <summary>
     /// A new maximum error rescores the rows already filled.
@@ -54,8 +54,7 @@ public class EquipmentView : MonoBehaviour
         nextCalibration.text = instrument.calibrationDueEveryXMonthes.ToString();
         maxPermissableError.SetTextWithoutNotify("1");
         calibrationPoints.text = instrument.calibrationPoints.ToString();
-        notes.text = "";
-        instrumentAdjusted.SetIsOnWithoutNotify(false);
+        Clear(new[] { instrumentAdjusted }, notes);
     }
 
     /// <summary>
@@ -93,6 +92,21 @@ public class EquipmentView : MonoBehaviour
     protected static void Choose(TMP_Dropdown dropdown, string text)
     {
         dropdown.SetValueWithoutNotify(Math.Max(0, dropdown.options.FindIndex(o => o.text == text)));
+    }
+
+    /// <summary>
+    /// Turns the options off and empties the fields, for a new calibration.
+    /// </summary>
+    protected static void Clear(Toggle[] options, params TMP_InputField[] fields)
+    {
+        foreach (Toggle option in options)
+        {
+            option.SetIsOnWithoutNotify(false);
+        }
+        foreach (TMP_InputField field in fields)
+        {
+            field.text = "";
+        }
     }
 
     /// <summary>

@@ -47,12 +47,7 @@ public class TransmitterView : EquipmentView
         outputRangeMin.text = "4";
         outputRangeMax.text = "20";
         Set(instrument.rangeValue, "mA", instrument.failOutputState);
-        zeroAdjusted.SetIsOnWithoutNotify(false);
-        spanAdjusted.SetIsOnWithoutNotify(false);
-        loopCheck.SetIsOnWithoutNotify(false);
-        sightGauge.SetIsOnWithoutNotify(false);
-        useTemperatureReading.SetIsOnWithoutNotify(false);
-        temperatureCalibrationFound.text = temperatureCalibrationLeft.text = "";
+        Clear(new[] { zeroAdjusted, spanAdjusted, loopCheck, sightGauge, useTemperatureReading }, temperatureCalibrationFound, temperatureCalibrationLeft);
         temperatureCalibrationUnit.SetValueWithoutNotify(0);
     }
 
@@ -65,7 +60,6 @@ public class TransmitterView : EquipmentView
         Set(calibration.baseObject.inputUnit, calibration.baseObject.outputUnit, calibration.failState);
         zeroAdjusted.SetIsOnWithoutNotify(calibration.zeroAdjusted);
         spanAdjusted.SetIsOnWithoutNotify(calibration.spanAdjusted);
-        instrumentAdjusted.SetIsOnWithoutNotify(calibration.instrumentAdjusted);
         loopCheck.SetIsOnWithoutNotify(calibration.loopCheck);
         sightGauge.SetIsOnWithoutNotify(calibration.sightGauge);
         useTemperatureReading.SetIsOnWithoutNotify(calibration.useTemperatureReading);

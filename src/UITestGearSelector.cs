@@ -26,13 +26,16 @@ public class UITestGearSelector : MonoBehaviour
     public TestGearSelection DataObject => new TestGearSelection()
     {
         usedTestGear = gearList.GetComponentsInChildren<Toggle>(true).Where(t => t.isOn).Select(t => t.name).ToList(),
-        inspectionPhysicalCondition = inspectionPhysicalCondition.isOn,
-        tagCorrectAndReadable = tagCorrectAndReadable.isOn,
-        inspectionOperationRangeCorrect = inspectionOperationRangeCorrect.isOn,
-        indicatorRangeCorrect = indicatorRangeCorrect.isOn,
-        supplySettingsCorrect = supplySettingsCorrect.isOn,
-        hazardousAreaDossierUpdated = hazardousAreaDossierUpdated.isOn,
-        airElectricalConnectionsOK = airElectricalConnectionsOK.isOn,
+        inspection = new CalibrationInspectionDataObject()
+        {
+            inspectionPhysicalCondition = inspectionPhysicalCondition.isOn,
+            tagCorrectAndReadable = tagCorrectAndReadable.isOn,
+            inspectionOperationRangeCorrect = inspectionOperationRangeCorrect.isOn,
+            indicatorRangeCorrect = indicatorRangeCorrect.isOn,
+            supplySettingsCorrect = supplySettingsCorrect.isOn,
+            hazardousAreaDossierUpdated = hazardousAreaDossierUpdated.isOn,
+            airElectricalConnectionsOK = airElectricalConnectionsOK.isOn,
+        },
     };
 
     /// <summary>

@@ -27,9 +27,7 @@ namespace BelraVan.CalibrationServices
         /// </summary>
         private static bool Expected(bool evenRow)
         {
-            bool normallyOpen = Constants.readWrite == null
-                || Constants.readWrite.digitalSwitchNormalState == UIAddCalibrationReadWrite.DigitalSwitchNormalState.NO;
-            return evenRow == normallyOpen;
+            return evenRow == (Constants.readWrite.digitalSwitchNormalState == UIAddCalibrationReadWrite.DigitalSwitchNormalState.NO);
         }
     }
 }

@@ -56,7 +56,7 @@ public class CalibrationTests
     }
 
     [Fact]
-    public void TypedReadingsAreScoredAndAutofillCopiesAsFoundToAsLeft()
+    public void TypedReadingsAreScoredAutofillCopiesToAsLeftAndSightGaugeUsesInputUnits()
     {
         using var host = new TestHost();
         host.SignIn();
@@ -78,6 +78,10 @@ public class CalibrationTests
         Assert.Contains("leftError \"-50.00\"", row);
         Assert.Contains("leftPass \"Fail\"", row);
         Assert.Contains("leftError \"-50.00\"", host.Run($"type {Cell(2, "leftMA")}\nshow {Rows}#2"));
+        row = host.Run($"click Canvas/Panels/Calibration/Form/Transmitter/sightGauge\ntype {Cell(2, "inputBar")} 5\nshow {Rows}#2");
+        Assert.Contains("inputPercentage [input \"50.00\"]", row);
+        Assert.Contains("idealMa [input \"5.00\"]", row);
+        Assert.DoesNotContain("foundUnits", row);
 
         Start(host, "FCV-201");
         row = host.Run($"type {Cell(2, "foundPercentage")} 25.4\nshow {Rows}#2");
@@ -87,18 +91,6 @@ public class CalibrationTests
         Start(host, "PS-301");
         Assert.Contains("foundPass \"True\"", host.Run($"click {Cell(1, "foundLocal")}\nshow {Rows}#1"));
         Assert.Contains("foundPass \"False\"", host.Run($"click {Cell(2, "foundLocal")}\nshow {Rows}#2"));
-    }
-
-    [Fact]
-    public void InSightGaugeModeTheIdealFollowsATypedInputValueInInputUnits()
-    {
-        using var host = new TestHost();
-        host.SignIn();
-        Start(host, "PT-101");
-        string row = host.Run($"click Canvas/Panels/Calibration/Form/Transmitter/sightGauge\ntype {Cell(2, "inputBar")} 5\nshow {Rows}#2");
-        Assert.Contains("inputPercentage [input \"50.00\"]", row);
-        Assert.Contains("idealMa [input \"5.00\"]", row);
-        Assert.DoesNotContain("foundUnits", row);
     }
 
     [Fact]
