@@ -16,7 +16,7 @@ public class BuildProjectSubpanel : SubPanel
     public static Action<ObjectId> actionProject = (id) => { };
 
     /// <summary>
-    /// The project last opened from the list; null when none is, or once it is deleted.
+    /// Cleared when the editor deletes a project; nothing reads it.
     /// </summary>
     public static ObjectId? editProject;
 
@@ -63,11 +63,7 @@ public class BuildProjectSubpanel : SubPanel
             ObjectId id = project.ID;
             entry.name = project.projectName;
             entry.GetComponentInChildren<TMP_Text>().text = project.projectName + " (" + project.includedInstruments.Count + " tags)";
-            entry.onClick.AddListener(() =>
-            {
-                editProject = id;
-                actionProject(id);
-            });
+            entry.onClick.AddListener(() => actionProject(id));
         }
     }
 }

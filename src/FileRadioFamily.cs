@@ -20,8 +20,7 @@ public class FileRadioFamily : PrintStickerRadioFamily
     }
 
     /// <summary>
-    /// Finds the buttons of the current family under this object again; the flag chooses
-    /// whether they start selected.
+    /// Selects or clears every button of the current family.
     /// </summary>
     public void UpdateChildren(bool selected)
     {

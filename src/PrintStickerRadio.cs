@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One choice of a family of radio buttons or check boxes, shown and clicked as a toggle. A
-/// click on a radio picks it over the others of its family under the same parent; a click on a
-/// check box turns it on or off.
+/// click on a radio picks it over the others of its family; a click on a check box turns it on
+/// or off.
 /// </summary>
 [RequireComponent(typeof(Toggle))]
 public class PrintStickerRadio : MonoBehaviour
@@ -34,14 +34,7 @@ public class PrintStickerRadio : MonoBehaviour
     {
         if (!IsCheckBox)
         {
-            toggle.SetIsOnWithoutNotify(true);
-            foreach (PrintStickerRadio other in transform.parent.GetComponentsInChildren<PrintStickerRadio>())
-            {
-                if (other != this && other.familyID == familyID)
-                {
-                    other.Select(false);
-                }
-            }
+            GetComponentInParent<PrintStickerRadioFamily>().SetSelectedValue(Value);
         }
         OnClicked();
         RadioClickEvent?.Invoke(this);

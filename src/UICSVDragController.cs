@@ -15,7 +15,7 @@ public class UICSVDragController : SerializedMonoBehaviour
     [SerializeField] UICSVDragCell cell;
     [SerializeField] Transform buildPoint;
 
-    IEnumerable<UICSVDragCell> cells => buildPoint.Cast<Transform>().Select(t => t.GetComponent<UICSVDragCell>()).Where(c => c != null);
+    IEnumerable<UICSVDragCell> cells => buildPoint.GetComponentsInChildren<UICSVDragCell>(true);
 
     /// <summary>
     /// One cell per instrument field on offer, none in use.

@@ -99,11 +99,9 @@ public class ExportTests
     public void CancellingARunKeepsThePDFsWrittenAndWritesNoCSV()
     {
         using var host = Wizard();
-        StoredPdf(host, "PS-301", true);
-        StoredPdf(host, "FCV-201", true);
-        Walk(host, "2025-03-04");
+        Walk(host, "2025-03-01..2025-09-30");
         string folder = Folder(host);
-        string report = host.Run($"click {W}/output/useStoredPDFs\nclick {W}/nextButton\nwait 0.05\nclick {W}/report/forceCancellation\nwait 0.2\nshow {W}/report");
+        string report = host.Run($"click {W}/nextButton\nwait 0.05\nclick {W}/report/forceCancellation\nwait 0.2\nshow {W}/report");
         Assert.Contains("Report Creation Cancelled By User", report);
         Assert.Contains("Creating Reports: <b>1/2</b>", report);
         Assert.Single(Directory.GetFiles(folder), f => f.EndsWith(".pdf"));

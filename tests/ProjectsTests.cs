@@ -66,27 +66,14 @@ public class ProjectsTests
         Assert.Contains("FCV-201 [button]", edit);
         Assert.Contains("columns\n      Serial [x]\n      Tag [x]\n      Description [ ]", edit);
         edit = host.Run($"click {Edit}/tabs/Printer\nshow {Edit}/Printer");
-        Assert.Contains("50 [ ]\n    75 [x]", edit);
-        Assert.Contains("E&I LOGO [x]", edit);
-        Assert.Contains("FIXED DATE [x]", edit);
-        Assert.Contains("date [input \"01/02/2025\"]", edit);
+        Assert.Contains("50 [ ]\n    75 [x]\n    100 [ ]\n  stickerMakeup\n    QR CODE [x]\n    E&I LOGO [x]\n    IANZ LOGO [ ]\n" +
+            "    TAG IDENTIFIER & DATE [x]\n  dateType\n    CURRENT DATE [ ]\n    FIXED DATE [x]\n  date [input \"01/02/2025\"]", edit);
 
         host.Run($"click {Edit}/tags/FCV-201\ntype {Edit}/projectName Dryer round\nclick {Edit}/saveProject");
         ProjectObject project = Realm.All<ProjectObject>().Single();
         Assert.Equal("Dryer round", project.projectName);
         Assert.Single(project.includedInstruments);
         Assert.Equal(2, project.definitionObjects.Count);
-    }
-
-    [Fact]
-    public void SaveAndRunOpensTheSavedProjectsRunView()
-    {
-        using var host = NewProject("Boiler", "PS-301");
-        string run = host.Run($"click {Edit}/saveRunProject\nshow {Run}");
-        Assert.Contains("projectName \"Boiler\"", run);
-        Assert.Contains("summaryValue \"1 Tags\"", run);
-        Assert.Contains("output \"Awaiting start.\"", run);
-        Assert.Equal("Boiler", Realm.All<ProjectObject>().Single().projectName);
     }
 
     [Fact]
@@ -122,12 +109,13 @@ public class ProjectsTests
     }
 
     [Fact]
-    public void TheOutputFolderIsChosenKeptOnCancelAndOpened()
+    public void SaveAndRunOpensTheRunViewWhoseOutputFolderIsChosenKeptOnCancelAndOpened()
     {
         using var host = NewProject("Boiler", "PS-301");
         string folder = host.settings.DataFolder;
-        string run = host.Run($"click {Edit}/saveRunProject\nclick {Run}/setDirectory\n{folder}\nclick {Run}/setDirectory\n\nshow {Run}/destinationDirectory\nclick {Run}/showDirectory");
-        Assert.Contains($"destinationDirectory \"{folder}\"", run);
+        string run = host.Run($"click {Edit}/saveRunProject\nclick {Run}/setDirectory\n{folder}\nclick {Run}/setDirectory\n\nshow {Run}\nclick {Run}/showDirectory");
+        Assert.Contains($"projectName \"Boiler\"\n  summaryValue \"1 Tags\"\n  destinationDirectory \"{folder}\"\n  output \"Awaiting start.\"", run);
+        Assert.Equal("Boiler", Realm.All<ProjectObject>().Single().projectName);
         Assert.Contains($"open: file://{folder}", run);
         Assert.Equal(folder, PlayerPrefs.GetString("FileOutputProjectPath"));
     }
