@@ -248,45 +248,31 @@ public static class PDFCreatorUtilities
     }
 
     /// <summary>
-    /// Starts a new page when less than minSpace is left on this one.
+    /// Starts a new page, with the page header, when less than minSpace is left on this one.
     /// </summary>
     public static void AutoAddPageIfNeeded(this PDFCreator c, double minSpace, bool withCompass)
     {
-        if (measuring || PDFInstrumentUtility.ContentFits(c, minSpace))
-        {
-            return;
-        }
-        if (withCompass)
-        {
-            NewPage(c, false);
-        }
-        else
-        {
-            c.pdfRuntime.AddPage();
-            c.yPoint = (float)Margin;
-        }
+        Fit(c, minSpace, false);
     }
+
+    /// <summary>
+    /// True when a block of that height does not fit above the bottom margin of this page.
+    /// </summary>
+    public static bool NeedsNewPage(this PDFCreator c, double height) => !PDFInstrumentUtility.ContentFits(c, height);
 
     /// <summary>
     /// One row of a hazardous-area or loop sheet: the template text and the recorded values.
     /// </summary>
     public static void CreateColumnSetTableElement(this PDFCreator c, CheckSheetTableRow element, BuilderColumnObject value, int height, bool bordered)
     {
-        var cells = new List<List<PDFColumn>> { new List<PDFColumn> { new PDFColumn((element as CheckSheetTableElement)?.description) } };
-        if (element is CheckSheetTableRowTitle title)
-        {
-            cells[0][0].text = title.title;
-        }
-        else
-        {
-            cells.Add(new List<PDFColumn> { new PDFColumn(value?.result) });
-            cells.Add(new List<PDFColumn> { new PDFColumn(value?.commentInputField) });
-        }
-        double[] widths = element is CheckSheetTableRowTitle ? Widths(c, new[] { 1 }) : Widths(c, new[] { 6, 2, 4 });
-        XFont font = Font(8, element is CheckSheetTableRowTitle);
+        var title = element as CheckSheetTableRowTitle;
+        var cells = (title != null ? new[] { title.title } : new[] { (element as CheckSheetTableElement)?.description, value?.result, value?.commentInputField })
+            .Select(text => new List<PDFColumn> { new PDFColumn(text) }).ToList();
+        double[] widths = Widths(c, title != null ? new[] { 1 } : new[] { 6, 2, 4 });
+        XFont font = Font(8, title != null);
         double rowHeight = Math.Max(height, RowHeight(c, widths, cells, font));
         Fit(c, rowHeight);
-        DrawRow(c, widths, cells, font, element is CheckSheetTableRowTitle ? UnitFill : null, rowHeight, bordered);
+        DrawRow(c, widths, cells, font, title != null ? UnitFill : null, rowHeight, bordered);
     }
 
     /// <summary>
@@ -307,12 +293,9 @@ public static class PDFCreatorUtilities
         foreach (var row in filled.Skip(unitRows).DefaultIfEmpty(null))
         {
             double height = row == null ? 0 : RowHeight(c, widths, row, Font(8));
-            if (first || (!measuring && !PDFInstrumentUtility.ContentFits(c, height)))
+            if (first || !Fits(c, height))
             {
-                if (!first || (!measuring && !PDFInstrumentUtility.ContentFits(c, headHeight + height)))
-                {
-                    NewPage(c, true);
-                }
+                Fit(c, first ? headHeight + height : height);
                 foreach (var (cells, font, fill) in head)
                 {
                     DrawRow(c, widths, cells, font, fill, RowHeight(c, widths, cells, font), true);
@@ -341,18 +324,35 @@ public static class PDFCreatorUtilities
         return weights.Select(w => Width(c) * w / sum).ToArray();
     }
 
-    private static double RowHeight(PDFCreator c, double[] widths, List<List<PDFColumn>> cells, XFont font)
+    /// <summary>
+    /// The columns of a row's cells, each with its left edge and width.
+    /// </summary>
+    private static IEnumerable<(PDFColumn p, double x, double w)> Columns(double[] widths, List<List<PDFColumn>> cells)
     {
-        double height = 14;
+        double x = Margin;
         for (int i = 0; i < Math.Min(cells.Count, widths.Length); i++)
         {
             double total = cells[i].Sum(p => p.weight);
             foreach (PDFColumn p in cells[i])
             {
-                double content = p is PDFColumnSignature ? SignatureHeight
-                    : Wrap(c.gfx, p.text, font, widths[i] * p.weight / total - 2 * Pad - (p is PDFColumnImage ? 10 : 0)).Count * LineHeight;
-                height = Math.Max(height, content + 2 * Pad);
+                double w = widths[i] * p.weight / total;
+                yield return (p, x, w);
+                x += w;
             }
+        }
+    }
+
+    /// <summary>
+    /// A column's text wrapped to its width, less the room of a check box.
+    /// </summary>
+    private static List<string> Wrap(XGraphics g, PDFColumn p, XFont font, double w) => Wrap(g, p.text, font, w - 2 * Pad - (p is PDFColumnImage ? 10 : 0));
+
+    private static double RowHeight(PDFCreator c, double[] widths, List<List<PDFColumn>> cells, XFont font)
+    {
+        double height = 14;
+        foreach (var (p, x, w) in Columns(widths, cells))
+        {
+            height = Math.Max(height, (p is PDFColumnSignature ? SignatureHeight : Wrap(c.gfx, p, font, w).Count * LineHeight) + 2 * Pad);
         }
         return height;
     }
@@ -360,37 +360,31 @@ public static class PDFCreatorUtilities
     private static void DrawRow(PDFCreator c, double[] widths, List<List<PDFColumn>> cells, XFont font, XBrush fill, double height, bool bordered)
     {
         XGraphics g = c.gfx;
-        double x = Margin, y = c.yPoint;
-        for (int i = 0; i < Math.Min(cells.Count, widths.Length); i++)
+        double y = c.yPoint;
+        foreach (var (p, x, w) in Columns(widths, cells))
         {
-            double total = cells[i].Sum(p => p.weight);
-            foreach (PDFColumn p in cells[i])
+            if (fill != null)
             {
-                double w = widths[i] * p.weight / total;
-                if (fill != null)
+                g.DrawRectangle(fill, x, y, w, height);
+            }
+            if (bordered)
+            {
+                g.DrawRectangle(Thin, x, y, w, height);
+            }
+            if (p is PDFColumnSignature s)
+            {
+                DrawFitted(g, Signature(s.signature), x + Pad, y + Pad, w - 2 * Pad, height - 2 * Pad);
+            }
+            else
+            {
+                List<string> lines = Wrap(g, p, font, w);
+                Lines(g, lines, font, x + Pad, y + Pad, w);
+                if (p is PDFColumnImage image)
                 {
-                    g.DrawRectangle(fill, x, y, w, height);
+                    double after = lines.Max(l => l.Length == 0 ? 0 : g.MeasureString(l, font).Width + 2);
+                    g.DrawRectangle(Thin, x + Pad + after, y + Pad + 1, 8, 8);
+                    DrawFitted(g, Image(image.image), x + Pad + after, y + Pad + 1, 8, 8);
                 }
-                if (bordered)
-                {
-                    g.DrawRectangle(Thin, x, y, w, height);
-                }
-                if (p is PDFColumnSignature s)
-                {
-                    DrawFitted(g, Signature(s.signature), x + Pad, y + Pad, w - 2 * Pad, height - 2 * Pad);
-                }
-                else
-                {
-                    List<string> lines = Wrap(g, p.text, font, w - 2 * Pad - (p is PDFColumnImage ? 10 : 0));
-                    Lines(g, lines, font, x + Pad, y + Pad, w);
-                    if (p is PDFColumnImage image)
-                    {
-                        double after = lines.Max(l => l.Length == 0 ? 0 : g.MeasureString(l, font).Width + 2);
-                        g.DrawRectangle(Thin, x + Pad + after, y + Pad + 1, 8, 8);
-                        DrawFitted(g, Image(image.image), x + Pad + after, y + Pad + 1, 8, 8);
-                    }
-                }
-                x += w;
             }
         }
         c.yPoint += (float)height;
@@ -404,8 +398,8 @@ public static class PDFCreatorUtilities
         do
         {
             Fit(c, LineHeight + 2 * Pad);
-            double top = c.yPoint, y = top + Pad, bottom = c.page.Height.Point - 50;
-            while (next < lines.Count && (measuring || y + LineHeight + Pad <= bottom))
+            double top = c.yPoint, y = top + Pad;
+            while (next < lines.Count && Fits(c, y + LineHeight + Pad - top))
             {
                 c.gfx.DrawString(lines[next++], font, XBrushes.Black, new XRect(Margin + Pad, y, Width(c), LineHeight), XStringFormats.TopLeft);
                 y += LineHeight;
@@ -421,13 +415,18 @@ public static class PDFCreatorUtilities
     }
 
     /// <summary>
+    /// True while measuring or when a block of that height fits below yPoint.
+    /// </summary>
+    private static bool Fits(PDFCreator c, double height) => measuring || PDFInstrumentUtility.ContentFits(c, height);
+
+    /// <summary>
     /// Moves to a new page when a block of that height does not fit below yPoint.
     /// </summary>
-    private static void Fit(PDFCreator c, double height)
+    private static void Fit(PDFCreator c, double height, bool carrySection = true)
     {
-        if (!measuring && !PDFInstrumentUtility.ContentFits(c, height))
+        if (!Fits(c, height))
         {
-            NewPage(c, true);
+            NewPage(c, carrySection);
         }
     }
 

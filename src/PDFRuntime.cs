@@ -18,15 +18,10 @@ public class PDFRuntime
     public DateTimeOffset date;
     public string client;
     public string title;
-    public byte[] signature;
-
-    private PDFCreator creator;
 
     public PDFRuntime(PDFCreator creator)
     {
-        this.creator = creator;
         PDFFontResolver.Install();
-        PDFCreatorUtilities.pdf = creator;
         document = new PdfDocument();
     }
 
@@ -39,7 +34,6 @@ public class PDFRuntime
         this.date = date;
         this.client = client;
         this.title = title;
-        this.signature = signature;
         document.Info.Title = title + " " + tag;
         AddPage();
     }

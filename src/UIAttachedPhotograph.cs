@@ -11,8 +11,7 @@ using UnityEngine.UI;
 public class UIAttachedPhotograph : MonoBehaviour
 {
     /// <summary>
-    /// What is saved for the photograph: its file, where it goes in S3, rotation, comment and the
-    /// record it belongs to.
+    /// What is saved for the photograph: its file, where it goes in S3, rotation and comment.
     /// </summary>
     [Serializable]
     public class PhotographData
@@ -21,7 +20,6 @@ public class UIAttachedPhotograph : MonoBehaviour
         public string urlLink;
         public float rotation;
         public string comment;
-        public string linkingID;
     }
 
     public PhotographData photoData = new PhotographData();
@@ -73,7 +71,6 @@ public class UIAttachedPhotograph : MonoBehaviour
             localPath = path,
             urlLink = Util.s3FriendlyString(instrument.clientIdentifier + "/" + instrument.siteIdentifier + "/" + instrument.plantIdentifier + "/" + instrument.tagIdentifier
                 + "/photos/" + linkingID + "/" + Util.GetRandomCharacters(6) + "_" + Path.GetFileName(path)),
-            linkingID = linkingID,
         };
         Show();
         var texture = new Texture2D(2, 2);

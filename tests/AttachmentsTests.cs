@@ -22,8 +22,13 @@ public class AttachmentsTests
     }
 
     static string Day(int y, int m, int d) => new System.DateTime(y, m, d).ToShortDateString();
-    static string S3(TestHost host, string key) => Path.Combine(host.settings.DataFolder, "s3", host.settings.S3Bucket, key);
+    /// <summary>The stand-in S3 server's copy of the object under key.</summary>
+    internal static string S3(TestHost host, string key) => Path.Combine(host.settings.DataFolder, "s3", host.settings.S3Bucket, key);
     static string Cache(string key) => Util.GetPlatformPath(Constants.clientLocation + "/" + key);
+
+    /// <summary>Chooses the files (paths joined by ';') in the PDF certificate panel, opened from the add-calibration area.</summary>
+    internal static void AttachPdfs(TestHost host, string files) =>
+        host.Run($"click Plant/actionMenu/addCalibrationArea/attachPDF\nclick {Pdfs}/attachPDFS\n{files}");
 
     /// <summary>Opens PT-101's add-calibration area from the home screen.</summary>
     static InstrumentObject Open(TestHost host)
@@ -34,13 +39,15 @@ public class AttachmentsTests
         return InspecRealm.instance.GetSelectedInstrument();
     }
 
-    /// <summary>Starts a record with the add-calibration area's button, attaches two photographs (the first turned once) and saves it.</summary>
-    static void SaveWithPhotos(TestHost host, string start)
+    /// <summary>Starts a record of PT-101 with the add-calibration area's button, attaches two photographs (the first turned once) and saves it.</summary>
+    static InstrumentObject SaveWithPhotos(TestHost host, string start)
     {
+        InstrumentObject instrument = Open(host);
         string a = Png(host, "gauge.png", 4, 2), b = Png(host, "valve.png", 3, 5);
         host.Run($"click Plant/actionMenu/addCalibrationArea/{start}\nwait 0.1\nclick Canvas/Toolbar/Attach\nclick Canvas/Panels/Attach/attachPhotograph\n{a};{b}\n"
             + $"click {Photos}/photograph(Clone)#1/rotate\ntype {Photos}/photograph(Clone)#2/comment Valve body\n"
             + "click Canvas/Toolbar/CloseWindow\nclick Canvas/Toolbar/SaveChanges\nwait 0.2");
+        return instrument;
     }
 
     /// <summary>The saved photographs are in S3 and the cache; reopened (by reopen) they are listed and counted.</summary>
@@ -65,45 +72,32 @@ public class AttachmentsTests
     public void PhotographsOfACalibrationAreSavedUploadedAndListedWhenItIsReopened()
     {
         using var host = new TestHost();
-        InstrumentObject instrument = Open(host);
-        SaveWithPhotos(host, "Calibration");
+        InstrumentObject instrument = SaveWithPhotos(host, "Calibration");
         var calibration = instrument.performedTransmitterCalibrations.Last();
+        string key = calibration.baseObject.attachedFileObjects[0].urlLink;
+        // Reopened without its cached copy, the first photograph is downloaded again and shown turned.
         AssertSavedAndListed(host, calibration.baseObject.attachedFileObjects, () =>
         {
+            File.Delete(Cache(key));
             CreateCalibrationPanel panel = ContextTarget.GetPanel<CreateCalibrationPanel>();
             panel.Set(instrument, calibration);
             ContextTarget.ShowPanel(typeof(CreateCalibrationPanel), panel.revisitCalibrationContext);
         });
+        Assert.True(File.Exists(Cache(key)));
+        var photo = ContextTarget.GetPanel<AttachPanel>().GetComponentsInChildren<UIAttachedPhotograph>()[0];
+        var texture = (Texture2D)StandIn.Scene.Get<RawImage>(photo, "preview").texture;
+        Assert.Equal((2, 4), (texture.width, texture.height));
+        Assert.Equal(new Color(1, 0, 0), texture.GetPixel(0, 3));
     }
 
     [Fact]
     public void PhotographsOfACheckSheetAreSavedUploadedAndListedWhenItIsReopened()
     {
         using var host = new TestHost();
-        InstrumentObject instrument = Open(host);
-        SaveWithPhotos(host, "loopSheet");
+        InstrumentObject instrument = SaveWithPhotos(host, "loopSheet");
         var sheet = instrument.performedCheckSheetLoop.Single();
         AssertSavedAndListed(host, sheet.baseData.attachedFileObjects,
             () => ContextTarget.ShowPanel<CreateCheckSheetPanel>().CreateCheckSheetWithExistingData(instrument, sheet));
-    }
-
-    [Fact]
-    public void AStoredPhotographWhoseCacheWasDeletedIsDownloadedAgainAndTurned()
-    {
-        using var host = new TestHost();
-        InstrumentObject instrument = Open(host);
-        SaveWithPhotos(host, "Calibration");
-        var calibration = instrument.performedTransmitterCalibrations.Last();
-        string key = calibration.baseObject.attachedFileObjects[0].urlLink;
-        File.Delete(Cache(key));
-
-        ContextTarget.GetPanel<CreateCalibrationPanel>().Set(instrument, calibration);
-        host.Run("wait 0.1");
-        Assert.True(File.Exists(Cache(key)));
-        var photo = ContextTarget.GetPanel<AttachPanel>().GetComponentsInChildren<UIAttachedPhotograph>()[0];
-        var texture = (Texture2D)StandIn.Scene.Get<RawImage>(photo, "preview").texture;
-        Assert.Equal((2, 4), (texture.width, texture.height));
-        Assert.Equal(new Color(1, 0, 0), texture.GetPixel(0, 3));
     }
 
     [Fact]
@@ -116,7 +110,8 @@ public class AttachmentsTests
         File.WriteAllText(a, "%PDF-1.4 a");
         File.WriteAllText(b, "%PDF-1.4 b");
 
-        string screen = host.Run($"click Plant/actionMenu/addCalibrationArea/attachPDF\nclick {Pdfs}/attachPDFS\n{a};{b}\nshow {Pdfs}");
+        AttachPdfs(host, $"{a};{b}");
+        string screen = host.Run($"show {Pdfs}");
         Assert.Contains(Day(2024, 3, 15), screen);
         Assert.Contains(Day(2024, 4, 20), screen);
         Assert.Contains("datePicker [dates 2024-03-15]", screen);
@@ -140,7 +135,8 @@ public class AttachmentsTests
     {
         using var host = new TestHost();
         Open(host);
-        string screen = host.Run($"click Plant/actionMenu/addCalibrationArea/attachPDF\nclick {Pdfs}/attachPDFS\n\nshow {Pdfs}");
+        AttachPdfs(host, "");
+        string screen = host.Run($"show {Pdfs}");
         Assert.DoesNotContain("PDF(Clone)", screen);
         Assert.DoesNotContain("uploadPDFS", screen);
         host.Run("click Canvas/Toolbar/CloseWindow\nclick Plant/actionMenu/addCalibrationArea/Calibration\nclick Canvas/Toolbar/Attach\nclick Canvas/Panels/Attach/attachPhotograph\n");
@@ -154,7 +150,7 @@ public class AttachmentsTests
         InstrumentObject instrument = Open(host);
         string a = Path.Combine(host.settings.DataFolder, "cert.pdf");
         File.WriteAllText(a, "%PDF-1.4");
-        host.Run($"click Plant/actionMenu/addCalibrationArea/attachPDF\nclick {Pdfs}/attachPDFS\n{a}");
+        AttachPdfs(host, a);
         MainScene.Stop();
         host.Run($"click {Pdfs}/uploadPDFS\nwait 0.3");
         Assert.Empty(instrument.performedPDFCalibrations);

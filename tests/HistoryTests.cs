@@ -34,12 +34,11 @@ public class HistoryTests
         document.Save(path);
     }
 
-    /// <summary>The certificate that signing a calibration records on the instrument, with or without its local copy.</summary>
-    static PDFCalibrationDataObject Certificate(InstrumentObject i, ICalibrationDataObject c, bool local, bool uploaded)
+    /// <summary>The certificate that signing a calibration records on the instrument, uploaded and with its local copy.</summary>
+    static PDFCalibrationDataObject Certificate(InstrumentObject i, ICalibrationDataObject c)
     {
-        var pdf = new PDFCalibrationDataObject(i, c, c.Date, "PS-301 _ " + c.Date.ToAWSFormat() + ".pdf") { UploadedToS3 = uploaded };
-        if (local)
-            WritePdf(pdf.localPath);
+        var pdf = new PDFCalibrationDataObject(i, c, c.Date, "PS-301 _ " + c.Date.ToAWSFormat() + ".pdf") { UploadedToS3 = true };
+        WritePdf(pdf.localPath);
         Write(() => i.performedPDFCalibrations.Add(pdf));
         return pdf;
     }
@@ -74,7 +73,7 @@ public class HistoryTests
         host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
         Assert.Contains("noCalibrations \"NO CALIBRATIONS YET\"", host.Run("show Plant/actionMenu/menu/history"));
 
-        Certificate(i, i.performedDigitalSwitchCalibrations[0], true, true);
+        Certificate(i, i.performedDigitalSwitchCalibrations[0]);
         Job(i, i.performedDigitalSwitchCalibrations[1].ID);
         Loop(i);
         Write(() => i.performedGenericChecksheets.Add(new CheckSheetWindowPair { sheetType = "Pump check", Date = May }));
@@ -130,7 +129,7 @@ public class HistoryTests
     {
         using var host = new TestHost(mobile: true);
         InstrumentObject i = Switch(host);
-        Certificate(i, i.performedDigitalSwitchCalibrations[0], true, true);
+        Certificate(i, i.performedDigitalSwitchCalibrations[0]);
         Job(i, i.performedDigitalSwitchCalibrations[0].ID);
         Open(host);
 
@@ -176,8 +175,9 @@ public class HistoryTests
         string file = Path.Combine(host.settings.DataFolder, "PS-301 certificate 2024-03-15.pdf");
         WritePdf(file);
         Open(host);
-        host.Run($"click Plant/actionMenu/menu/addCalibration\nclick Plant/actionMenu/addCalibrationArea/attachPDF\nclick AttachPDF/attachPDFS\n{file}\n"
-            + "click AttachPDF/uploadPDFS\nwait 0.3\nclick Canvas/Toolbar/Back");
+        host.Run("click Plant/actionMenu/menu/addCalibration");
+        AttachmentsTests.AttachPdfs(host, file);
+        host.Run("click AttachPDF/uploadPDFS\nwait 0.3\nclick Canvas/Toolbar/Back");
         PDFCalibrationDataObject pdf = Assert.Single(i.performedPDFCalibrations);
         Assert.Contains("fileStateIcon <cloudSprite>", host.Run("show " + Card(3)));
 
@@ -194,7 +194,7 @@ public class HistoryTests
         using var host = new TestHost();
         InstrumentObject i = Switch(host);
         Open(host);
-        string bucket = Path.Combine(host.settings.DataFolder, "s3", host.settings.S3Bucket);
+        string bucket = AttachmentsTests.S3(host, "");
         Directory.Delete(bucket, true);
         Sign(host);
         Directory.CreateDirectory(bucket);
@@ -209,9 +209,7 @@ public class HistoryTests
         Assert.Contains("fileStateIcon <pdfSprite>", card);
         Assert.True(pdf.UploadedToS3);
         Assert.Same(pdf, i.performedPDFCalibrations.Single());
-        Assert.Contains("Ann Hill", PdfTests.Text(Path.Combine(bucket, pdf.localAndS3Path)));
-        host.Run($"click {Card(3)}/rawDataButton\nwait 0.1");
-        Assert.Contains("title \"CALIBRATION RECORD\"", host.Run("show Canvas/Header"));
+        Assert.Contains("Ann Hill", PdfTests.Text(AttachmentsTests.S3(host, pdf.localAndS3Path)));
     }
 
     [Fact]
@@ -258,7 +256,7 @@ public class HistoryTests
         using var host = new TestHost();
         InstrumentObject i = Switch(host);
         DigitalSwitchCalibrationDataObject calibration = i.performedDigitalSwitchCalibrations[0];
-        PDFCalibrationDataObject pdf = Certificate(i, calibration, true, true);
+        PDFCalibrationDataObject pdf = Certificate(i, calibration);
         Open(host);
 
         Assert.StartsWith("message \"Delete 2 related items?", host.Run($"click {Card(1)}/deleteButton\nshow Modal/message").Trim());

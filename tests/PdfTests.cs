@@ -85,7 +85,7 @@ public class PdfTests
             PDFCalibrationDataObject record = instrument.performedPDFCalibrations.Single();
             Assert.True(record.UploadedToS3);
             Assert.Equal("Zero trimmed", instrument.performedCalibrations.Single(c => c.ID == record.boundCalibration).baseObject.notes);
-            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Path.Combine(host.settings.DataFolder, "s3", "calibration-records", record.localAndS3Path)));
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(AttachmentsTests.S3(host, record.localAndS3Path)));
         }
     }
 
@@ -123,7 +123,7 @@ public class PdfTests
             PDFCalibrationDataObject record = instrument.performedPDFCalibrations.Single(p => p.localAndS3Path.EndsWith(Path.GetFileName(pdf)));
             Assert.True(record.UploadedToS3);
             Assert.Equal(PDFCalibrationDataObject.PDFType.Checksheet, record.PDFValueType);
-            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Path.Combine(host.settings.DataFolder, "s3", "calibration-records", record.localAndS3Path)));
+            Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(AttachmentsTests.S3(host, record.localAndS3Path)));
         }
     }
 
@@ -210,7 +210,7 @@ public class PdfTests
         Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Uploaded" }, statuses);
         PDFCalibrationDataObject record = InspecRealm.instance.GetSelectedInstrument().performedPDFCalibrations.Single();
         Assert.True(record.UploadedToS3);
-        Assert.Contains("loop ok", Text(Path.Combine(host.settings.DataFolder, "s3", "calibration-records", record.localAndS3Path)));
+        Assert.Contains("loop ok", Text(AttachmentsTests.S3(host, record.localAndS3Path)));
     }
 
     [Fact]
