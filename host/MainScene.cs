@@ -16,7 +16,7 @@ using Option = ContextOptions.ContextOption;
 public static partial class MainScene
 {
     static S3Server s3;
-    public static Settings settings;
+    static Settings settings;
     static Transform canvas;
     static Transform panels;
     /// <summary>
@@ -24,7 +24,7 @@ public static partial class MainScene
     /// the selected instrument (a calibration, a check sheet, a PDF certificate) go here.
     /// </summary>
     public static Transform actionButtons;
-    public static PDFCreator pdfCreator;
+    static PDFCreator pdfCreator;
     static ContextOptions toolbar;
 
     public static void Build(Settings s)
@@ -34,11 +34,8 @@ public static partial class MainScene
         PDFPrinter.SpoolFolder = s.SpoolFolder;
         Constants.mobileBuild = s.MobileBuild;
         Scene.Platform = s.MobileBuild ? RuntimePlatform.IPhonePlayer : RuntimePlatform.WindowsPlayer;
-        string accounts = Path.Combine(s.DataFolder, "accounts.json");
-        if (!File.Exists(accounts))
-        {
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "SampleAccounts.json"), accounts);
-        }
+        Seed("SampleAccounts.json", Path.Combine(s.DataFolder, "accounts.json"));
+        Seed("SampleData.json", s.RealmFile);
         string endpoint = s.S3Endpoint;
         if (string.IsNullOrEmpty(endpoint))
         {
@@ -104,6 +101,18 @@ public static partial class MainScene
         s3 = null;
     }
 
+    /// <summary>
+    /// The sample data stands in for the server's: a new file starts as a copy of it.
+    /// </summary>
+    static void Seed(string sample, string path)
+    {
+        if (!File.Exists(path))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.Copy(Path.Combine(AppContext.BaseDirectory, sample), path);
+        }
+    }
+
     static void Services(string endpoint)
     {
         Transform services = new GameObject("Services").transform;
@@ -116,7 +125,6 @@ public static partial class MainScene
         {
             r.appId = "calibration-records";
             r.realmPath = settings.RealmFile;
-            r.seedPath = Path.Combine(AppContext.BaseDirectory, "SampleData.json");
         });
         Scene.Add<AWSBucket>("Bucket", services, b =>
         {

@@ -50,7 +50,7 @@ public class AWSBucket : MonoBehaviour
         {
             Debug.LogError($"Upload of {localFile} to {key} failed: {e.Message}");
         }
-        container.response = new UploadS3ResponseContainer.UploadResponse { Success = e == null, exception = e };
+        container.response = new UploadS3ResponseContainer.UploadResponse { Success = e == null };
     }
 
     public IEnumerator DownloadFileFromS3(string key, string localPath, Action<bool, Exception> onComplete)

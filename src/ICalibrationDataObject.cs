@@ -6,13 +6,4 @@ public interface ICalibrationDataObject : IDataObject, IExportableData
     BaseCalibrationDataObject baseObject { get; }
 
     CalibrationModesTypes GetCalibrationType { get; }
-
-    string GetHumanReadableCalibrationType { get; }
-
-    InstrumentObject parentInstrument { get; set; }
-
-    /// <summary>
-    /// Copies the filled calibration screen into this record.
-    /// </summary>
-    void Set(EquipmentView ui);
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Realms;
@@ -18,11 +17,7 @@ public class InspecRealm : MonoBehaviour
     public enum GroupType { client, site, plant }
 
     public string appId;
-    /// <summary>
-    /// The realm file; a new one starts from the seed file when there is one.
-    /// </summary>
     public string realmPath;
-    public string seedPath;
 
     public Realm CurrentRealm { get; private set; }
 
@@ -50,11 +45,6 @@ public class InspecRealm : MonoBehaviour
             Debug.LogWarning("Sign-in refused: " + e.Message);
             return false;
         }
-        if (!File.Exists(realmPath) && File.Exists(seedPath))
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(realmPath)));
-            File.Copy(seedPath, realmPath);
-        }
         CurrentRealm = Realm.GetInstance(new FlexibleSyncConfiguration(app.CurrentUser, realmPath));
         QueryUsersSet();
         Constants.onLogin.Invoke();
@@ -76,9 +66,7 @@ public class InspecRealm : MonoBehaviour
     /// </summary>
     public void QueryUsersSet()
     {
-        string email = app.CurrentUser?.Profile.Email;
-        user = CurrentRealm.All<UserObject>().AsEnumerable()
-            .FirstOrDefault(u => string.Equals(u.email, email, StringComparison.OrdinalIgnoreCase));
+        user = FindUser(app.CurrentUser?.Profile.Email);
     }
 
     public UserObject GetUser()
@@ -194,13 +182,12 @@ public class InspecRealm : MonoBehaviour
     {
         CurrentRealm.Write(() =>
         {
-            UserObject stored = CurrentRealm.Find<UserObject>(userObject.ID);
-            foreach (UserGroup group in CurrentRealm.All<UserGroup>().AsEnumerable().Where(g => g.users.Any(u => u.ID == stored.ID)).ToList())
+            foreach (UserGroup group in CurrentRealm.All<UserGroup>().AsEnumerable().Where(g => g.users.Contains(userObject)).ToList())
             {
-                group.users.Remove(group.users.First(u => u.ID == stored.ID));
-                group.inactiveUsers.Add(stored);
+                group.users.Remove(userObject);
+                group.inactiveUsers.Add(userObject);
             }
-            stored.isActive = false;
+            userObject.isActive = false;
         });
     }
 
@@ -209,11 +196,7 @@ public class InspecRealm : MonoBehaviour
     /// </summary>
     public void AddUserToGroup(string firstName, string lastName)
     {
-        UserGroup group = user?.useGroup;
-        if (group == null)
-        {
-            return;
-        }
+        UserGroup group = user.useGroup;
         CurrentRealm.Write(() =>
         {
             var added = new UserObject(firstName, lastName);
@@ -252,38 +235,28 @@ public class InspecRealm : MonoBehaviour
     public void UpdateWorkgroup(string identifier, List<UserObject> users)
     {
         UserGroup group = CurrentRealm.Find<UserGroup>(identifier);
-        if (group == null)
-        {
-            Debug.LogError("Workgroup does not exist " + identifier);
-            return;
-        }
         CurrentRealm.Write(() =>
         {
             List<UserObject> known = group.users.Concat(group.inactiveUsers).ToList();
-            var members = new List<UserObject>();
+            group.users.Clear();
+            group.inactiveUsers.Clear();
             foreach (UserObject entry in users)
             {
-                List<UserObject> free = known.Where(u => members.All(m => m.ID != u.ID)).ToList();
-                UserObject member = free.FirstOrDefault(u => !string.IsNullOrEmpty(entry.email) && string.Equals(u.email, entry.email, StringComparison.OrdinalIgnoreCase))
-                    ?? free.FirstOrDefault(u => string.Equals(u.fullName, entry.fullName, StringComparison.OrdinalIgnoreCase));
+                UserObject member = known.FirstOrDefault(u => !string.IsNullOrEmpty(entry.email) && string.Equals(u.email, entry.email, StringComparison.OrdinalIgnoreCase))
+                    ?? known.FirstOrDefault(u => string.Equals(u.fullName, entry.fullName, StringComparison.OrdinalIgnoreCase));
                 if (member == null)
                 {
                     member = CurrentRealm.Add(entry);
                     member.useGroup = group;
                 }
+                known.Remove(member);
                 member.firstName = entry.firstName;
                 member.lastName = entry.lastName;
                 member.email = entry.email;
                 member.isActive = true;
-                members.Add(member);
-            }
-            group.users.Clear();
-            group.inactiveUsers.Clear();
-            foreach (UserObject member in members)
-            {
                 group.users.Add(member);
             }
-            foreach (UserObject former in known.Where(u => members.All(m => m.ID != u.ID)))
+            foreach (UserObject former in known)
             {
                 former.isActive = false;
                 group.inactiveUsers.Add(former);
@@ -297,14 +270,13 @@ public class InspecRealm : MonoBehaviour
     /// </summary>
     public async Task<(bool, string)> SetResetTokenAsync(string email)
     {
-        Realm realm = UserRealm();
-        UserObject account = FindUser(realm, email);
+        UserObject account = FindUser(email);
         if (account == null)
         {
             return (false, "");
         }
         string token = Util.GetRandomCharacters(8);
-        realm.Write(() =>
+        account.Realm.Write(() =>
         {
             account.ResetToken = token;
             account.ResetTokenExpiration = DateTimeOffset.UtcNow.AddHours(1);
@@ -320,8 +292,7 @@ public class InspecRealm : MonoBehaviour
     /// </summary>
     public async Task<bool> ResetPassword(string token, string email, string newPassword)
     {
-        Realm realm = UserRealm();
-        UserObject account = FindUser(realm, email);
+        UserObject account = FindUser(email);
         if (account == null || !account.IsResetTokenValid(token))
         {
             return false;
@@ -335,7 +306,7 @@ public class InspecRealm : MonoBehaviour
             Debug.LogWarning("Password reset refused: " + e.Message);
             return false;
         }
-        realm.Write(() =>
+        account.Realm.Write(() =>
         {
             account.ResetToken = null;
             account.ResetTokenExpiration = null;
@@ -344,26 +315,12 @@ public class InspecRealm : MonoBehaviour
     }
 
     /// <summary>
-    /// The realm of the user records; before anyone signs in (a password reset) it is opened
+    /// The user of that e-mail; before anyone signs in (a password reset) the realm is opened
     /// from its file.
     /// </summary>
-    private Realm UserRealm()
+    private UserObject FindUser(string email)
     {
-        if (CurrentRealm != null)
-        {
-            return CurrentRealm;
-        }
-        if (!File.Exists(realmPath) && File.Exists(seedPath))
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(realmPath)));
-            File.Copy(seedPath, realmPath);
-        }
-        return Realm.GetInstance(realmPath);
-    }
-
-    private static UserObject FindUser(Realm realm, string email)
-    {
-        return realm.All<UserObject>().AsEnumerable()
+        return (CurrentRealm ?? Realm.GetInstance(realmPath)).All<UserObject>().AsEnumerable()
             .FirstOrDefault(u => string.Equals(u.email, email, StringComparison.OrdinalIgnoreCase));
     }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The help popup that the toolbar holds; nothing calls it yet.
+/// The help popup that the toolbar holds; nothing calls it.
 /// </summary>
 public class PopupPanel : MonoBehaviour
 {

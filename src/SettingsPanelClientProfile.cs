@@ -98,12 +98,7 @@ public class SettingsPanelClientProfile : SubPanel
     /// </summary>
     private void ResetToDefault()
     {
-        ClientTestGearSetObject gear = InstrumentUtil.LoadTestGearListObject(null);
-        InspecRealm.instance.CurrentRealm.Write(() =>
-        {
-            gear.ResetToDefault();
-            InspecRealm.instance.CurrentRealm.Add(gear, update: true);
-        });
+        InspecRealm.instance.CurrentRealm.Write(InstrumentUtil.LoadTestGearListObject(null).ResetToDefault);
         RefreshList();
     }
 }

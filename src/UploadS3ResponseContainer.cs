@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Lets the upload coroutine hand back its outcome, since iterators cannot return values.
 /// </summary>
@@ -10,6 +8,5 @@ public class UploadS3ResponseContainer
     public class UploadResponse
     {
         public bool Success;
-        public Exception exception;
     }
 }

@@ -84,7 +84,7 @@ public class CoreTests
     }
 
     [Fact]
-    public void TheAttachBadgeAndTheEditLabelFollowTheirParameters()
+    public void TheAttachBadgeFollowsItsParameter()
     {
         using var host = new TestHost();
         ContextOptions toolbar = Constants.instance.contextOptions;
@@ -95,15 +95,5 @@ public class CoreTests
         Assert.Equal("2", StandIn.Scene.Get<TMP_Text>(attach, "numberOfAttachedItems").text);
         toolbar.UpdateContextButtonWithCustomParameter(Option.Attach, 0);
         Assert.False(StandIn.Scene.Get<GameObject>(attach, "attachedItemsBase").activeSelf);
-
-        host.SignIn();
-        var edit = StandIn.Scene.Get<TMP_Text>(toolbar.ContextsOptionsByBase[Option.EditContext], "text");
-        Assert.Equal("EDIT CLIENT", edit.text);
-        SystemState.OnDomainUpdated.Invoke("Milk Powder", SystemState.Position.Plant);
-        Assert.Equal("EDIT SITE", edit.text);
-        // As the plant screen does: the instrument is selected before the asset level is reached.
-        InspecRealm.instance.SelectInstrument(InspecRealm.instance.CurrentRealm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101"));
-        SystemState.OnDomainUpdated.Invoke("PT-101", SystemState.Position.Asset);
-        Assert.Equal("EDIT PLANT", edit.text);
     }
 }

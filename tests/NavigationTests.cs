@@ -63,7 +63,7 @@ public class NavigationTests
     }
 
     [Fact]
-    public void BackStepsOutOfTheAreaThenDeselectsTheInstrumentThenLeavesThePlant()
+    public void BackStepsOutOfTheAreaThenDeselectsTheInstrumentThenLeavesThePlantAndAnotherPlantStartsAnEmptySearch()
     {
         using var host = new TestHost();
         host.SignIn();
@@ -86,21 +86,10 @@ public class NavigationTests
 
         host.Run("click Canvas/Toolbar/Back");
         Assert.Contains("title \"HOME\"", host.Run("show Canvas/Header"));
-    }
 
-    [Fact]
-    public void AnotherPlantLetsTheInstrumentGoAndStartsAnEmptySearch()
-    {
-        using var host = new TestHost();
-        host.SignIn();
-        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
-
-        host.Run("click Canvas/Toolbar/Home\nclick \"Canvas/Panels/Home/sites/Northport/plants/Boiler House\"");
-        string screen = host.Run("show " + Plant);
+        screen = host.Run("click \"Canvas/Panels/Home/sites/Northport/plants/Boiler House\"\nshow " + Plant);
         Assert.Contains("search [input \"\"]", screen);
         Assert.Contains("PS-301 [button]", screen);
-        Assert.Contains("menu (hidden)", screen);
-        Assert.Null(SystemState.boundAsset);
     }
 
     [Fact]

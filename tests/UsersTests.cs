@@ -6,7 +6,7 @@ using Xunit;
 
 public class UsersTests
 {
-    const string W = "Settings/Workgroups";
+    const string W = "Settings/Workgroups", U = W + "/UserDialog";
 
     static TestHost OpenSettings(string email, string password, string group = null)
     {
@@ -47,7 +47,6 @@ public class UsersTests
     public void ANewUserWithADrawnSignatureJoinsTheChosenWorkgroup()
     {
         using var host = OpenSettings("ann.hill@example.com", "calibrate1");
-        const string U = W + "/UserDialog";
         Assert.Contains("createButton [button] (off)", host.Run($"click {W}/createUser\ntype {U}/firstName Cara\nshow {U}"));
         host.Run($"type {U}/lastName Diaz\ntype {U}/emailAddress cara@example.com\nchoose {U}/privledgeLevel Administrator\n" +
             $"click {U}/editSignatureCanvas/editSignatureButton\ndrag {U}/signatureView/signaturePad 10,10 80,40\n" +
@@ -64,7 +63,6 @@ public class UsersTests
     public void EditingAUserChangesNameAndReplacesOrClearsTheSignature()
     {
         using var host = OpenSettings("ann.hill@example.com", "calibrate1");
-        const string U = W + "/UserDialog";
         host.Run($"click {W}/userList/user(Clone)#2\nclick {W}/editUser\ntype {U}/firstName Benjamin\ntype {U}/emailAddress ben@example.com\n" +
             $"click {U}/editSignatureCanvas/editSignatureButton\ndrag {U}/signatureView/signaturePad 5,5 50,30\n" +
             $"click {U}/editInProgressButtons/saveSignatureChangesButton\nclick {U}/createButton");
@@ -81,7 +79,6 @@ public class UsersTests
     public void AnotherUsersSignatureIsNeitherCreatedNorSavedWithAUser()
     {
         using var host = OpenSettings("ann.hill@example.com", "calibrate1");
-        const string U = W + "/UserDialog";
         host.Run($"click {W}/userList/user(Clone)#1\nclick {W}/editUser\nclick {U}/cancelButton\nclick {W}/userList/user(Clone)#2\nclick {W}/editUser\nclick {U}/createButton");
         string dialog = host.Run($"click {W}/createUser\ntype {U}/firstName Cara\ntype {U}/lastName Diaz\nshow {U}\nclick {U}/createButton");
         Assert.Contains("ADD SIGNATURE", dialog);
@@ -95,7 +92,6 @@ public class UsersTests
     public void AUserIsDeletedOnTheSecondClickAndCancellingKeepsIt()
     {
         using var host = OpenSettings("ann.hill@example.com", "calibrate1");
-        const string U = W + "/UserDialog";
         host.Run($"click {W}/userList/user(Clone)#2\nclick {W}/editUser\nclick {U}/deleteButton\nclick {U}/cancelDeleteButton\nclick {U}/deleteButton");
         Assert.Contains("CONFIRM DELETE", host.Run($"show {U}/deleteButton"));
         UserObject ben = InspecRealm.instance.CurrentRealm.Find<UserGroup>("north-field").users[1];
