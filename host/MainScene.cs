@@ -201,17 +201,43 @@ public static partial class MainScene
     /// </summary>
     public static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        var button = go.AddComponent<Button>();
+        var button = Child<Button>(name, parent);
         button.onClick.AddPersistentListener(onClick);
         return button;
     }
 
+    /// <summary>
+    /// A new child object carrying T (for Transform, the child's own).
+    /// </summary>
+    public static T Child<T>(string name, Transform parent) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A child object showing the text.
+    /// </summary>
+    public static TMP_Text Text(string name, Transform parent, string text)
+    {
+        var label = Child<TextMeshProUGUI>(name, parent);
+        label.text = text;
+        return label;
+    }
+
+    /// <summary>
+    /// The object itself shows the text.
+    /// </summary>
+    public static T Text<T>(T component, string text) where T : Component
+    {
+        component.gameObject.AddComponent<TextMeshProUGUI>().text = text;
+        return component;
+    }
+
     static RectTransform Rect(string name, Transform parent, float width, float height)
     {
-        var rect = (RectTransform)new GameObject(name).transform;
-        rect.SetParent(parent, false);
+        var rect = Child<RectTransform>(name, parent);
         rect.sizeDelta = new Vector2(width, height);
         return rect;
     }

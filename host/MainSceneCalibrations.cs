@@ -24,14 +24,14 @@ public static partial class MainScene
         Panel<SignaturePanel>("Signature", "SIGNATURE", Option.SaveChanges, Option.DiscardChanges, Option.CloseWindow);
         Panel<CreateCalibrationPanel>("Calibration", "CALIBRATION", p =>
         {
-            Transform sections = Holder("Sections", p.transform);
+            Transform sections = Child<Transform>("Sections", p.transform);
             sections.gameObject.SetActive(settings.MobileBuild);
-            Transform form = Holder("Form", p.transform);
+            Transform form = Child<Transform>("Form", p.transform);
             Toggle autofill = null;
             GraphCreation graph = Scene.Add<GraphCreation>("Graph", p.transform, g =>
             {
                 autofill = Scene.Add<Toggle>("autofill", g.transform);
-                Scene.Set(g, "buildPoint", Holder("Rows", g.transform));
+                Scene.Set(g, "buildPoint", Child<Transform>("Rows", g.transform));
             });
             var transmitter = FormView<TransmitterView>("Transmitter", form, graph, v =>
             {
@@ -120,7 +120,7 @@ public static partial class MainScene
             {
                 if (!typeof(MonoBehaviour).IsAssignableFrom(f.FieldType))
                     continue;
-                GameObject cell = Holder(f.Name, r.transform).gameObject;
+                GameObject cell = Child<Transform>(f.Name, r.transform).gameObject;
                 Component piece = cell.AddComponent(f.FieldType);
                 if (piece is GraphPiece number)
                     number.value = cell.AddComponent<TMP_InputField>();
@@ -129,7 +129,7 @@ public static partial class MainScene
                 else if (piece is GraphPieceToggle state)
                 {
                     state.toggle = cell.AddComponent<Toggle>();
-                    Holder("caption", cell.transform).gameObject.AddComponent<TextMeshProUGUI>().text = "ON";
+                    Child<Transform>("caption", cell.transform).gameObject.AddComponent<TextMeshProUGUI>().text = "ON";
                 }
                 f.SetValue(r, piece);
             }
@@ -153,12 +153,5 @@ public static partial class MainScene
             foreach (string option in options)
                 Scene.Add<Toggle>(option, r.transform, t => (t.group, t.isOn) = (group, option == options[0]));
         });
-    }
-
-    static Transform Holder(string name, Transform parent)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.transform;
     }
 }

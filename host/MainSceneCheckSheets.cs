@@ -59,7 +59,7 @@ public static partial class MainScene
         // The action menu's start buttons, one per kind, for the selected instrument.
         void StartButton(string name, string label, System.Action<CreateCheckSheetPanel, InstrumentObject> start)
         {
-            Text(null, Button(name, actionButtons, () => start(ContextTarget.ShowPanel<CreateCheckSheetPanel>(), InspecRealm.instance.GetSelectedInstrument())).transform, label);
+            Text(Button(name, actionButtons, () => start(ContextTarget.ShowPanel<CreateCheckSheetPanel>(), InspecRealm.instance.GetSelectedInstrument())), label);
         }
         StartButton("hazardousAreaSheet", "HAZARDOUS AREA CHECKSHEET", (p, i) => p.CreateCheckSheet(i, SheetType.HazardousArea));
         StartButton("loopSheet", "LOOP CHECKSHEET", (p, i) => p.CreateCheckSheet(i, SheetType.Loop));
@@ -96,24 +96,7 @@ public static partial class MainScene
 
     static ChecksheetConductee.SignableObject Signable(string name, Transform parent, string title)
     {
-        var button = new GameObject(name).AddComponent<Button>();
-        button.transform.SetParent(parent, false);
+        var button = Child<Button>(name, parent);
         return new ChecksheetConductee.SignableObject() { onSignTitle = title, signButton = button, targetText = Text("label", button.transform, "SIGN") };
-    }
-
-    /// <summary>
-    /// A text; without a name it goes on the parent itself.
-    /// </summary>
-    static TMP_Text Text(string name, Transform parent, string text)
-    {
-        GameObject go = parent.gameObject;
-        if (name != null)
-        {
-            go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-        }
-        var label = go.AddComponent<TextMeshProUGUI>();
-        label.text = text;
-        return label;
     }
 }

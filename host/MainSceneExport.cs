@@ -18,8 +18,8 @@ public static partial class MainScene
         {
             FilesTab(files, "Export", w);
             w.data = new CreateFilesSubpanel.DataSets();
-            Scene.Set(w, "title", FilesText("title", w.transform, ""));
-            Scene.Set(w, "subtitle", FilesText("subtitle", w.transform, ""));
+            Scene.Set(w, "title", Text("title", w.transform, ""));
+            Scene.Set(w, "subtitle", Text("subtitle", w.transform, ""));
             w.radioFamily = Scene.Add<FileRadioFamily>("list", w.transform);
             Scene.Set(w, "buildPoint", w.radioFamily.transform);
             Scene.Set(w, "radioButton", Scene.Prefab<FilesRadioButton>("entry"));
@@ -32,24 +32,24 @@ public static partial class MainScene
             });
             Scene.Set(w, "calenderSelect", calendar);
 
-            var output = FilesChild("output", w.transform);
+            var output = Child<Transform>("output", w.transform);
             Scene.Set(w, "pdfButton", FilesOption("pdf", output, true));
             Scene.Set(w, "csvButton", FilesOption("csv", output, true));
             FilesRadioButton stored = FilesOption("useStoredPDFs", output, false);
             Scene.Set(w, "useStoredPDFs", stored);
             Scene.Set(w, "useStoredPDFsCanvasGroup", stored.gameObject.AddComponent<CanvasGroup>());
-            var formats = FilesChild("formats", output);
+            var formats = Child<Transform>("formats", output);
             Scene.Set(w, "outputFormatSelectors", new List<TMP_Dropdown>
             {
                 Scene.Add<TMP_Dropdown>("format1", formats), Scene.Add<TMP_Dropdown>("format2", formats), Scene.Add<TMP_Dropdown>("format3", formats),
             });
-            Scene.Set(w, "destinationDirectory", FilesText("destinationDirectory", output, ""));
-            Scene.Set(w, "selectDestinationDirectory", FilesChild("selectDestinationDirectory", output).gameObject.AddComponent<Button>());
-            Scene.Set(w, "openDirectory2", FilesChild("openDirectory", output).gameObject.AddComponent<Button>());
+            Scene.Set(w, "destinationDirectory", Text("destinationDirectory", output, ""));
+            Scene.Set(w, "selectDestinationDirectory", Child<Transform>("selectDestinationDirectory", output).gameObject.AddComponent<Button>());
+            Scene.Set(w, "openDirectory2", Child<Transform>("openDirectory", output).gameObject.AddComponent<Button>());
 
-            var next = FilesChild("nextButton", w.transform).gameObject.AddComponent<Button>();
+            var next = Child<Transform>("nextButton", w.transform).gameObject.AddComponent<Button>();
             Scene.Set(w, "nextButton", next);
-            Scene.Set(w, "nextButtonText", FilesText("label", next.transform, ""));
+            Scene.Set(w, "nextButtonText", Text("label", next.transform, ""));
             Scene.Set(calendar, "nextButton", next);
             Scene.Set(w, "pdfCreator", pdfCreator);
             Scene.Set(w, "csvSetup", Scene.Add<UICSVCelloutput>("csvSetup", w.transform, c => c.columns = new List<FileCreationCSVDataValue>
@@ -88,7 +88,7 @@ public static partial class MainScene
 
     static FilesRadioButton FilesOption(string name, Transform parent, bool on)
     {
-        var option = Scene.Add<FilesRadioButton>(name, parent, b => b.content = FilesText("label", b.transform, name));
+        var option = Scene.Add<FilesRadioButton>(name, parent, b => b.content = Text("label", b.transform, name));
         option.Select(on);
         return option;
     }

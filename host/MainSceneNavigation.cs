@@ -13,35 +13,23 @@ public static partial class MainScene
 {
     static partial void Navigation(UIPanel home)
     {
-        Transform Area(string name, Transform parent)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go.transform;
-        }
-        T Text<T>(T c, string text) where T : Component
-        {
-            c.gameObject.AddComponent<TextMeshProUGUI>().text = text;
-            return c;
-        }
-
         Transform sites = null;
         Scene.Add<UIClientSelector>("clients", home.transform, c =>
         {
-            sites = Area("sites", home.transform);
+            sites = Child<Transform>("sites", home.transform);
             Scene.Set(c, "siteBuildPoint", sites);
             Scene.Set(c, "clientPrefab", Scene.Prefab<CreateClientClickable>("client", e =>
             {
                 e.button = e.gameObject.AddComponent<Button>();
                 e.text = e.gameObject.AddComponent<TextMeshProUGUI>();
                 Scene.Set(e, "backing", e.gameObject.AddComponent<ProceduralImage>());
-                e.deleteButton = Area("delete", e.transform).gameObject.AddComponent<Button>();
+                e.deleteButton = Child<Transform>("delete", e.transform).gameObject.AddComponent<Button>();
                 e.deleteButton.gameObject.SetActive(false);
             }));
             Scene.Set(c, "sitePrefab", Scene.Prefab<UISiteSelector>("site", s =>
             {
                 s.siteName = s.gameObject.AddComponent<TextMeshProUGUI>();
-                Scene.Set(s, "plantSelectorBuildPoint", Area("plants", s.transform));
+                Scene.Set(s, "plantSelectorBuildPoint", Child<Transform>("plants", s.transform));
                 s.plantSelectorPrefab = Scene.Prefab<UIPlantSelector>("plant", p => p.plantName = p.gameObject.AddComponent<TextMeshProUGUI>());
             }));
         });
@@ -49,10 +37,10 @@ public static partial class MainScene
         Panel<PlantPanel>("Plant", "PLANT", p =>
         {
             Scene.Set(p, "search", Scene.Add<TMP_InputField>("search", p.transform));
-            var results = Area("results", p.transform).gameObject.AddComponent<CanvasGroup>();
+            var results = Child<Transform>("results", p.transform).gameObject.AddComponent<CanvasGroup>();
             Scene.Set(p, "results", results);
             Scene.Set(p, "tagPrefab", Scene.Prefab<Button>("tag", b => b.gameObject.AddComponent<TextMeshProUGUI>()));
-            Scene.Set(p, "noResults", Text(Area("noResults", p.transform), "NO INSTRUMENT HAS A TAG LIKE THAT").gameObject);
+            Scene.Set(p, "noResults", Text(Child<Transform>("noResults", p.transform), "NO INSTRUMENT HAS A TAG LIKE THAT").gameObject);
             var overTitle = Scene.Add<UITagSearchOvertitle>("overTitle", p.transform, o =>
             {
                 var group = o.gameObject.AddComponent<CanvasGroup>();
@@ -66,9 +54,9 @@ public static partial class MainScene
                 // The calibration screen's own data object is the scene's one; no copy of its
                 // views may join the scene here.
                 Scene.MarkPrefab(typeof(UIActionMenu), "addCalibrationData");
-                Transform menu = Area("menu", m.transform);
-                Transform calibrate = Area("addCalibrationArea", m.transform);
-                Transform modify = Area("modifyArea", m.transform);
+                Transform menu = Child<Transform>("menu", m.transform);
+                Transform calibrate = Child<Transform>("addCalibrationArea", m.transform);
+                Transform modify = Child<Transform>("modifyArea", m.transform);
                 actionButtons = calibrate;
                 Scene.Set(m, "self", menu.gameObject.AddComponent<CanvasGroup>());
                 Scene.Set(m, "instrumentCalibration", calibrate.gameObject.AddComponent<CanvasGroup>());
@@ -81,8 +69,8 @@ public static partial class MainScene
                 Scene.MarkPrefab(typeof(UIActionMenuPreviousCalibrations), "calibrationSets");
                 Scene.Set(m, "previousCalibrations", Scene.Add<UIActionMenuPreviousCalibrations>("history", menu, h =>
                 {
-                    Scene.Set(h, "buildPoint", Area("list", h.transform).gameObject);
-                    Scene.Set(h, "noCalibrations", Text(Area("noCalibrations", h.transform), "NO CALIBRATIONS YET").gameObject.AddComponent<CanvasGroup>());
+                    Scene.Set(h, "buildPoint", Child<Transform>("list", h.transform).gameObject);
+                    Scene.Set(h, "noCalibrations", Text(Child<Transform>("noCalibrations", h.transform), "NO CALIBRATIONS YET").gameObject.AddComponent<CanvasGroup>());
                 }));
             }));
         }, Option.Back, Option.EditContext, Option.Home, Option.LogOut);

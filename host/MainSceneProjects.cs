@@ -25,12 +25,11 @@ public static partial class MainScene
         Scene.Add<BuildProjectSubpanel>("Projects", files.transform, p =>
         {
             FilesTab(files, "Projects", p);
-            var home = new GameObject("home");
-            home.transform.SetParent(p.transform, false);
+            var home = Child<Transform>("home", p.transform).gameObject;
             Scene.Set(p, "home", home);
-            Scene.Set(p, "projectList", FilesChild("projectList", home.transform));
-            Scene.Set(p, "newProject", FilesChild("newProject", home.transform).gameObject.AddComponent<Button>());
-            Scene.Set(p, "projectButton", Scene.Prefab<Button>("project", b => FilesText("label", b.transform, "")));
+            Scene.Set(p, "projectList", Child<Transform>("projectList", home.transform));
+            Scene.Set(p, "newProject", Child<Transform>("newProject", home.transform).gameObject.AddComponent<Button>());
+            Scene.Set(p, "projectButton", Scene.Prefab<Button>("project", b => Text("label", b.transform, "")));
 
             UICSVDragController columns = null;
             p.edit = Scene.Add<BuildProjectEdit>("edit", p.transform, e =>
@@ -39,11 +38,11 @@ public static partial class MainScene
                 var tagInsert = Scene.Add<TMP_InputField>("tagInsert", e.transform);
                 Scene.Set(e, "tagInsert", tagInsert);
                 Scene.Set(e, "tagInsertRect", tagInsert.transform);
-                Scene.Set(e, "buildPoint", FilesChild("tags", e.transform));
+                Scene.Set(e, "buildPoint", Child<Transform>("tags", e.transform));
                 Scene.Set(e, "tagItem", Scene.Prefab<ProjectTagItem>("tag", t => Scene.Set(t, "button", t.gameObject.AddComponent<Button>())));
                 var processing = Scene.Add<CanvasGroup>("processing", e.transform);
                 Scene.Set(e, "processingInputTextCanvas", processing);
-                Scene.Set(e, "processingText", FilesText("processingText", processing.transform, ""));
+                Scene.Set(e, "processingText", Text("processingText", processing.transform, ""));
 
                 var csv = Scene.Add<BuildProjectDefineCSV>("CSV", e.transform, d => Scene.Set(d, "controller", columns = Scene.Add<UICSVDragController>("columns", d.transform, c =>
                 {
@@ -87,7 +86,7 @@ public static partial class MainScene
     /// </summary>
     static void FilesTab(CreateFilesPanel files, string name, SubPanel page)
     {
-        Transform tabs = files.transform.Find("tabs") ?? FilesChild("tabs", files.transform);
+        Transform tabs = files.transform.Find("tabs") ?? Child<Transform>("tabs", files.transform);
         Button(name, tabs, () =>
         {
             foreach (SubPanel other in files.GetComponentsInChildren<SubPanel>(true))
@@ -99,15 +98,6 @@ public static partial class MainScene
     static FileCreationCSVDataValue FilesColumn(string field, string title, Kind source = Kind.instrumentObject) =>
         new FileCreationCSVDataValue { fieldValue = field, humanReadable = title, source = source };
 
-    static Transform FilesChild(string name, Transform parent)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.transform;
-    }
-
-    static TMP_Text FilesText(string name, Transform parent, string text) =>
-        Scene.Add<TextMeshProUGUI>(name, parent, t => t.text = text);
 
     /// <summary>
     /// A family of radios (or check boxes) named by their values, with the given ones on.

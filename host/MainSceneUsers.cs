@@ -13,21 +13,9 @@ public static partial class MainScene
 {
     static partial void Users(UIPanel settings)
     {
-        T Add<T>(string name, Transform parent) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-        TMP_Text Text(string name, Transform parent, string text)
-        {
-            var t = Add<TextMeshProUGUI>(name, parent);
-            t.text = text;
-            return t;
-        }
         Button Labelled(object owner, string button, string label, Transform parent, string text)
         {
-            var b = Add<Button>(button, parent);
+            var b = Child<Button>(button, parent);
             Scene.Set(owner, button, b);
             Scene.Set(owner, label, Text(label, b.transform, text));
             return b;
@@ -36,14 +24,14 @@ public static partial class MainScene
         var workgroups = Scene.Add<SettingsPanelWorkgroup>("Workgroups", settings.transform, w =>
         {
             Transform t = w.transform;
-            Scene.Set(w, "workgroupList", Add<RectTransform>("workgroupList", t));
-            Scene.Set(w, "createWorkgroup", Add<Button>("createWorkgroup", t));
-            Scene.Set(w, "editWorkgroup", Add<Button>("editWorkgroup", t));
-            Scene.Set(w, "selectedWorkgroup", Add<TextMeshProUGUI>("selectedWorkgroup", t));
-            Scene.Set(w, "userList", Add<RectTransform>("userList", t));
-            Scene.Set(w, "createUser", Add<Button>("createUser", t));
-            Scene.Set(w, "editUser", Add<Button>("editUser", t));
-            Scene.Set(w, "quickAddUser", Add<Button>("quickAddUser", t));
+            Scene.Set(w, "workgroupList", Child<RectTransform>("workgroupList", t));
+            Scene.Set(w, "createWorkgroup", Child<Button>("createWorkgroup", t));
+            Scene.Set(w, "editWorkgroup", Child<Button>("editWorkgroup", t));
+            Scene.Set(w, "selectedWorkgroup", Child<TextMeshProUGUI>("selectedWorkgroup", t));
+            Scene.Set(w, "userList", Child<RectTransform>("userList", t));
+            Scene.Set(w, "createUser", Child<Button>("createUser", t));
+            Scene.Set(w, "editUser", Child<Button>("editUser", t));
+            Scene.Set(w, "quickAddUser", Child<Button>("quickAddUser", t));
             Scene.Set(w, "workgroupItem", Scene.Prefab<SettingsPanelWorkgroupItem>("workgroup", i => Scene.Set(i, "button", i.gameObject.AddComponent<Button>())));
             Scene.Set(w, "userItem", Scene.Prefab<UIUserSelectable>("user", u =>
             {
@@ -63,32 +51,32 @@ public static partial class MainScene
             Scene.Set(d, "canvas", canvas);
             Scene.Set(d, "panelWorkgroup", workgroups);
             Scene.Set(d, "settingsPanelWorkgroup", workgroups);
-            Scene.Set(d, "title", Add<TextMeshProUGUI>("title", t));
-            d.firstName = Add<TMP_InputField>("firstName", t);
-            d.lastName = Add<TMP_InputField>("lastName", t);
-            d.emailAddress = Add<TMP_InputField>("emailAddress", t);
-            d.privledgeLevel = Add<TMP_Dropdown>("privledgeLevel", t);
+            Scene.Set(d, "title", Child<TextMeshProUGUI>("title", t));
+            d.firstName = Child<TMP_InputField>("firstName", t);
+            d.lastName = Child<TMP_InputField>("lastName", t);
+            d.emailAddress = Child<TMP_InputField>("emailAddress", t);
+            d.privledgeLevel = Child<TMP_Dropdown>("privledgeLevel", t);
             d.privledgeLevel.AddOptions(Enum.GetNames(typeof(UserObject.UserPrivilege)).ToList());
-            var none = Add<CanvasGroup>("noSignatureOnFile", t);
+            var none = Child<CanvasGroup>("noSignatureOnFile", t);
             Text("label", none.transform, "NO SIGNATURE ON FILE");
             Scene.Set(d, "noSignatureOnFile", none);
-            var view = Add<CanvasGroup>("signatureView", t);
+            var view = Child<CanvasGroup>("signatureView", t);
             Scene.Set(d, "signatureView", view);
-            Scene.Set(d, "showSignatureAsEdiable", Add<ProceduralImage>("showSignatureAsEdiable", view.transform));
-            var pad = Add<SignaturePad>("signaturePad", view.transform);
+            Scene.Set(d, "showSignatureAsEdiable", Child<ProceduralImage>("showSignatureAsEdiable", view.transform));
+            var pad = Child<SignaturePad>("signaturePad", view.transform);
             Scene.Set(d, "signaturePad", pad);
-            var edit = Add<CanvasGroup>("editSignatureCanvas", t);
+            var edit = Child<CanvasGroup>("editSignatureCanvas", t);
             Scene.Set(d, "editSignatureCanvas", edit);
             Labelled(d, "editSignatureButton", "addOrEditSignature", edit.transform, "ADD SIGNATURE");
-            var editing = Add<CanvasGroup>("editInProgressButtons", t);
+            var editing = Child<CanvasGroup>("editInProgressButtons", t);
             Scene.Set(d, "editInProgressButtons", editing);
             Scene.Set(d, "clearSignatureButton", Button("clearSignatureButton", editing.transform, () => pad.ClearSignature()));
-            Scene.Set(d, "discardSignatureChangesButton", Add<Button>("discardSignatureChangesButton", editing.transform));
-            Scene.Set(d, "saveSignatureChangesButton", Add<Button>("saveSignatureChangesButton", editing.transform));
+            Scene.Set(d, "discardSignatureChangesButton", Child<Button>("discardSignatureChangesButton", editing.transform));
+            Scene.Set(d, "saveSignatureChangesButton", Child<Button>("saveSignatureChangesButton", editing.transform));
             Labelled(d, "createButton", "createSave", t, "CREATE");
-            Scene.Set(d, "cancelButton", Add<Button>("cancelButton", t));
+            Scene.Set(d, "cancelButton", Child<Button>("cancelButton", t));
             Labelled(d, "deleteButton", "deleteButtonText", t, "DELETE");
-            Scene.Set(d, "cancelDeleteButton", Add<Button>("cancelDeleteButton", t));
+            Scene.Set(d, "cancelDeleteButton", Child<Button>("cancelDeleteButton", t));
         });
 
         var workgroupDialog = Scene.Add<CreateWorkgroupDialog>("WorkgroupDialog", page, d =>
@@ -98,20 +86,19 @@ public static partial class MainScene
             Util.EnableCanvasGroup(canvas, false);
             Scene.Set(d, "canvas", canvas);
             Scene.Set(d, "settingsPanel", workgroups);
-            Scene.Set(d, "title", Add<TextMeshProUGUI>("title", t));
-            Scene.Set(d, "workgroupName", Add<TMP_InputField>("workgroupName", t));
-            var shared = new GameObject("sharedAccountEmailParent");
-            shared.transform.SetParent(t, false);
+            Scene.Set(d, "title", Child<TextMeshProUGUI>("title", t));
+            Scene.Set(d, "workgroupName", Child<TMP_InputField>("workgroupName", t));
+            var shared = Child<Transform>("sharedAccountEmailParent", t).gameObject;
             Scene.Set(d, "sharedAccountEmailParent", shared);
-            var sharedEmail = Add<TMP_InputField>("workgroupSharedEmail", shared.transform);
+            var sharedEmail = Child<TMP_InputField>("workgroupSharedEmail", shared.transform);
             sharedEmail.interactable = false;
             Scene.Set(d, "workgroupSharedEmail", sharedEmail);
-            Scene.Set(d, "workgroupUserBuildPoint", Add<RectTransform>("members", t));
+            Scene.Set(d, "workgroupUserBuildPoint", Child<RectTransform>("members", t));
             Scene.Set(d, "users", Scene.Prefab<CreateWorkgroupUserItem>("member"));
             Labelled(d, "createWorkgroup", "createWorkgroupText", t, "CREATE");
-            Scene.Set(d, "cancelCreation", Add<Button>("cancelCreation", t));
+            Scene.Set(d, "cancelCreation", Child<Button>("cancelCreation", t));
             Labelled(d, "deleteWorkgroup", "deleteWorkgroupButtonText", t, "DELETE");
-            Scene.Set(d, "cancelDeleteButton", Add<Button>("cancelDeleteButton", t));
+            Scene.Set(d, "cancelDeleteButton", Child<Button>("cancelDeleteButton", t));
             Scene.Set(d, "ownerNoDeleteLabel", Text("ownerNoDeleteLabel", t, "ONLY THE OWNER WORKGROUP DELETES WORKGROUPS, AND NEVER ITSELF").gameObject);
         });
 
@@ -122,32 +109,32 @@ public static partial class MainScene
 
         // The sign-in screen's e-mail and password boxes, which a finished reset fills in.
         var login = (LoginPanel)panels.GetComponent<ContextTarget>().startPanel;
-        var loginEmail = Add<TMP_InputField>("email", login.transform);
-        var loginPassword = Add<TMP_InputField>("password", login.transform);
+        var loginEmail = Child<TMP_InputField>("email", login.transform);
+        var loginPassword = Child<TMP_InputField>("password", login.transform);
         Scene.Set(login, "email", loginEmail);
         Scene.Set(login, "password", loginPassword);
 
         ResetPasswordPanel.ResetPasswordElements Elements(string name, Transform parent, bool mobile)
         {
-            var root = Add<RectTransform>(name, parent);
+            var root = Child<RectTransform>(name, parent);
             var e = new ResetPasswordPanel.ResetPasswordElements { root = root.gameObject, mobile = mobile, mainLogin = loginEmail, mainPassword = loginPassword };
-            e.panelSendToken = Add<CanvasGroup>("panelSendToken", root);
+            e.panelSendToken = Child<CanvasGroup>("panelSendToken", root);
             Transform send = e.panelSendToken.transform;
-            e.emailAddress = Add<TMP_InputField>("emailAddress", send);
-            e.resetPasswordButton = Add<Button>("resetPasswordButton", send);
-            e.onResetSend = Add<TextMeshProUGUI>("onResetSend", send);
-            e.continueWithTokenCanvas = Add<CanvasGroup>("continueWithTokenCanvas", send);
+            e.emailAddress = Child<TMP_InputField>("emailAddress", send);
+            e.resetPasswordButton = Child<Button>("resetPasswordButton", send);
+            e.onResetSend = Child<TextMeshProUGUI>("onResetSend", send);
+            e.continueWithTokenCanvas = Child<CanvasGroup>("continueWithTokenCanvas", send);
             Transform token = e.continueWithTokenCanvas.transform;
-            e.tokenInput = Add<TMP_InputField>("tokenInput", token);
-            e.continueWithToken = Add<Button>("continueWithToken", token);
+            e.tokenInput = Child<TMP_InputField>("tokenInput", token);
+            e.continueWithToken = Child<Button>("continueWithToken", token);
             e.pleaseCheckToken = Text("pleaseCheckToken", token, "PLEASE CHECK THE TOKEN");
-            e.panelResetPassword = Add<CanvasGroup>("panelResetPassword", root);
+            e.panelResetPassword = Child<CanvasGroup>("panelResetPassword", root);
             Transform reset = e.panelResetPassword.transform;
-            e.emailAddressConfirm = Add<TextMeshProUGUI>("emailAddressConfirm", reset);
+            e.emailAddressConfirm = Child<TextMeshProUGUI>("emailAddressConfirm", reset);
             e.createNewPasswordLabel = Text("createNewPasswordLabel", reset, "CREATE A NEW PASSWORD");
-            e.newPaswordSet = Add<TMP_InputField>("newPaswordSet", reset);
-            e.newPasswordSetConfirm = Add<TMP_InputField>("newPasswordSetConfirm", reset);
-            e.setNewPassword = Add<Button>("setNewPassword", reset);
+            e.newPaswordSet = Child<TMP_InputField>("newPaswordSet", reset);
+            e.newPasswordSetConfirm = Child<TMP_InputField>("newPasswordSetConfirm", reset);
+            e.setNewPassword = Child<Button>("setNewPassword", reset);
             return e;
         }
         Panel<ResetPasswordPanel>("ResetPassword", "RESET PASSWORD", p =>
