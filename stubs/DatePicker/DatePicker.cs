@@ -8,7 +8,7 @@ using UnityEngine.Events;
 
 namespace Bitsplash.DatePicker
 {
-    public enum SelectionType { Single, Range, Multiple }
+    public enum SelectionType { Single, Multiple }
 
     public class DatePickerSettings : MonoBehaviour
     {
@@ -33,7 +33,6 @@ namespace Bitsplash.DatePicker
         [SerializeField] List<DateTime> dates = new List<DateTime>();
         [SerializeField] DatePickerContent owner;
         internal DatePickerCollection(DatePickerContent owner) { this.owner = owner; }
-        DatePickerCollection() { }
 
         public int Count => dates.Count;
         public DateTime GetItem(int index) => dates[index];

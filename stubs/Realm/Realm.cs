@@ -39,8 +39,7 @@ namespace Realms
 
     public class RealmConfiguration : RealmConfigurationBase
     {
-        /// <summary>A relative path is taken from the working directory; none gives "default.realm".</summary>
-        public RealmConfiguration(string optionalPath = null) => DatabasePath = Path.GetFullPath(optionalPath ?? "default.realm");
+        public RealmConfiguration(string path) => DatabasePath = path;
     }
 
     /// <summary>A write transaction: Dispose without Commit rolls the changes back.</summary>
@@ -82,7 +81,6 @@ namespace Realms
         public RealmConfigurationBase Config { get; }
         /// <summary>There is no sync server: the session's waits end at once.</summary>
         public SyncSession SyncSession { get; } = new SyncSession();
-        public bool IsClosed { get; private set; }
         public bool IsInTransaction => _transaction != null;
 
         private Realm(RealmConfigurationBase config, string path)
@@ -93,9 +91,8 @@ namespace Realms
         }
 
         /// <summary>One store per file within the process; it is read from the file when first opened.</summary>
-        public static Realm GetInstance(RealmConfigurationBase config = null)
+        public static Realm GetInstance(RealmConfigurationBase config)
         {
-            config ??= new RealmConfiguration();
             var path = Path.GetFullPath(config.DatabasePath);
             lock (Open)
             {
@@ -106,19 +103,6 @@ namespace Realms
 
         public static Realm GetInstance(string databasePath) => GetInstance(new RealmConfiguration(databasePath));
 
-        /// <summary>Closes the store of that file and deletes the file.</summary>
-        public static bool DeleteRealm(RealmConfigurationBase config)
-        {
-            var path = Path.GetFullPath(config.DatabasePath);
-            lock (Open)
-            {
-                if (Open.Remove(path, out var realm)) realm.IsClosed = true;
-            }
-            if (!File.Exists(path)) return false;
-            File.Delete(path);
-            return true;
-        }
-
         /// <summary>Closes this store; the next GetInstance of its file reads the file again.</summary>
         public void Dispose()
         {
@@ -126,12 +110,10 @@ namespace Realms
             {
                 if (Open.TryGetValue(_path, out var realm) && realm == this) Open.Remove(_path);
             }
-            IsClosed = true;
         }
 
         public Transaction BeginWrite()
         {
-            if (IsClosed) throw new InvalidOperationException("This Realm has been closed.");
             if (_transaction != null) throw new InvalidOperationException("The Realm is already in a write transaction.");
             return _transaction = new Transaction(this);
         }
@@ -513,7 +495,6 @@ namespace Realms
                 var changes = new ChangeSet(
                     Indices(now, x => !was.Contains(x)),
                     Indices(before, x => !isNow.Contains(x)),
-                    Indices(before, x => isNow.Contains(x) && Modified(x)),
                     Indices(now, x => was.Contains(x) && Modified(x)),
                     now.Count == 0 && before.Count > 0);
                 if (changes.InsertedIndices.Length + changes.DeletedIndices.Length + changes.NewModifiedIndices.Length > 0) Deliver(changes, before, now);

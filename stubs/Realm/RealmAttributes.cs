@@ -32,18 +32,14 @@ namespace Realms
     public sealed class PreserveAttribute : Attribute
     {
         public bool AllMembers;
-        public bool Conditional;
     }
 
     /// <summary>Names the helper of a woven class; the store does not need it.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class WovenAttribute : Attribute
     {
-        public Type HelperType { get; }
-
         public WovenAttribute(Type helperType)
         {
-            HelperType = helperType;
         }
     }
 

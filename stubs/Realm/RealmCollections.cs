@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -14,12 +13,8 @@ namespace Realms
 {
     public delegate void NotificationCallbackDelegate<T>(IRealmCollection<T> sender, ChangeSet changes);
 
-    public interface IRealmCollection<T> : IReadOnlyList<T>, INotifyCollectionChanged, INotifyPropertyChanged
+    public interface IRealmCollection<T> : IReadOnlyList<T>, INotifyCollectionChanged
     {
-        Realm Realm { get; }
-
-        bool IsValid { get; }
-
         IDisposable SubscribeForNotifications(NotificationCallbackDelegate<T> callback);
     }
 
@@ -28,17 +23,14 @@ namespace Realms
     {
         public int[] InsertedIndices { get; }
         public int[] DeletedIndices { get; }
-        /// <summary>Indices of modified objects in the collection as it was before.</summary>
-        public int[] ModifiedIndices { get; }
         /// <summary>Indices of modified objects in the collection as it is now.</summary>
         public int[] NewModifiedIndices { get; }
         public bool IsCleared { get; }
 
-        internal ChangeSet(int[] inserted, int[] deleted, int[] modified, int[] newModified, bool cleared)
+        internal ChangeSet(int[] inserted, int[] deleted, int[] newModified, bool cleared)
         {
             InsertedIndices = inserted;
             DeletedIndices = deleted;
-            ModifiedIndices = modified;
             NewModifiedIndices = newModified;
             IsCleared = cleared;
         }
@@ -60,7 +52,7 @@ namespace Realms
     /// A to-many list. While its owner is unmanaged it is a plain list; once the owner is stored,
     /// changes need a write transaction and unmanaged objects put into it are added to the realm.
     /// </summary>
-    internal sealed class RealmList<T> : IList<T>, IReadOnlyList<T>, IRealmList
+    internal sealed class RealmList<T> : IList<T>, IRealmList
     {
         private readonly List<T> _items = new List<T>();
 
@@ -147,13 +139,10 @@ namespace Realms
         private IDisposable _token;
 
         public Realm Realm { get; }
-        public bool IsValid => !Realm.IsClosed;
         public int Count => _query.Count();
         public T this[int index] => _query.ElementAt(index);
         public IEnumerator<T> GetEnumerator() => _query.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public event NotifyCollectionChangedEventHandler CollectionChanged
         {
@@ -188,7 +177,6 @@ namespace Realms
             if (c.InsertedIndices.Length > 0) _changed?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, c.InsertedIndices.Select(i => now[i]).ToList()));
             var modified = c.NewModifiedIndices.Select(i => now[i]).ToList();
             if (modified.Count > 0) _changed?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, modified, modified));
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Count)));
         }
     }
 

@@ -13,11 +13,6 @@ namespace Realms
 {
     public interface IRealmObjectBase
     {
-        bool IsManaged { get; }
-
-        bool IsValid { get; }
-
-        Realm Realm { get; }
     }
 
     /// <summary>
@@ -41,8 +36,6 @@ namespace Realms
         }
 
         public bool IsManaged => _realm != null;
-
-        public bool IsValid => !_removed;
 
         public Realm Realm => _realm;
 

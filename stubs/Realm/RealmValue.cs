@@ -19,10 +19,6 @@ namespace Realms
 
         internal static RealmValue From(object value) => new RealmValue(value);
 
-        public T AsRealmObject<T>() where T : IRealmObjectBase => (T)_value;
-
-        public override string ToString() => _value?.ToString() ?? "<null>";
-
         private static T Num<T>(object v) where T : struct => v == null ? default : v is T t ? t : (T)Convert.ChangeType(v, typeof(T), CultureInfo.InvariantCulture);
 
         public static implicit operator RealmValue(bool v) => new RealmValue(v);

@@ -1,7 +1,7 @@
 // Stands in for Amazon S3: a small HTTP server on 127.0.0.1 and a free port that keeps the
-// objects of path-style requests (/<bucket>/<key>) as files in a folder. It answers bucket
-// creation and PUT, GET and HEAD of objects, decodes the aws-chunked upload encoding and checks
-// no signature.
+// objects of path-style requests (/<bucket>/<key>) as files in a folder (a bucket is a subfolder
+// made beforehand). It answers PUT, GET and HEAD of objects, decodes the aws-chunked upload
+// encoding and checks no signature.
 using System;
 using System.IO;
 using System.Net;
@@ -39,13 +39,11 @@ namespace StandIn.S3
             return Endpoint;
         }
 
-        public void Stop()
+        public void Dispose()
         {
             listener?.Close();
             listener = null;
         }
-
-        public void Dispose() => Stop();
 
         private async Task Serve(HttpListener l)
         {
@@ -70,34 +68,21 @@ namespace StandIn.S3
                 string key = slash < 0 ? "" : path.Substring(slash + 1);
                 string bucketFolder = Path.Combine(root, bucket);
                 string file = Path.Combine(bucketFolder, key);
-                string typeFile = Path.Combine(root, ".types", bucket, key);
                 response.Headers["x-amz-request-id"] = Guid.NewGuid().ToString("N");
 
-                if (key.Length == 0 && request.HttpMethod == "PUT")
-                {
-                    Directory.CreateDirectory(bucketFolder);
-                    response.Headers["Location"] = "/" + bucket;
-                }
-                else if (!Directory.Exists(bucketFolder))
+                if (!Directory.Exists(bucketFolder))
                     Error(response, request, 404, "NoSuchBucket", "The specified bucket does not exist.", bucket);
-                else if (key.Length == 0)
-                {
-                    if (request.HttpMethod != "HEAD")
-                        Error(response, request, 501, "NotImplemented", "Only bucket creation and HEAD are served.", bucket);
-                }
                 else if (request.HttpMethod == "PUT")
                 {
                     byte[] body = ReadBody(request);
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
                     File.WriteAllBytes(file, body);
-                    Directory.CreateDirectory(Path.GetDirectoryName(typeFile));
-                    File.WriteAllText(typeFile, request.ContentType ?? "application/octet-stream");
                     response.Headers["ETag"] = ETag(body);
                 }
                 else if ((request.HttpMethod == "GET" || request.HttpMethod == "HEAD") && File.Exists(file))
                 {
                     byte[] body = File.ReadAllBytes(file);
-                    response.ContentType = File.Exists(typeFile) ? File.ReadAllText(typeFile) : "application/octet-stream";
+                    response.ContentType = "application/octet-stream";
                     response.Headers["ETag"] = ETag(body);
                     response.Headers["Last-Modified"] = File.GetLastWriteTimeUtc(file).ToString("r");
                     response.ContentLength64 = body.Length;

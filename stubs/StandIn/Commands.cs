@@ -31,9 +31,8 @@ namespace StandIn
         public static void Run(TextReader reader, TextWriter writer)
         {
             (input, output) = (reader, writer);
-            Scene.QuitRequested = false;
             string line;
-            while (!Scene.QuitRequested && (line = reader.ReadLine()) != null)
+            while ((line = reader.ReadLine()) != null)
             {
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))
@@ -93,7 +92,6 @@ namespace StandIn
                     {
                         field.text = arg;
                         field.onEndEdit.Invoke(field.text);
-                        field.onSubmit.Invoke(field.text);
                     }
                     break;
                 case "choose":
@@ -205,39 +203,42 @@ namespace StandIn
         static T[] Handlers<T>(GameObject go) =>
             go.components.OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
 
-        static void Click(string path)
+        /// <summary>Delivers one event to each handler of T on target.</summary>
+        static void Send<T>(GameObject target, Action<T> deliver)
         {
-            GameObject go = Target(path);
-            GameObject target = go == null ? null : Handler<IPointerClickHandler>(go) ?? Handler<IPointerDownHandler>(go);
-            if (go == null)
-                return;
-            if (target == null)
-                output.WriteLine("nothing to click: " + path);
-            else if (!Interactable(target))
+            foreach (T h in Handlers<T>(target))
+                deliver(h);
+        }
+
+        /// <summary>The object at path that handles the pointer (picked by handler), if it is interactable; otherwise says why not.</summary>
+        static GameObject Pointed(string path, string verb, Func<GameObject, GameObject> handler)
+        {
+            GameObject go = Target(path), target = go == null ? null : handler(go);
+            if (go != null && target == null)
+                output.WriteLine($"nothing to {verb}: " + path);
+            else if (target != null && !Interactable(target))
                 output.WriteLine("not interactable: " + path);
             else
-            {
-                var e = new PointerEventData { pointerPress = target };
-                foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(target))
-                    h.OnPointerDown(e);
-                foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(target))
-                    h.OnPointerUp(e);
-                foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(target))
-                    h.OnPointerClick(e);
-            }
+                return target;
+            return null;
+        }
+
+        static void Click(string path)
+        {
+            GameObject target = Pointed(path, "click", go => Handler<IPointerClickHandler>(go) ?? Handler<IPointerDownHandler>(go));
+            if (target == null)
+                return;
+            var e = new PointerEventData();
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(e));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(e));
+            Send<IPointerClickHandler>(target, h => h.OnPointerClick(e));
         }
 
         static void Drag(string path, string points)
         {
-            GameObject go = Target(path);
-            if (go == null)
+            GameObject target = Pointed(path, "drag", go => Handler<IDragHandler>(go) ?? Handler<IBeginDragHandler>(go) ?? Handler<IEndDragHandler>(go));
+            if (target == null)
                 return;
-            GameObject target = Handler<IDragHandler>(go) ?? Handler<IBeginDragHandler>(go) ?? Handler<IEndDragHandler>(go);
-            if (target == null || !Interactable(target))
-            {
-                output.WriteLine((target == null ? "nothing to drag: " : "not interactable: ") + path);
-                return;
-            }
             Vector2[] pts = points.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p =>
             {
                 string[] xy = p.Split(',');
@@ -248,21 +249,16 @@ namespace StandIn
                 output.WriteLine("no points: " + path);
                 return;
             }
-            var e = new PointerEventData { position = pts[0], pointerPress = target, pointerDrag = target };
-            foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(target))
-                h.OnPointerDown(e);
-            foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(target))
-                h.OnBeginDrag(e);
+            var e = new PointerEventData { position = pts[0] };
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(e));
+            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(e));
             foreach (Vector2 p in pts)
             {
                 (e.delta, e.position) = (p - e.position, p);
-                foreach (IDragHandler h in Handlers<IDragHandler>(target))
-                    h.OnDrag(e);
+                Send<IDragHandler>(target, h => h.OnDrag(e));
             }
-            foreach (IEndDragHandler h in Handlers<IEndDragHandler>(target))
-                h.OnEndDrag(e);
-            foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(target))
-                h.OnPointerUp(e);
+            Send<IEndDragHandler>(target, h => h.OnEndDrag(e));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(e));
         }
 
         static void Choose(string path, string option)

@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Sirenix.OdinInspector;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using Object = UnityEngine.Object;
@@ -29,7 +30,6 @@ namespace StandIn
         static bool atEnd;
         const int MaxFillDepth = 8;
 
-        internal static IEnumerable<GameObject> Roots() => roots.ToArray();
         internal static List<GameObject> RootList(GameObject go) => go.template ? templates : roots;
 
         // ---- creation, scene fill and life cycle ----
@@ -99,7 +99,7 @@ namespace StandIn
                     if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft))
                         continue;
                     Type make = ft == typeof(GameObject) || ft == typeof(Transform) || ft == typeof(RectTransform) ? typeof(RectTransform)
-                        : !ft.IsAbstract ? ft : Scene.concrete.GetValueOrDefault(ft);
+                        : ft == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : ft.IsAbstract ? null : ft;
                     if (make == null || depth >= MaxFillDepth || chain.Contains(make) || Scene.IsLeftEmpty(c.GetType(), f.Name))
                         continue;
                     var child = new GameObject(f.Name);
@@ -201,7 +201,7 @@ namespace StandIn
                 Debug.LogError($"Coroutine couldn't be started because the game object '{mb.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, root = routine };
+            var co = new Coroutine { owner = mb };
             co.stack.Push(routine);
             mb.routines.Add(co);
             routines.Add(co);
@@ -537,19 +537,6 @@ namespace StandIn
             signal.Set();
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Current == this)
-            {
-                d(state);
-                return;
-            }
-            using var done = new ManualResetEventSlim();
-            Post(s => { try { d(s); } finally { done.Set(); } }, state);
-            done.Wait();
-        }
-
-        public override SynchronizationContext CreateCopy() => this;
         internal void Install()
         {
             if (Current != this)

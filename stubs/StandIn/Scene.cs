@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using TMPro;
 using UnityEngine;
 
 namespace StandIn
@@ -15,15 +14,11 @@ namespace StandIn
     {
         /// <summary>Where Debug.Log and the stand-ins' notes go (standard error by default).</summary>
         public static TextWriter Log { get; set; } = Console.Error;
-        public static bool QuitRequested { get; internal set; }
         /// <summary>Application.platform: the platform the build was made for (the desktop build is the Windows player).</summary>
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
         internal static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
         static readonly List<(Type owner, string field)> prefabs = new List<(Type, string)>();
         static readonly List<(Type owner, string field)> empty = new List<(Type, string)>();
-        internal static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
-
-        static Scene() => concrete[typeof(TMP_Text)] = typeof(TextMeshProUGUI);
 
         /// <summary>Application.persistentDataPath (created if missing); PlayerPrefs live there.</summary>
         public static string DataPath
@@ -47,36 +42,22 @@ namespace StandIn
         public static void LeaveEmpty(Type owner, string field) => empty.Add((owner, field));
         internal static bool IsLeftEmpty(Type type, string field) => empty.Any(p => p.field == field && p.owner.IsAssignableFrom(type));
 
-        /// <summary>The component that fills an empty field of an abstract type (TMP_Text: TextMeshProUGUI).</summary>
-        public static void UseConcrete(Type declared, Type made) => concrete[declared] = made;
-
         /// <summary>A new scene object carrying T; setup runs before the fill and Awake, as the inspector's values would.</summary>
-        public static T Add<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component
-        {
-            Engine.Begin();
-            try
-            {
-                var go = new GameObject(name);
-                if (parent != null)
-                    go.transform.SetParent(parent, false);
-                T c = go.GetComponent<T>() ?? go.AddComponent<T>();
-                setup?.Invoke(c);
-                return c;
-            }
-            finally
-            {
-                Engine.End();
-            }
-        }
+        public static T Add<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component => Make(name, parent, false, setup);
 
         /// <summary>A template carrying T, kept out of the scene; Instantiate gives a live copy.</summary>
-        public static T Prefab<T>(string name, Action<T> setup = null) where T : Component
+        public static T Prefab<T>(string name, Action<T> setup = null) where T : Component => Make(name, null, true, setup);
+
+        static T Make<T>(string name, Transform parent, bool prefab, Action<T> setup) where T : Component
         {
             Engine.Begin();
             try
             {
                 var go = new GameObject(name);
-                Engine.MakeTemplate(go);
+                if (prefab)
+                    Engine.MakeTemplate(go);
+                else if (parent != null)
+                    go.transform.SetParent(parent, false);
                 T c = go.GetComponent<T>() ?? go.AddComponent<T>();
                 setup?.Invoke(c);
                 return c;
@@ -105,15 +86,6 @@ namespace StandIn
                 Engine.Frame();
         }
 
-        /// <summary>Runs frames until the frame clock has advanced by seconds.</summary>
-        public static void Wait(float seconds)
-        {
-            float until = Time.time + seconds - 1e-4f;
-            do
-                Engine.Frame();
-            while (Time.time < until);
-        }
-
         /// <summary>Destroys every object and clears the registries, the clock, the main-thread queue and the prefab marks.</summary>
         public static void Reset()
         {
@@ -121,9 +93,6 @@ namespace StandIn
             assets.Clear();
             prefabs.Clear();
             empty.Clear();
-            concrete.Clear();
-            concrete[typeof(TMP_Text)] = typeof(TextMeshProUGUI);
-            QuitRequested = false;
             PlayerPrefs.Forget();
         }
     }

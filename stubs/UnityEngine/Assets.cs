@@ -65,18 +65,13 @@ namespace UnityEngine
         }
         public Color[] GetPixels() => Array.ConvertAll(pixels, c => (Color)c);
         public void SetPixels(Color[] colors) => pixels = Array.ConvertAll(colors, c => (Color32)c);
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-        public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
         public void Apply() { }
     }
 
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -18,7 +17,6 @@ namespace UnityEngine.Events
 
         protected IEnumerable<T> Calls<T>() where T : Delegate => persistent.Concat(runtime).Cast<T>().ToArray();
         public void RemoveAllListeners() => runtime.Clear();
-        public int GetPersistentEventCount() => persistent.Count;
 
         /// <summary>A copy with the persistent listeners, their targets mapped to the copied tree.</summary>
         internal UnityEventBase CloneWith(Func<object, object> map)
@@ -34,7 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => runtime.Add(call);
-        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         /// <summary>Stand-in only: adds a listener as an inspector entry would; it survives Instantiate.</summary>
         public void AddPersistentListener(UnityAction call) => persistent.Add(call);
         public void Invoke()
@@ -49,52 +46,26 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
         public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
-        public void AddPersistentListener(UnityAction<T0> call) => persistent.Add(call);
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> a in Calls<UnityAction<T0>>())
                 a(arg0);
         }
     }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => runtime.Remove(call);
-        public void AddPersistentListener(UnityAction<T0, T1> call) => persistent.Add(call);
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> a in Calls<UnityAction<T0, T1>>())
-                a(arg0, arg1);
-        }
-    }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { }
-
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; } = 1;
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 }

@@ -26,27 +26,25 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public virtual void Select() { }
+        public void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        [SerializeField] UnityEvent m_OnClick = new UnityEvent();
+        public UnityEvent onClick { get => m_OnClick; set => m_OnClick = value; }
         public virtual void OnPointerClick(PointerEventData eventData) => m_OnClick.Invoke();
     }
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         public ToggleGroup group { get => m_Group; set => m_Group = value; }
         public bool isOn { get => m_IsOn; set => Set(value, true); }
@@ -69,24 +67,20 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
+    public class ToggleGroup : MonoBehaviour
     {
         public bool allowSwitchOff;
     }
 
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget = true;
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1;
@@ -95,51 +89,21 @@ namespace UnityEngine.UI
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         [SerializeField] Texture m_Texture;
         public Texture texture { get => m_Texture; set => m_Texture = value; }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
-        [SerializeField] RectTransform m_Content;
-        [SerializeField] Vector2 m_NormalizedPosition = new Vector2(0, 1);
-        /// <summary>Created on demand as a child named "Content", as the engine's scroll view holds it.</summary>
-        public RectTransform content
-        {
-            get
-            {
-                if (!m_Content)
-                {
-                    m_Content = (RectTransform)new GameObject("Content").transform;
-                    m_Content.SetParent(transform, false);
-                }
-                return m_Content;
-            }
-            set => m_Content = value;
-        }
-        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition.y = Mathf.Clamp01(value); }
-        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition.x = Mathf.Clamp01(value); }
+        [SerializeField] float m_VerticalNormalizedPosition = 1;
+        public float verticalNormalizedPosition { get => m_VerticalNormalizedPosition; set => m_VerticalNormalizedPosition = Mathf.Clamp01(value); }
     }
 
-    public abstract class LayoutGroup : UIBehaviour { }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing;
-    }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { }
-    public class LayoutElement : UIBehaviour { }
-    public class ContentSizeFitter : UIBehaviour { }
-
-    public class AspectRatioFitter : UIBehaviour
-    {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-        public AspectMode aspectMode;
-        public float aspectRatio = 1;
-    }
+    public class HorizontalLayoutGroup : MonoBehaviour { }
+    public class VerticalLayoutGroup : MonoBehaviour { }
+    public class AspectRatioFitter : MonoBehaviour { }
 
     public static class LayoutRebuilder
     {
