@@ -37,6 +37,8 @@ namespace Realms
 
         public bool IsManaged => _realm != null;
 
+        public bool IsValid => !_removed;
+
         public Realm Realm => _realm;
 
         public event PropertyChangedEventHandler PropertyChanged;
