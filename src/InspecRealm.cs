@@ -281,7 +281,7 @@ public class InspecRealm : MonoBehaviour
             account.ResetToken = token;
             account.ResetTokenExpiration = DateTimeOffset.UtcNow.AddHours(1);
         });
-        // There is no mail service: the e-mail is printed, as the sign-in service prints its own.
+        // There is no mail service here, so the e-mail is printed.
         Console.WriteLine($"[mail] to {email}: your password reset token is {token}");
         return (true, token);
     }
