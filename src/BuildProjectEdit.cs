@@ -75,6 +75,7 @@ public class BuildProjectEdit : BuildProjectMenu
         tagInsert.onValueChanged.AddListener(OnTextChanged);
         UpdateSummaryView();
         projectName.text = tagInsert.text = "";
+        ProjectUpdated();
         projectName.Select();
     }
     void DeleteProject()

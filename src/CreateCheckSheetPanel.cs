@@ -334,6 +334,8 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
             // transaction.
             if (aac != null)
             {
+                // The open sheet is now the stored one, so saving it again updates it.
+                currentCommonObject = aac;
                 AttachPanel attachPanel = ContextTarget.GetPanel<AttachPanel>();
                 Util.HandleAttachedFiles(aac.baseData, attachPanel, realm);
             }

@@ -113,11 +113,13 @@ public class DigitalSwitchCalibrationDataObject : RealmObject, ICalibrationDataO
     }
     /// <summary>
     /// Set appends the rows read from the view, then values is assigned a fresh read of the same
-    /// rows. The toggles and radios are copied after the base fields are set.
+    /// rows. The switch form's own ranges and type follow the shared base fields, and the toggles
+    /// and radios are copied after them.
     /// </summary>
     public DigitalSwitchCalibrationDataObject(DigitalSwitchView ui)
     {
         Set(ui);
+        baseObject.Set(ui);
         instrumentAdjusted = ui.instrumentAdjusted.isOn;
         loopCheck = ui.hmi.isOn;
         normalState = ui.normalRadio.currentValue;

@@ -199,7 +199,7 @@ public class GraphRowTransmitter : GraphRow
             if (Constants.uiStateByKey[UIUpdateOptions.SightGauge])
             {
                 foundError.value.text = XCalibration
-                    .CalculateError(inputBar.parsed, foundMa.parsed, readWrite.inputSignalRange,
+                    .CalculateError(foundMa.parsed, inputBar.parsed, readWrite.inputSignalRange,
                         false).ToString(N2);
                 foundPass.value.text = Mathf.Abs(foundError.parsed) - readWrite.maxPermissableError <= 0
                     ? "Pass"
@@ -223,7 +223,7 @@ public class GraphRowTransmitter : GraphRow
             if (Constants.uiStateByKey[UIUpdateOptions.SightGauge])
             {
                 leftError.value.text = XCalibration
-                    .CalculateError(inputBar.parsed, leftMA.parsed, readWrite.inputSignalRange,
+                    .CalculateError(leftMA.parsed, inputBar.parsed, readWrite.inputSignalRange,
                         false).ToString(N2);
                 leftPass.value.text = Mathf.Abs(leftError.parsed) - readWrite.maxPermissableError <= 0
                     ? "Pass"

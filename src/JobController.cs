@@ -156,6 +156,13 @@ private void InitializeCalibrationTypes()
                     Debug.Log("All jobs have been cleared.");
                 }
             });
+
+        // Jobs left waiting while no computer that can make PDFs was signed in are claimed as
+        // inserted ones are.
+        foreach (JobPDFObject waitingJob in jobCollection.ToList())
+        {
+            InspecRealm.instance.AttemptToClaimJob(waitingJob);
+        }
     }
     private void HandleJobStatusUpdate(JobPDFObject job)
     {

@@ -47,28 +47,28 @@ public class UIAddCalibrationReadWrite : MonoBehaviour
         get
         {
             CalibrationModesTypes mode = Constants.currentCalibrationMode;
-            // Defaults to 1 when the mode matches none of the branches. A failed TryParse sets
-            // result to 0, not 1, so blank or invalid text gives 0.
+            // Defaults to 1 when the mode matches none of the branches or the text is blank or
+            // invalid.
             float result = 1;
 
             if (mode == CalibrationModesTypes.controlValve)
             {
                 if (controlValveView != null && controlValveView.maxPermissableError != null)
-                    float.TryParse(controlValveView.maxPermissableError.text, out result);
+                    result = float.TryParse(controlValveView.maxPermissableError.text, out float parsed) ? parsed : result;
                 else
                     Debug.LogError("controlValveView view was null");
             }
             else if (mode == CalibrationModesTypes.digitalSwitch)
             {
                 if (digitalSwitchView != null && digitalSwitchView.maxPermissableError != null)
-                    float.TryParse(digitalSwitchView.maxPermissableError.text, out result);
+                    result = float.TryParse(digitalSwitchView.maxPermissableError.text, out float parsed) ? parsed : result;
                 else
                     Debug.LogError("digitalswitch view was null");
             }
             else if (mode == CalibrationModesTypes.transmitter)
             {
                 if (transmitterView != null && transmitterView.maxPermissableError != null)
-                    float.TryParse(transmitterView.maxPermissableError.text, out result);
+                    result = float.TryParse(transmitterView.maxPermissableError.text, out float parsed) ? parsed : result;
                 else
                     Debug.LogError("transmitter view was null");
             }

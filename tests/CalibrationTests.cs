@@ -61,7 +61,7 @@ public class CalibrationTests
         using var host = new TestHost();
         host.SignIn();
         Start(host, "PT-101");
-        string row = host.Run($"type {Cell(2, "foundMa")} 8.1\nshow {Rows}#2");
+        string row = host.Run($"type Canvas/Panels/Calibration/Form/Transmitter/maxPermissableError\ntype {Cell(2, "foundMa")} 8.1\nshow {Rows}#2");
         Assert.Contains("foundUnits [input \"2.56\"]", row);
         Assert.Contains("foundError \"0.63\"", row);
         Assert.Contains("foundPass \"Pass\"", row);
@@ -78,9 +78,10 @@ public class CalibrationTests
         Assert.Contains("leftError \"-50.00\"", row);
         Assert.Contains("leftPass \"Fail\"", row);
         Assert.Contains("leftError \"-50.00\"", host.Run($"type {Cell(2, "leftMA")}\nshow {Rows}#2"));
-        row = host.Run($"click Canvas/Panels/Calibration/Form/Transmitter/sightGauge\ntype {Cell(2, "inputBar")} 5\nshow {Rows}#2");
+        row = host.Run($"click Canvas/Panels/Calibration/Form/Transmitter/sightGauge\ntype {Cell(2, "inputBar")} 5\ntype {Cell(2, "foundMa")} 5.1\nshow {Rows}#2");
         Assert.Contains("inputPercentage [input \"50.00\"]", row);
         Assert.Contains("idealMa [input \"5.00\"]", row);
+        Assert.Contains("foundError \"1.00\"", row);
         Assert.DoesNotContain("foundUnits", row);
 
         Start(host, "FCV-201");
@@ -156,6 +157,13 @@ public class CalibrationTests
         Assert.Equal((id, link), (second.ID, second.linkingID));
         Assert.Equal(25.9f, second.values[1].leftPercentage);
         Assert.True(second.scada);
+
+        instrument = Start(host, "PS-301");
+        host.Run("type Canvas/Panels/Calibration/Form/DigitalSwitch/outputRangeMax 20\nclick Canvas/Toolbar/SaveChanges");
+        BaseCalibrationDataObject stored = instrument.performedDigitalSwitchCalibrations.Last().baseObject;
+        Assert.Equal(((int)CalibrationModesTypes.digitalSwitch, "20"), (stored.calibrationType, stored.outputMax));
+        Reopen(host, instrument, instrument.performedDigitalSwitchCalibrations.Last());
+        Assert.Contains("outputRangeMax [input \"20\"]", host.Run("show Canvas/Panels/Calibration/Form/DigitalSwitch/outputRangeMax"));
     }
 
     [Fact]

@@ -150,7 +150,7 @@ public class CheckSheetsTests
         Assert.Equal("Pass", instrument.performedCheckSheetLoop.Single().columnValues[0].result);
         Assert.DoesNotContain("Signature (hidden)", host.Run("show Canvas/Panels"));
 
-        string panels = host.Run("drag Signature/signaturePad 10,10 80,30\nclick Canvas/Toolbar/SaveChanges\nshow Canvas/Panels");
+        string panels = host.Run("click Canvas/Toolbar/CloseWindow\nclick Canvas/Toolbar/Finalize\ndrag Signature/signaturePad 10,10 80,30\nclick Canvas/Toolbar/SaveChanges\nshow Canvas/Panels");
         Assert.Contains("Signature (hidden)", panels);
         Assert.Contains("CheckSheet (hidden)", panels);
         Assert.Contains("message \"CHECKSHEET ADDED\"", host.Run("show Toast"));

@@ -184,18 +184,32 @@ public class PdfTests
         return statuses.Where(s => s != null).ToList();
     }
 
+    /// <summary>
+    /// A phone run signs and leaves a pending job in the realm file; a later desktop run on that
+    /// file takes the job when it signs in.
+    /// </summary>
     [Fact]
-    public void OnAMobileBuildSigningQueuesAJobThatADesktopClaimsAndUploads()
+    public void OnAMobileBuildSigningQueuesAJobThatADesktopTakesAtSignInAndUploads()
     {
-        using var host = new TestHost(mobile: true);
-        host.SignIn();
-        InstrumentObject instrument = Start(host, "Milk Powder", "PT-101", "Transmitter", "Zero trimmed");
-        host.Run($"type {Rows}#2/foundMa 8.1");
+        string realmFile = Path.GetTempFileName();
+        using (var phone = new TestHost(mobile: true))
+        {
+            phone.SignIn();
+            Start(phone, "Milk Powder", "PT-101", "Transmitter", "Zero trimmed");
+            phone.Run($"type {Rows}#2/foundMa 8.1\nclick Canvas/Toolbar/Finalize\nwait 0.3");
+            JobPDFObject pending = Realm.All<JobPDFObject>().Single();
+            Assert.Equal(("Pending", null), (pending.status, pending.assignedTo));
+            File.Copy(phone.settings.RealmFile, realmFile, true);
+        }
 
-        List<string> statuses = SignOnThePhone(host, ContextOptions.ContextOption.Finalize, "TransmitterCalibrationDataObject");
-        Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Uploaded" }, statuses);
+        using var host = new TestHost(realmFile: realmFile);
+        host.SignIn(email: "ben.ngata@example.com", password: "calibrate2");
+        host.Run("wait 0.3");
+        JobPDFObject job = Realm.All<JobPDFObject>().Single();
+        Assert.Equal(("Uploaded", Util.GetComputerID()), (job.status, job.assignedTo));
         Assert.Contains("8.1", Text(Certificate("Milk Powder", "PT-101", "PT-101 _ 2024-05-14.pdf")));
-        Assert.True(instrument.performedPDFCalibrations.Single().UploadedToS3);
+        Assert.True(job.instrument.performedPDFCalibrations.Single().UploadedToS3);
+        File.Delete(realmFile);
     }
 
     [Fact]

@@ -38,9 +38,11 @@ public class ProjectsTests
     [Fact]
     public void CreatingAProjectTakesPastedTagsReturnsTheRejectedOnesAndSaves()
     {
-        using var host = NewProject("Dairy round", "PT-101, TT-102\nNOPE-9,PS-301\n\nPT-101");
-
+        using var host = NewProject("", "PT-101, TT-102\nNOPE-9,PS-301\n\nPT-101");
         string edit = host.Run($"show {Edit}");
+        Assert.Equal(3, edit.Split("Project [button] (off)").Length - 1);
+
+        edit = host.Run($"type {Edit}/projectName Dairy round\nshow {Edit}");
         Assert.Contains("[input \"<color=red>TT-102 (inactive instrument)</color>\\n<color=red>NOPE-9 (no match)</color>\\n<color=red>PT-101 (duplicate)</color>\"]", edit);
         Assert.Contains("summaryOutline \"2 instruments over 2 plants at 1 location.\"", edit);
 

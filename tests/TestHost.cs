@@ -17,7 +17,8 @@ public sealed class TestHost : IDisposable
     static readonly List<(FieldInfo field, object value)> statics = Snapshot();
     public readonly Settings settings;
 
-    public TestHost(bool mobile = false)
+    /// <summary>A host in a new folder; its realm starts as a copy of realmFile when one is given.</summary>
+    public TestHost(bool mobile = false, string realmFile = null)
     {
         string folder = Path.Combine(Path.GetTempPath(), "calibration-test-" + Guid.NewGuid().ToString("N"));
         settings = new Settings
@@ -29,6 +30,11 @@ public sealed class TestHost : IDisposable
             SpoolFolder = Path.Combine(folder, "spool"),
             MobileBuild = mobile,
         };
+        if (realmFile != null)
+        {
+            Directory.CreateDirectory(folder);
+            File.Copy(realmFile, settings.RealmFile);
+        }
         Scene.Reset();
         foreach (var (field, value) in statics)
             field.SetValue(null, Copy(value));
