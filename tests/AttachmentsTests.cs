@@ -156,13 +156,12 @@ public class AttachmentsTests
         Assert.Empty(instrument.performedPDFCalibrations);
     }
 
-    [Theory]
-    [InlineData("C:/2021-01-01/PT-101 13.02.2024.pdf", true, "2024-02-13")]
-    [InlineData("PT-101 02-13-2024.pdf", false, "2024-02-13")]
-    [InlineData("PT-101 2023-12-01 2024-13-02.pdf", true, "2023-12-01")]
-    public void TheCertificateDateIsTheLastValidDateOfThePath(string path, bool dayFirst, string date)
+    [Fact]
+    public void TheCertificateDateIsTheLastValidDateOfThePath()
     {
-        Assert.Equal(date, ParserPDF.FindDateTimeInText(path, dayFirst).ToAWSFormat());
+        Assert.Equal("2024-02-13", ParserPDF.FindDateTimeInText("C:/2021-01-01/PT-101 13.02.2024.pdf", true).ToAWSFormat());
+        Assert.Equal("2024-02-13", ParserPDF.FindDateTimeInText("PT-101 02-13-2024.pdf", false).ToAWSFormat());
+        Assert.Equal("2023-12-01", ParserPDF.FindDateTimeInText("PT-101 2023-12-01 2024-13-02.pdf", true).ToAWSFormat());
         Assert.Equal(System.DateTime.Today, ParserPDF.FindDateTimeInText("PT-101.pdf", true));
     }
 }

@@ -204,33 +204,15 @@ public class CalibrationTests
         Assert.DoesNotContain("Signature (hidden)", panels);
         host.Run("click Canvas/Toolbar/SaveChanges");
         Assert.Single(instrument.performedTransmitterCalibrations);
-        panels = host.Run("drag Signature/signaturePad 10,10 60,40\nclick Canvas/Toolbar/SaveChanges\nshow Canvas/Panels");
+        host.Run("drag Signature/signaturePad 10,10 60,10");
+        var drawn = new Texture2D(1, 1);
+        Assert.True(drawn.LoadImage(StandIn.Scene.Get<SignaturePad>(ContextTarget.GetPanel<SignaturePanel>(), "signaturePad").GetSignature()));
+        Assert.Equal(Color.black, drawn.GetPixel(35, 10));
+        Assert.Equal(0, drawn.GetPixel(35, 30).a);
+        panels = host.Run("click Canvas/Toolbar/SaveChanges\nshow Canvas/Panels");
         Assert.Contains("Signature (hidden)", panels);
         Assert.Contains("Calibration (hidden)", panels);
         Assert.Equal("Ben Ngata", instrument.performedTransmitterCalibrations[1].baseObject.calibrationConductedBy.fullName);
-    }
-
-    [Fact]
-    public void TheSignaturePanelHandsTheDrawnStrokesToItsTarget()
-    {
-        using var host = new TestHost();
-        host.SignIn();
-        var target = new Signed();
-        ContextTarget.ShowPanel<SignaturePanel>().SetTarget(target);
-        host.Run("click Canvas/Toolbar/SaveChanges");
-        Assert.Null(target.signature);
-
-        host.Run("drag Signature/signaturePad 10,10 60,10\nclick Canvas/Toolbar/SaveChanges");
-        var image = new Texture2D(1, 1);
-        Assert.True(image.LoadImage(target.signature));
-        Assert.Equal(Color.black, image.GetPixel(35, 10));
-        Assert.Equal(0, image.GetPixel(35, 30).a);
-    }
-
-    class Signed : ISignable
-    {
-        public byte[] signature;
-        public void OnSign(byte[] signature) => this.signature = signature;
     }
 
     [Fact]

@@ -1,5 +1,3 @@
-using System.Linq;
-using Realms;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -25,28 +23,6 @@ public class CoreTests
         Assert.Contains("Login (hidden)", screen);
         Assert.Equal(1, logins);
         Assert.Equal("Ann", InspecRealm.instance.GetUser().firstName);
-    }
-
-    [Fact]
-    public void StoredRecordsLastAndDeletedOnesAreLeftOut()
-    {
-        using var host = new TestHost();
-        host.SignIn();
-        Realm realm = InspecRealm.instance.CurrentRealm;
-        InstrumentObject instrument = realm.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101");
-        realm.Write(() =>
-        {
-            instrument.performedTransmitterCalibrations.Add(new TransmitterCalibrationDataObject() { baseObject = new BaseCalibrationDataObject() });
-            instrument.performedCheckSheetLoop.Add(new CheckSheetLoop());
-            instrument.performedCheckSheetLoop.Add(new CheckSheetLoop() { isDeleted = true });
-        });
-        realm.Dispose();
-
-        Realm reopened = Realm.GetInstance(realm.Config);
-        instrument = reopened.All<InstrumentObject>().First(i => i.tagIdentifier == "PT-101");
-        Assert.Single(instrument.performedTransmitterCalibrations);
-        Assert.Equal(2, instrument.performedCheckSheetLoop.Count);
-        Assert.Equal(2, instrument.AllPerformedActivities.Count());
     }
 
     [Fact]

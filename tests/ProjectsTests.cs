@@ -94,17 +94,11 @@ public class ProjectsTests
         Assert.Equal(50, sticker.width, 1);
         Assert.Equal(new[] { "PT-101", DateTime.Now.ToShortDateString() }, sticker.texts);
         Assert.True(sticker.rects > 100);
-    }
 
-    [Fact]
-    public void AFixedDateIsPrintedAndTheQRCodeLeftOffWhenNotChosen()
-    {
-        using var host = NewProject("Fixed", "PS-301");
-        host.Run($"click {Edit}/tabs/Printer\nclick \"{Edit}/Printer/stickerMakeup/QR CODE\"\nclick \"{Edit}/Printer/dateType/FIXED DATE\"\n" +
+        host.Run($"click {Run}/editButton\nwait 0.1\nclick {Edit}/tabs/Printer\nclick \"{Edit}/Printer/stickerMakeup/QR CODE\"\nclick \"{Edit}/Printer/dateType/FIXED DATE\"\n" +
             $"type {Edit}/Printer/date 01/02/2025\nclick {Edit}/saveRunProject\nclick {Run}/executeJob");
-
-        var sticker = Sticker(Path.Combine(host.settings.SpoolFolder, "PS-301.pdf"));
-        Assert.Equal(new[] { "PS-301", "01/02/2025" }, sticker.texts);
+        sticker = Sticker(Path.Combine(host.settings.SpoolFolder, "PT-101-2.pdf"));
+        Assert.Equal(new[] { "PT-101", "01/02/2025" }, sticker.texts);
         Assert.Equal(0, sticker.rects);
     }
 
