@@ -10,7 +10,6 @@
 // its 24-digit hex string; DateTimeOffset as ISO 8601 text ("o"); byte[] as base64; enums by
 // name; lists as arrays. A link holds the key of the linked object: its primary key, or for a
 // class without [PrimaryKey] the number in that object's "$id" (written for such objects only).
-// A link to an object of a subclass of the declared type is { "$type": "<Class>", "$key": key }.
 // A seed may leave out "$id" for a keyless object that nothing links to.
 // Example:
 //   { "UserGroup": [ { "_id": "north", "workgroupName": "North", "users": [ "65f0c0ffee0000000000000a" ] } ],
@@ -64,7 +63,7 @@ namespace Realms
         }
     }
 
-    public sealed class Realm : IDisposable
+    public sealed class Realm
     {
         private static readonly Dictionary<string, Realm> Open = new Dictionary<string, Realm>();
         private static Dictionary<string, Type> _types = new Dictionary<string, Type>();
@@ -78,14 +77,12 @@ namespace Realms
         private bool _loading;
         private long _nextId;
 
-        public RealmConfigurationBase Config { get; }
         /// <summary>There is no sync server: the session's waits end at once.</summary>
         public SyncSession SyncSession { get; } = new SyncSession();
         public bool IsInTransaction => _transaction != null;
 
-        private Realm(RealmConfigurationBase config, string path)
+        private Realm(string path)
         {
-            Config = config;
             _path = path;
             if (File.Exists(path)) Load(File.ReadAllText(path));
         }
@@ -96,21 +93,12 @@ namespace Realms
             var path = Path.GetFullPath(config.DatabasePath);
             lock (Open)
             {
-                if (!Open.TryGetValue(path, out var realm)) Open[path] = realm = new Realm(config, path);
+                if (!Open.TryGetValue(path, out var realm)) Open[path] = realm = new Realm(path);
                 return realm;
             }
         }
 
         public static Realm GetInstance(string databasePath) => GetInstance(new RealmConfiguration(databasePath));
-
-        /// <summary>Closes this store; the next GetInstance of its file reads the file again.</summary>
-        public void Dispose()
-        {
-            lock (Open)
-            {
-                if (Open.TryGetValue(_path, out var realm) && realm == this) Open.Remove(_path);
-            }
-        }
 
         public Transaction BeginWrite()
         {
@@ -386,20 +374,19 @@ namespace Realms
             var j = info.Key == null ? new JObject { ["$id"] = o._rowId } : new JObject();
             foreach (var p in info.Props)
             {
-                j[p.Name] = p.IsList ? new JArray(ObjectInfo.Items(p.Get(o)).Select(v => Encode(p.Elem, v))) : Encode(p.Type, p.Get(o));
+                j[p.Name] = p.IsList ? new JArray(ObjectInfo.Items(p.Get(o)).Select(Encode)) : Encode(p.Get(o));
             }
             return j;
         }
 
-        private static JToken Encode(Type declared, object v)
+        private static JToken Encode(object v)
         {
             switch (RealmObjectBase.Canon(v))
             {
                 case null: return JValue.CreateNull();
                 case RealmObjectBase o:
                     var info = ObjectInfo.Get(o.GetType());
-                    var key = info.Key == null ? new JValue(o._rowId) : Encode(info.Key.Type, info.Key.Get(o));
-                    return o.GetType() == declared ? key : new JObject { ["$type"] = info.Name, ["$key"] = key };
+                    return info.Key == null ? new JValue(o._rowId) : Encode(info.Key.Get(o));
                 case ObjectId id: return id.ToString();
                 case DateTimeOffset d: return d.ToString("o", CultureInfo.InvariantCulture);
                 case byte[] bytes: return Convert.ToBase64String(bytes);
@@ -415,11 +402,6 @@ namespace Realms
             type = underlying ?? type;
             if (typeof(RealmObjectBase).IsAssignableFrom(type))
             {
-                if (j is JObject typed)
-                {
-                    type = TypeByName((string)typed["$type"]);
-                    j = typed["$key"];
-                }
                 var pk = ObjectInfo.Get(type).Key;
                 return lookup(type, pk == null ? (long)j : Decode(pk.Type, j, null)) ?? throw new InvalidDataException($"No stored {type.Name} has the key {j}.");
             }

@@ -37,8 +37,6 @@ namespace Realms
 
         public bool IsManaged => _realm != null;
 
-        public bool IsValid => !_removed;
-
         public Realm Realm => _realm;
 
         public event PropertyChangedEventHandler PropertyChanged;

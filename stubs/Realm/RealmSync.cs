@@ -85,27 +85,11 @@ namespace Realms.Sync
 
         private static string Hash(string password) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(password ?? ""))).ToLowerInvariant();
 
-        private static void CheckPassword(string password)
-        {
-            if (password == null || password.Length < 6 || password.Length > 128)
-                throw new InvalidOperationException("password must be between 6 and 128 characters");
-        }
-
         public readonly struct EmailPasswordClient
         {
             private readonly App _app;
 
             internal EmailPasswordClient(App app) => _app = app;
-
-            public async Task RegisterUserAsync(string email, string password)
-            {
-                CheckPassword(password);
-                var data = _app.Read();
-                if (Find(data, email) != null)
-                    throw new InvalidOperationException("name already in use");
-                data.accounts.Add(new Account { id = Guid.NewGuid().ToString("N"), email = email, passwordHash = Hash(password) });
-                _app.Write(data);
-            }
 
             /// <summary>
             /// The server's reset function belongs to the app; with no server, the stand-in's
@@ -113,7 +97,8 @@ namespace Realms.Sync
             /// </summary>
             public async Task CallResetPasswordFunctionAsync(string email, string password, params object[] functionArgs)
             {
-                CheckPassword(password);
+                if (password == null || password.Length < 6 || password.Length > 128)
+                    throw new InvalidOperationException("password must be between 6 and 128 characters");
                 var data = _app.Read();
                 (Find(data, email) ?? throw new InvalidOperationException("user not found")).passwordHash = Hash(password);
                 _app.Write(data);

@@ -1,6 +1,6 @@
 // Stands in for Amazon S3: a small HTTP server on 127.0.0.1 and a free port that keeps the
-// objects of path-style requests (/<bucket>/<key>) as files in a folder (a bucket is a subfolder).
-// It answers bucket creation, PUT, GET and HEAD of objects, decodes the aws-chunked upload
+// objects of path-style requests (/<bucket>/<key>) as files in a folder (a bucket is a subfolder
+// made beforehand). It answers PUT, GET and HEAD of objects, decodes the aws-chunked upload
 // encoding and checks no signature.
 using System;
 using System.IO;
@@ -70,9 +70,7 @@ namespace StandIn.S3
                 string file = Path.Combine(bucketFolder, key);
                 response.Headers["x-amz-request-id"] = Guid.NewGuid().ToString("N");
 
-                if (key.Length == 0 && request.HttpMethod == "PUT")
-                    Directory.CreateDirectory(bucketFolder);
-                else if (!Directory.Exists(bucketFolder))
+                if (!Directory.Exists(bucketFolder))
                     Error(response, request, 404, "NoSuchBucket", "The specified bucket does not exist.", bucket);
                 else if (request.HttpMethod == "PUT")
                 {

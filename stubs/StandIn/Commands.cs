@@ -225,12 +225,10 @@ namespace StandIn
 
         static void Click(string path)
         {
-            GameObject target = Pointed(path, "click", go => Handler<IPointerClickHandler>(go) ?? Handler<IPointerDownHandler>(go));
+            GameObject target = Pointed(path, "click", go => Handler<IPointerClickHandler>(go));
             if (target == null)
                 return;
             var e = new PointerEventData();
-            Send<IPointerDownHandler>(target, h => h.OnPointerDown(e));
-            Send<IPointerUpHandler>(target, h => h.OnPointerUp(e));
             Send<IPointerClickHandler>(target, h => h.OnPointerClick(e));
         }
 
@@ -250,7 +248,6 @@ namespace StandIn
                 return;
             }
             var e = new PointerEventData { position = pts[0] };
-            Send<IPointerDownHandler>(target, h => h.OnPointerDown(e));
             Send<IBeginDragHandler>(target, h => h.OnBeginDrag(e));
             foreach (Vector2 p in pts)
             {
@@ -258,7 +255,6 @@ namespace StandIn
                 Send<IDragHandler>(target, h => h.OnDrag(e));
             }
             Send<IEndDragHandler>(target, h => h.OnEndDrag(e));
-            Send<IPointerUpHandler>(target, h => h.OnPointerUp(e));
         }
 
         static void Choose(string path, string option)
