@@ -1,6 +1,5 @@
-// Issue 14's part of the scene: the Settings screen's equipment codes and client profile pages
-// with their dialogs, the client branding asset (Resources/ClientDecal) and the client import
-// progress overlay.
+// The Settings screen's equipment codes and client profile pages with their dialogs, the client
+// branding asset (Resources/ClientDecal) and the client import progress overlay.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -16,7 +16,7 @@ public class BuildProjectSubpanel : SubPanel
     public static Action<ObjectId> actionProject = (id) => { };
 
     /// <summary>
-    /// Cleared when the editor deletes a project; nothing reads it.
+    /// Cleared when the editor deletes a project.
     /// </summary>
     public static ObjectId? editProject;
 

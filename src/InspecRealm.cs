@@ -281,7 +281,7 @@ public class InspecRealm : MonoBehaviour
             account.ResetToken = token;
             account.ResetTokenExpiration = DateTimeOffset.UtcNow.AddHours(1);
         });
-        // There is no mail service here, so the e-mail is printed.
+        // The e-mail is printed on the console.
         Console.WriteLine($"[mail] to {email}: your password reset token is {token}");
         return (true, token);
     }

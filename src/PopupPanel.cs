@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The help popup that the toolbar holds; nothing calls it.
+/// The help popup that the toolbar holds.
 /// </summary>
 public class PopupPanel : MonoBehaviour
 {

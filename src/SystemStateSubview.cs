@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The part of the frame beside the header; nothing reads it beyond its place in the frame.
+/// The part of the frame beside the header.
 /// </summary>
 public class SystemStateSubview : MonoBehaviour
 {
