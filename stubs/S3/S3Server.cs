@@ -96,7 +96,7 @@ namespace StandIn.S3
             }
             catch (Exception e)
             {
-                Console.WriteLine("S3 stand-in: " + e.Message);
+                UnityEngine.Debug.LogError("S3 stand-in: " + e.Message);
                 try { Error(response, request, 500, "InternalError", e.Message, ""); } catch (Exception) { }
             }
             finally
