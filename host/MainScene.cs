@@ -62,9 +62,10 @@ public static partial class MainScene
                 var settingsPanel = Panel<UIPanel>("Settings", "SETTINGS", Option.Home, Option.LogOut);
                 var files = Panel<CreateFilesPanel>("Files", "FILES", Option.Home, Option.LogOut);
                 t.screensByOption[Option.Home] = home;
-                t.screensByOption[Option.SettingsPanel] = settingsPanel;
+                t.screensByOption[Option.SettingsPanel] = t.screensByOption[Option.EditContext] = settingsPanel;
                 t.screensByOption[Option.BulkFileManager] = files;
-                t.screensByOption[Option.Connection] = Panel<ConnectionPanel>("Connection", "CONNECTION", Option.Home, Option.LogOut);
+                t.screensByOption[Option.Connection] = Panel<ConnectionPanel>("Connection", "CONNECTION",
+                    p => p.TCPServer = Scene.Add<UnityTCPServer>("TCPServer", p.transform, s => s.port = settings.TcpPort), Option.Home, Option.LogOut);
                 t.screensByOption[Option.LogOut] = t.startPanel = Panel<LoginPanel>("Login", "SIGN IN");
                 // Each part of the program adds its objects here, in its own MainScene*.cs file.
                 Navigation(home);
@@ -136,10 +137,14 @@ public static partial class MainScene
 
     static void Layout()
     {
-        Scene.Add<AspectRatioMaxHeight>("Preview", canvas, a =>
+        // A 4:3 picture fitted to its width, kept no higher than its frame.
+        var frame = Rect("Preview", canvas, 400, 200);
+        Scene.Add<AspectRatioMaxHeight>("Picture", frame, a =>
         {
-            Scene.Set(a, "rectTransform1", Rect("Picture", a.transform, 400, 300));
-            Scene.Set(a, "rectTransform2", Rect("Frame", a.transform, 400, 200));
+            a.GetComponent<AspectRatioFitter>().aspectRatio = 400f / 300;
+            ((RectTransform)a.transform).sizeDelta = new Vector2(400, 300);
+            Scene.Set(a, "rectTransform1", a.transform);
+            Scene.Set(a, "rectTransform2", frame);
         });
     }
 
@@ -165,6 +170,15 @@ public static partial class MainScene
                 var button = (ContextButton)go.AddComponent(type);
                 button.OptionType = option;
                 button.button = go.AddComponent<Button>();
+                if (option == Option.Finalize)
+                    Scene.Set(button, "label", Text("label", go.transform, "FINALIZE"));
+                if (option == Option.Attach)
+                {
+                    // The count sits on the badge, which hides with no items.
+                    var badge = Child<Transform>("attachedItemsBase", go.transform);
+                    Scene.Set(button, "attachedItemsBase", badge.gameObject);
+                    Scene.Set(button, "numberOfAttachedItems", Child<TextMeshProUGUI>("numberOfAttachedItems", badge));
+                }
             }
             o.Gather();
         });

@@ -20,6 +20,7 @@ public static partial class MainScene
     {
         Scene.MarkPrefab(typeof(AttachPanel), "photograph");
         Scene.MarkPrefab(typeof(UITestGearSelector), "gearOption");
+        Scene.LeaveEmpty(typeof(UIAddCalibrationReadWrite), "pdfButton");
         attachPanel = Panel<AttachPanel>("Attach", "ATTACH", p => p.photoDatas = new List<UIAttachedPhotograph.PhotographData>(), Option.CloseWindow);
         Panel<SignaturePanel>("Signature", "SIGNATURE", Option.SaveChanges, Option.DiscardChanges, Option.CloseWindow);
         Panel<CreateCalibrationPanel>("Calibration", "CALIBRATION", p =>

@@ -22,6 +22,10 @@ public static partial class MainScene
             {
                 e.button = e.gameObject.AddComponent<Button>();
                 e.text = e.gameObject.AddComponent<TextMeshProUGUI>();
+                Scene.Set(e, "colorBackingClicked", new Color(.05f, .2f, .4f));
+                Scene.Set(e, "colorBackingNotClicked", Color.white);
+                Scene.Set(e, "colorTextClicked", Color.white);
+                Scene.Set(e, "colorTextNotClicked", Color.black);
                 Scene.Set(e, "backing", e.gameObject.AddComponent<ProceduralImage>());
                 e.deleteButton = Child<Transform>("delete", e.transform).gameObject.AddComponent<Button>();
                 e.deleteButton.gameObject.SetActive(false);
@@ -84,6 +88,6 @@ public static partial class MainScene
         Status(ConnectionStatusTypes.ConnectionStatus.attemptingConnection, "CONNECTING", new Color(.95f, .7f, .1f));
         Status(ConnectionStatusTypes.ConnectionStatus.connected, "CONNECTED", new Color(.2f, .7f, .3f));
         Scene.Set(statuses, "connectionDetailByStatus", details);
-        Scene.Register("ConnectionStatusTypes", statuses);
+        Scene.Set(panels.GetComponentInChildren<ConnectionPanel>(), "statusTypes", statuses);
     }
 }

@@ -10,6 +10,7 @@ public class Settings
     public string S3Bucket;
     public string SpoolFolder;
     public bool MobileBuild;
+    public int TcpPort;
 
     public static Settings FromEnvironment()
     {
@@ -22,6 +23,7 @@ public class Settings
             S3Bucket = Get("APP_S3_BUCKET", "calibration-records"),
             SpoolFolder = Path.GetFullPath(Get("APP_SPOOL", Path.Combine(data, "spool"))),
             MobileBuild = Get("APP_MOBILE", "") == "1",
+            TcpPort = int.Parse(Get("APP_TCP_PORT", "0")),
         };
     }
 

@@ -20,6 +20,10 @@ public class ContextTarget : SerializedMonoBehaviour
 
     private static readonly List<UIPanel> panels = new List<UIPanel>();
     private static readonly List<UIPanel> history = new List<UIPanel>();
+    /// <summary>
+    /// The title and toolbar that each covered panel showed, put back when it comes back.
+    /// </summary>
+    private static readonly Dictionary<UIPanel, UIPanel.OverrideContext> shownAs = new Dictionary<UIPanel, UIPanel.OverrideContext>();
     public static UIPanel current;
 
     void Awake()
@@ -85,6 +89,7 @@ public class ContextTarget : SerializedMonoBehaviour
                     current.Show(false);
                 }
                 history.Add(current);
+                shownAs[current] = Shown();
             }
             current = panel;
             panel.Show(true);
@@ -110,8 +115,24 @@ public class ContextTarget : SerializedMonoBehaviour
         {
             history.Remove(current);
             current.Show(true);
-            Constants.instance.contextOptions.Set(current);
+            ContextOptions options = Constants.instance.contextOptions;
+            options.Set(current);
+            options.framingWindow.systemState.Title = shownAs[current].overrideTitle;
+            options.Set(shownAs[current].availableOptions);
         }
+    }
+
+    private static UIPanel.OverrideContext Shown()
+    {
+        ContextOptions options = Constants.instance.contextOptions;
+        return new UIPanel.OverrideContext
+        {
+            overrideTitle = options.framingWindow.systemState.Title,
+            availableOptions = options.ContextsOptionsByBase.Where(o => o.Value.gameObject.activeSelf).Select(o => new ContextOptions.ContextOptionAvailablility(o.Key)
+            {
+                availability = ContextOptions.ContextOptionAvailablility.Availability.always
+            }).ToList(),
+        };
     }
 
     /// <summary>

@@ -37,6 +37,7 @@ public class LoginPanel : UIPanel
             return;
         }
         message.text = "";
+        SystemState.OnDomainUpdated.Invoke(null, SystemState.Position.Open);
         ContextTarget.Close(this);
         ContextTarget.OpenScreen(ContextOptions.ContextOption.Home);
     }

@@ -21,6 +21,8 @@ public class SystemState : MonoBehaviour
     [SerializeField] private GameObject help;
     [SerializeField] private CanvasGroup navigation;
 
+    public string Title { get => title.text; set => title.text = value; }
+
     /// <summary>
     /// Moves to the level of the identifier and tells the listeners of the new position. The
     /// selected instrument is bound at the asset levels and let go above them.

@@ -4,16 +4,15 @@ using Xunit;
 public class AspectRatioMaxHeightTest
 {
     [Fact]
-    public void EachFrameMovesTheOffsetsInwardByHalfTheHeightDifference()
+    public void APictureTallerThanItsFrameSettlesAtTheFramesHeight()
     {
         using var host = new TestHost();
         var helper = Object.FindObjectOfType<AspectRatioMaxHeight>();
         var picture = StandIn.Scene.Get<RectTransform>(helper, "rectTransform1");
-        Vector2 min = picture.offsetMin, max = picture.offsetMax;
 
-        host.Run("wait 0.1");
+        host.Run("wait 1");
 
-        Assert.Equal(min.x + 100, picture.offsetMin.x, 3);
-        Assert.Equal(max.x - 100, picture.offsetMax.x, 3);
+        Assert.Equal(266.7, picture.rect.width, 1);
+        Assert.Equal(200, picture.rect.height, 1);
     }
 }

@@ -38,6 +38,7 @@ public class CalibrationTests
         string screen = host.Run("show Canvas/Panels/Calibration");
         Assert.Contains("Transmitter", screen);
         Assert.DoesNotContain("ControlValve", screen);
+        Assert.DoesNotContain("pdfButton", screen);
         Assert.Contains("inputRangeMax [input \"10\"]", screen);
         Assert.Equal(5, screen.Split("Row(Clone)").Length - 1);
         Assert.Contains("idealMa [input \"8.00\"]", host.Run("show " + Cell(2, "idealMa")));

@@ -146,6 +146,7 @@ public class CheckSheetsTests
     {
         using var host = new TestHost();
         Start(host, "loopSheet");
+        Assert.Contains("label \"FINALIZE\"", host.Run("show Canvas/Toolbar/Finalize"));
         host.Run("click haColumn(Clone)#1/result/pass\nclick Canvas/Toolbar/Finalize");
         Assert.Equal("Pass", instrument.performedCheckSheetLoop.Single().columnValues[0].result);
         Assert.DoesNotContain("Signature (hidden)", host.Run("show Canvas/Panels"));
@@ -166,6 +167,7 @@ public class CheckSheetsTests
         Assert.Contains("title \"WITNESS SIGNATURE\"", host.Run("show Canvas/Header"));
         host.Run("drag Signature/signaturePad 10,10 80,30\nclick Canvas/Toolbar/SaveChanges");
         Assert.Contains("label \"REDO SIGN\"", host.Run("show ckConductee(Clone)/witnessSign"));
+        Assert.Contains($"title \"{Generic} CHECKSHEET\"", host.Run("show Canvas/Header"));
         host.Run("click Canvas/Toolbar/SaveChanges");
 
         CheckSheetWindowPair sheet = instrument.performedGenericChecksheets.Single();

@@ -248,6 +248,10 @@ public class HistoryTests
         string form = host.Run("show Canvas/Panels/Calibration/Form/DigitalSwitch");
         Assert.Contains("calibrationConductor [Ann Hill | *Ben Ngata*]", form);
         Assert.Contains("date [input \"02 Sep 2025\"]", form);
+
+        string back = host.Run("click Canvas/Toolbar/Attach\nclick Canvas/Toolbar/CloseWindow\nshow Canvas/Header\nshow Canvas/Toolbar");
+        Assert.Contains("title \"CALIBRATION RECORD\"", back);
+        Assert.Contains("Attach [button]\n  Back [button]", back);
     }
 
     [Fact]

@@ -1,8 +1,9 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI.ProceduralImage;
 using Xunit;
-using Status = ConnectionStatusTypes.ConnectionStatus;
 
 public class NavigationTests
 {
@@ -19,6 +20,7 @@ public class NavigationTests
         host.Run("click \"Canvas/Panels/Home/clients/Harbour Dairy\"");
         Assert.Equal("Harbour Dairy", Constants.clientIdentifier);
         Assert.Equal(5, Object.FindObjectOfType<UIClientSelector>().GetComponentInChildren<ProceduralImage>().BorderWidth);
+        Assert.Contains("Harbour Dairy [button] \"Harbour Dairy\"", host.Run("show Canvas/Panels/Home/clients"));
         Assert.Contains("Boiler House \"Boiler House\"", host.Run("show Canvas/Panels/Home/sites/Northport/plants"));
         Assert.Equal("text \"EDIT CLIENT\"", EditLabel(host));
 
@@ -35,6 +37,11 @@ public class NavigationTests
 
         host.Run("click " + Plant + "/results/PT-101");
         Assert.Equal("text \"EDIT PLANT\"", EditLabel(host));
+
+        Assert.Contains("title \"SETTINGS\"", host.Run("click Canvas/Toolbar/EditContext\nshow Canvas/Header"));
+        host.Run("click Canvas/Toolbar/LogOut");
+        host.SignIn("ben.ngata@example.com", "calibrate2");
+        Assert.Equal("text \"EDIT CLIENT\"", EditLabel(host));
     }
 
     [Fact]
@@ -92,12 +99,31 @@ public class NavigationTests
         Assert.Contains("PS-301 [button]", screen);
     }
 
-    [Fact]
-    public void EachConnectionStatusHasItsText()
+    static string Connection(TestHost host)
     {
-        using var host = new TestHost();
-        var types = Resources.Load<ConnectionStatusTypes>("ConnectionStatusTypes");
-        Assert.Equal(new[] { "DISCONNECTED", "CONNECTION FAILED", "CONNECTING", "CONNECTED" },
-            new[] { Status.disconnected, Status.failed, Status.attemptingConnection, Status.connected }.Select(s => types.GetStatusDetail(s).textDescriptor));
+        host.SignIn();
+        return host.Run("click Canvas/Toolbar/Connection\nshow Canvas/Panels/Connection");
+    }
+
+    [Fact]
+    public void TheConnectionScreenShowsTheServersStatusInItsColour()
+    {
+        using (var idle = new TestHost())
+            Assert.Contains("status \"DISCONNECTED\"", Connection(idle));
+        var taken = new TcpListener(IPAddress.Any, 0);
+        taken.Start();
+        int port = ((IPEndPoint)taken.LocalEndpoint).Port;
+        using (var busy = new TestHost(tcpPort: port))
+            Assert.Contains("status \"CONNECTION FAILED\"", Connection(busy));
+        taken.Stop();
+
+        using var host = new TestHost(tcpPort: port);
+        Assert.Contains("status \"CONNECTING\"", Connection(host));
+        using (new TcpClient("localhost", port))
+        {
+            Assert.Contains("status \"CONNECTED\"", host.Run("wait 0.1\nshow Canvas/Panels/Connection"));
+            Assert.Equal(new Color(.2f, .7f, .3f), Object.FindObjectOfType<ConnectionPanel>().GetComponentInChildren<TMPro.TMP_Text>().color);
+        }
+        Assert.Contains("status \"CONNECTING\"", host.Run("wait 0.1\nshow Canvas/Panels/Connection"));
     }
 }

@@ -17,7 +17,7 @@ public sealed class TestHost : IDisposable
     static readonly List<(FieldInfo field, object value)> statics = Snapshot();
     public readonly Settings settings;
 
-    public TestHost(bool mobile = false)
+    public TestHost(bool mobile = false, int tcpPort = 0)
     {
         string folder = Path.Combine(Path.GetTempPath(), "calibration-test-" + Guid.NewGuid().ToString("N"));
         settings = new Settings
@@ -28,6 +28,7 @@ public sealed class TestHost : IDisposable
             S3Bucket = "calibration-records",
             SpoolFolder = Path.Combine(folder, "spool"),
             MobileBuild = mobile,
+            TcpPort = tcpPort,
         };
         Scene.Reset();
         foreach (var (field, value) in statics)

@@ -1,7 +1,8 @@
 // Stands in for the engine's (Unity) UI: UnityEngine.UI (Selectable, Button, Toggle, ToggleGroup,
 // Graphic, Image, RawImage, ScrollRect, the layout components and LayoutRebuilder; no layout is
-// computed, as there is no renderer), Canvas and CanvasGroup, and the procedural image asset
-// (UnityEngine.UI.ProceduralImage). Clicks reach them through the typed commands.
+// computed, as there is no renderer, but the aspect ratio fitter's height), Canvas and
+// CanvasGroup, and the procedural image asset (UnityEngine.UI.ProceduralImage). Clicks reach them
+// through the typed commands.
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -103,7 +104,19 @@ namespace UnityEngine.UI
 
     public class HorizontalLayoutGroup : MonoBehaviour { }
     public class VerticalLayoutGroup : MonoBehaviour { }
-    public class AspectRatioFitter : MonoBehaviour { }
+
+    /// <summary>Keeps its object's height at width / aspectRatio (width controls height) after each frame's updates.</summary>
+    public class AspectRatioFitter : MonoBehaviour
+    {
+        [SerializeField] float m_AspectRatio = 1;
+        public float aspectRatio { get => m_AspectRatio; set => m_AspectRatio = value; }
+
+        void LateUpdate()
+        {
+            var rect = (RectTransform)transform;
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x, rect.sizeDelta.x / aspectRatio);
+        }
+    }
 
     public static class LayoutRebuilder
     {
