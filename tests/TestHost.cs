@@ -18,7 +18,7 @@ public sealed class TestHost : IDisposable
     public readonly Settings settings;
 
     /// <summary>A host in a new folder; its realm starts as a copy of realmFile when one is given.</summary>
-    public TestHost(bool mobile = false, string realmFile = null)
+    public TestHost(bool mobile = false, string realmFile = null, int tcpPort = 0)
     {
         string folder = Path.Combine(Path.GetTempPath(), "calibration-test-" + Guid.NewGuid().ToString("N"));
         settings = new Settings
@@ -29,6 +29,7 @@ public sealed class TestHost : IDisposable
             S3Bucket = "calibration-records",
             SpoolFolder = Path.Combine(folder, "spool"),
             MobileBuild = mobile,
+            TcpPort = tcpPort,
         };
         if (realmFile != null)
         {
