@@ -265,15 +265,15 @@ public class InspecRealm : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps a new reset token, valid for an hour, on the user of that e-mail and mails it. Item1
-    /// tells whether the user was found; Item2 is the token (empty when not).
+    /// Keeps a new reset token, valid for an hour, on the user of that e-mail and mails it; the
+    /// token goes only to the e-mail. Tells whether the user was found.
     /// </summary>
-    public async Task<(bool, string)> SetResetTokenAsync(string email)
+    public async Task<bool> SetResetTokenAsync(string email)
     {
         UserObject account = FindUser(email);
         if (account == null)
         {
-            return (false, "");
+            return false;
         }
         string token = Util.GetRandomCharacters(8);
         account.Realm.Write(() =>
@@ -283,7 +283,16 @@ public class InspecRealm : MonoBehaviour
         });
         // The e-mail is printed on the console.
         Console.WriteLine($"[mail] to {email}: your password reset token is {token}");
-        return (true, token);
+        return true;
+    }
+
+    /// <summary>
+    /// True when the token is the current reset token of the user of that e-mail.
+    /// </summary>
+    public bool IsResetTokenValid(string email, string token)
+    {
+        UserObject account = FindUser(email);
+        return account != null && account.IsResetTokenValid(token);
     }
 
     /// <summary>

@@ -7,12 +7,11 @@ using UnityEngine.UI;
 
 public class ResetPasswordPanel : UIPanel
 {
-    string expectedToken = "";
     bool tokenMatches
     {
         get
         {
-            return expectedToken.Length > 0 && currentPlatform.tokenInput.text.Equals(expectedToken);
+            return InspecRealm.instance.IsResetTokenValid(currentPlatform.emailAddress.text, currentPlatform.tokenInput.text);
         }
     }
 
@@ -104,12 +103,11 @@ public class ResetPasswordPanel : UIPanel
     {
         currentPlatform.onResetSend.text = "An email has been sent to " + currentPlatform.emailAddress.text + " with a reset token. Please enter this token below.";
         Util.EnableCanvasGroup(currentPlatform.continueWithTokenCanvas, true);
-        //this sets and returns the token
+        //this sets and mails the token
         currentPlatform.resetPasswordButton.interactable = false;
         var resetPassword = await InspecRealm.instance.SetResetTokenAsync(currentPlatform.emailAddress.text);
-        expectedToken = resetPassword.Item2;
 
-        Debug.Log(resetPassword.Item1.ToString());
+        Debug.Log(resetPassword.ToString());
     }
 
     void PassToken()
@@ -140,7 +138,7 @@ public class ResetPasswordPanel : UIPanel
             return;
         }
 
-        var outcome = await InspecRealm.instance.ResetPassword(expectedToken, currentPlatform.emailAddress.text, currentPlatform.newPaswordSet.text);
+        var outcome = await InspecRealm.instance.ResetPassword(currentPlatform.tokenInput.text, currentPlatform.emailAddress.text, currentPlatform.newPaswordSet.text);
         Debug.Log("Outcome of reset password--  " + currentPlatform.emailAddress.text + " " + outcome);
         if (outcome)
         {

@@ -188,4 +188,18 @@ public class UsersTests
         Assert.Equal("Ben", InspecRealm.instance.GetUser().firstName);
         Assert.Null(InspecRealm.instance.GetUser().ResetToken);
     }
+
+    [Fact]
+    public void AnExpiredResetTokenIsRefusedBeforeANewPasswordIsAsked()
+    {
+        using var host = new TestHost();
+        const string R = "ResetPassword/Desktop/panelSendToken";
+        host.Run($"click Login/resetPassword\ntype {R}/emailAddress ben.ngata@example.com\nclick {R}/resetPasswordButton\nwait 0.1");
+        Realm realm = Realm.GetInstance(host.settings.RealmFile);
+        UserObject ben = realm.All<UserObject>().First(u => u.firstName == "Ben");
+        realm.Write(() => ben.ResetTokenExpiration = System.DateTimeOffset.UtcNow.AddMinutes(-1));
+        host.Run($"type {R}/continueWithTokenCanvas/tokenInput {ben.ResetToken}\nclick {R}/continueWithTokenCanvas/continueWithToken");
+        Assert.Contains("pleaseCheckToken \"PLEASE CHECK THE TOKEN\"", host.Run($"show {R}"));
+        Assert.Contains("panelResetPassword (hidden)", host.Run("show ResetPassword"));
+    }
 }
