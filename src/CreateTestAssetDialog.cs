@@ -164,7 +164,7 @@ public class CreateTestAssetDialog : MonoBehaviour
         currentIndex = index;
         gameObject.SetActive(true);
         deleteButton.gameObject.SetActive(true);
-        cancelDeleteButton.gameObject.SetActive(false);
+        CancelDelete();
         title.text = "Modify Existing Asset";
         createSave.text = "SAVE";
         assetValue.text = t.humanReadable;

@@ -61,6 +61,12 @@ public class EquipmentTests
         host.Run($"click Settings/clientProfileTab\nclick {Gear}/buildPoint/asset#1\nclick {Gear}/CreateTestAssetDialog/deleteButton\n" +
             $"click {Gear}/CreateTestAssetDialog/cancelButton\nclick {Gear}/buildPoint/asset#2\nclick {Gear}/CreateTestAssetDialog/deleteButton");
         Assert.Equal(34, InstrumentUtil.LoadTestGearListObject(null).testGearSetDetails.Count);
+
+        var dialog = Object.FindObjectOfType<CreateTestAssetDialog>();
+        host.Run($"click {Gear}/CreateTestAssetDialog/cancelButton");
+        dialog.Set(new TestGearDetail("Appliance Tester", "21330562", "14/2/2024"), 1);
+        host.Run($"click {Gear}/CreateTestAssetDialog/deleteButton");
+        Assert.Equal(34, InstrumentUtil.LoadTestGearListObject(null).testGearSetDetails.Count);
     }
 
     [Fact]
