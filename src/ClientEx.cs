@@ -120,13 +120,13 @@ public static class ClientEx
 
     /// <summary>
     /// The 2x2 size is a placeholder; LoadImage resizes the texture to the decoded image. On
-    /// undecodable bytes it returns false, which is not checked here.
+    /// undecodable bytes it returns false, and no sprite is made.
     /// </summary>
     private static Sprite LoadSpriteFromFile(string filePath)
     {
         Texture2D texture = new Texture2D(2, 2);
         byte[] fileData = File.ReadAllBytes(filePath);
-        texture.LoadImage(fileData);
+        if (!texture.LoadImage(fileData)) return null;
         // The pivot at (0.5, 0.5) centres the sprite; the rect covers the whole texture.
         return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }

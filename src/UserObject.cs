@@ -221,7 +221,7 @@ public class UserObject : RealmObject
     {
         get
         {
-            if (firstName.Length > 0 && lastName.Length > 0)
+            if (firstName?.Length > 0 && lastName?.Length > 0)
             {
                 return firstName.Substring(0, 1) + lastName.Substring(0, 1);
             }
