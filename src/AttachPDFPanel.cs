@@ -79,8 +79,8 @@ public class AttachPDFPanel : UIPanel
     }
 
     /// <summary>
-    /// Blocks input for the whole upload; a failed file shows its path and the loop moves on, so
-    /// count only reaches the number that succeeded.
+    /// Blocks input for the whole upload; a failed file is noted and the loop moves on, so count
+    /// only reaches the number that succeeded.
     /// </summary>
     private IEnumerator UploadFilesSequence()
     {
@@ -88,6 +88,7 @@ public class AttachPDFPanel : UIPanel
         canvasGroup.interactable = false;
 
         int count = 0;
+        List<AttachedPDFDetail> failed = new List<AttachedPDFDetail>();
         uploadPDFSText.text = "UPLOAD STARTING";
         // Waits one frame so the starting text and blocked state are drawn before the first upload
         // begins.
@@ -112,20 +113,24 @@ public class AttachPDFPanel : UIPanel
             }
             else
             {
-                uploadPDFSText.text = "FAILURE: " + a.path;
+                failed.Add(a);
             }
         }
         Util.BlockPanelInteractivity(false);
 
-        uploadPDFSText.text = "UPLOAD CALIBRATIONS";
-        // All attachments are cleared after the loop, including ones whose upload failed.
-        createdAttachments.Clear();
-        Util.DestroyChildren(buildPoint);
+        // The files whose upload failed stay listed and are named here, so they can be sent again;
+        // the panel closes only when every file was uploaded.
+        uploadPDFSText.text = failed.Count == 0 ? "UPLOAD CALIBRATIONS" : "FAILURE: " + string.Join(", ", failed.Select(f => f.path));
+        createdAttachments.Except(failed).ToList().ForEach(a => Destroy(a.gameObject));
+        createdAttachments = failed;
         canvasGroup.interactable = true;
         QueryListContents();
         Constants.InstrumentCalibrationsUpdated.Invoke();
         Constants.onSave.Invoke();
-        Constants.instance.contextOptions.contextTarget.ContextSelect(ContextOptions.ContextOption.CloseWindow);
+        if (failed.Count == 0)
+        {
+            Constants.instance.contextOptions.contextTarget.ContextSelect(ContextOptions.ContextOption.CloseWindow);
+        }
     }
     private void GeneratePDFAttachmentLinks(List<string> filePath)
     {

@@ -89,9 +89,10 @@ public class AttachedFileObject : RealmObject
             if (texture.LoadImage(imageBytes))
             {
                 // Rotation is cast to int, so fractional values are truncated; anything that is
-                // not a multiple of 90 falls to the unrotated copy.
-                texture = RotateTextureBy90(texture, (int)rotation);
-                textureHolder.texture = texture;
+                // not a multiple of 90 falls to the unrotated copy. The loaded texture is released
+                // once copied.
+                textureHolder.texture = RotateTextureBy90(texture, (int)rotation);
+                UnityEngine.Object.Destroy(texture);
             }
             else
             {

@@ -458,25 +458,24 @@ public string jobName
 
     #endregion
 
-    /// <summary>
-    /// Unlike the fields above, this getter and setter never consult IsManaged, so they always work
-    /// on the plain field, even after the object is managed.
-    /// </summary>
     private ObjectId _linkingIdentifier;
     [MapTo("linkID")]
     public ObjectId linkingIdentifier
     {
-        get => _linkingIdentifier;
+        get => IsManaged ? (ObjectId)GetValue("linkID") : _linkingIdentifier;
         set
         {
             // The change event and log line run only when the value actually differs, so setting
             // the same id twice raises nothing.
-            if (_linkingIdentifier != value)
+            if (linkingIdentifier != value)
             {
-                var oldValue = _linkingIdentifier;
-                _linkingIdentifier = value;
+                var oldValue = linkingIdentifier;
+                if (IsManaged)
+                    SetValue("linkID", value);
+                else
+                    _linkingIdentifier = value;
                 OnPropertyChanged(nameof(linkingIdentifier));
-                UnityEngine.Debug.Log($"linkingIdentifier changed from {oldValue} to {_linkingIdentifier}");
+                UnityEngine.Debug.Log($"linkingIdentifier changed from {oldValue} to {linkingIdentifier}");
             }
         }
     }

@@ -310,6 +310,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                             // The ID is written back to the same value it already had.
                             originalObject.ID = currentCommonObject.ID;
                             converted.linkingID = checkSheetLinkingID;
+                            converted.baseData.linkingIdentifier = originalObject.baseData.linkingIdentifier;
 
                             UpdateExistingSheetProperties(originalObject, converted);
 

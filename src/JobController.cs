@@ -82,6 +82,9 @@ private void InitializeCalibrationTypes()
     // Subscribe to changes in the Realm's jobs collection
     private void SubscribeToJobChanges()
     {
+        // A later sign-in replaces the subscriptions of the one before.
+        subscriptionToken?.Dispose();
+        if (jobCollection != null) jobCollection.CollectionChanged -= HandleCollectionChanged;
         jobCollection = realm.All<JobPDFObject>().AsRealmCollection();
         jobCollection.CollectionChanged += HandleCollectionChanged;
 
@@ -205,6 +208,11 @@ private void InitializeCalibrationTypes()
         // Waits for pending server changes first, so the status seen after this is as fresh as
         // sync allows before claiming.
         await realm.SyncSession.WaitForDownloadAsync();
+        // The job may have been deleted by another computer meanwhile.
+        if (!job.IsValid)
+        {
+            return;
+        }
         // jobsToProcess lives only in memory, so it guards against repeat notifications within
         // this session only and is cleared on restart.
         if (jobsToProcess.Contains(job.ID))

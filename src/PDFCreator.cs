@@ -188,8 +188,13 @@ public partial class PDFCreator : SerializedMonoBehaviour
     private void HandleDownloadCompletion(bool success, Exception exception, string path, PDFCalibrationDataObject o, List<TMP_Dropdown> formatSelectors = null)
     {
         // Passes an error text on failure so the re-entered ExportPDF returns early; on success
-        // the empty text lets it copy the file if it now exists locally.
-        ExportPDF(o, path, success ? "" : "Unable to download pdf", formatSelectors);        
+        // the empty text lets it copy the file if it now exists locally. The caller already had
+        // its answer, so an error is logged.
+        string message = ExportPDF(o, path, success ? "" : "Unable to download pdf", formatSelectors);
+        if (!string.IsNullOrEmpty(message))
+        {
+            Debug.LogError(message + ": " + o.localAndS3Path + " " + exception?.Message);
+        }
     }
 
     internal void CreatePDF(ICheckSheetCommonObject currentCheckSheet, InstrumentObject instrumentObject, byte[] signature, bool createJob = true, JobStatusUpdater updater = null)
@@ -599,8 +604,9 @@ public partial class PDFCreator : SerializedMonoBehaviour
                 if (retries <= 1)
                 {
                     Debug.LogError("Exhausted retries. Unable to save PDF.");
-                    // The failure message is stored in outcome.value.
+                    // The failure message is stored in outcome.value, and the caller stops waiting.
                     outcome.value = "Failed to save PDF after multiple attempts.";
+                    outcome.endOfLine = true;
                     yield break;
                 }
 
@@ -678,12 +684,12 @@ public partial class PDFCreator : SerializedMonoBehaviour
             Constants.onUIRefresh.Invoke();
             
             Directory.CreateDirectory(Path.GetDirectoryName(pdfObject.localPath));
-            // An existing local copy is kept; the upload below always reads from path, the file
-            // just saved.
-            if (!File.Exists(pdfObject.localPath))
+            // An existing local copy is replaced, so it matches the upload below, which always reads
+            // from path, the file just saved.
+            if (Path.GetFullPath(pdfObject.localPath) != Path.GetFullPath(path))
             {
                 Debug.Log("COPY TO " + pdfObject.localPath);
-                File.Copy(path, pdfObject.localPath);
+                File.Copy(path, pdfObject.localPath, true);
             }
 
             yield return StartCoroutine(AWSBucket.instance.UploadFile(path, pdfObject.localAndS3Path, (container)));
@@ -698,9 +704,9 @@ public partial class PDFCreator : SerializedMonoBehaviour
             Constants.onUIRefresh.Invoke();
             if(updater != null)
             {
-                updater.UpdateStatus("Uploaded");
+                updater.UpdateStatus(container.response.Success ? "Uploaded" : "Upload failed");
             }
-            outcome.value = "Uploaded";
+            outcome.value = container.response.Success ? "Uploaded" : "Upload failed";
             outcome.endOfLine = true;
         }
 
@@ -775,7 +781,7 @@ public partial class PDFCreator : SerializedMonoBehaviour
         public float GenerateHeader(PdfPage page, string path, float yPoint)
         {
             XRect destRect = new XRect(0.0, 0.0, page.Width, 100);
-            var image = XImage.FromFile(path);
+            using var image = XImage.FromFile(path);
 
             return yPoint;
         }

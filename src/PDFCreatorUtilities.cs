@@ -206,6 +206,7 @@ public static class PDFCreatorUtilities
                 continue;
             }
             XImage image = Image(holder.texture);
+            UnityEngine.Object.Destroy(holder.texture);
             double height = Math.Min(300, Width(c) * image.PixelHeight / image.PixelWidth);
             double width = height * image.PixelWidth / image.PixelHeight;
             List<string> comment = Wrap(c.gfx, file.comment, Font(8), Width(c));

@@ -152,8 +152,11 @@ public class AttachmentsTests
         File.WriteAllText(a, "%PDF-1.4");
         AttachPdfs(host, a);
         MainScene.Stop();
-        host.Run($"click {Pdfs}/uploadPDFS\nwait 0.3");
+        string screen = host.Run($"click {Pdfs}/uploadPDFS\nwait 0.3\nshow {Pdfs}");
         Assert.Empty(instrument.performedPDFCalibrations);
+        // The failed file stays listed, named on the upload button, to be sent again.
+        Assert.Contains($"uploadPDFS [button] \"FAILURE: {a}\"", screen);
+        Assert.Contains("pdfDocumentName \"cert.pdf\"", screen);
     }
 
     [Fact]

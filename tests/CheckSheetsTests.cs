@@ -139,6 +139,7 @@ public class CheckSheetsTests
         Assert.Equal(("C-17", "Pass", "checked"), (instrument.performedCheckSheetLoop[0].baseData.cableNumber, instrument.performedCheckSheetLoop[0].columnValues[0].result, instrument.performedCheckSheetLoop[0].columnValues[0].commentInputField));
         CheckSheetWindowPair generic = instrument.performedGenericChecksheets.Single();
         Assert.Equal((Generic, "checked", "Pass", "Wendy Witt"), (generic.sheetType, generic.columnValues[0].row2, generic.columnValues[1].row3, generic.signeeWitness.user));
+        Assert.Equal(generic.ID, generic.baseData.linkingIdentifier);
     }
 
     [Fact]

@@ -228,6 +228,18 @@ public class PdfTests
     }
 
     [Fact]
+    public void AJobWhoseUploadFailsIsNotReportedUploaded()
+    {
+        using var host = new TestHost(mobile: true);
+        host.SignIn();
+        Start(host, "Milk Powder", "PT-101", "Transmitter", "Zero trimmed");
+        MainScene.Stop();
+        List<string> statuses = SignOnThePhone(host, ContextOptions.ContextOption.Finalize, nameof(TransmitterCalibrationDataObject));
+        Assert.Equal(new[] { "In Progress", "Assigned", "Creating PDF", "Uploading", "Upload failed" }, statuses);
+        Assert.False(InspecRealm.instance.GetSelectedInstrument().performedPDFCalibrations.Single().UploadedToS3);
+    }
+
+    [Fact]
     public void DeleteAllJobsClearsTheQueue()
     {
         using var host = new TestHost(mobile: true);

@@ -37,6 +37,9 @@ namespace Realms
 
         public bool IsManaged => _realm != null;
 
+        /// <summary>False once the object has been removed from its realm.</summary>
+        public bool IsValid => !_removed;
+
         public Realm Realm => _realm;
 
         public event PropertyChangedEventHandler PropertyChanged;
