@@ -656,13 +656,12 @@ UnityEngine.Debug.Log("set here");
 		// maxError unchanged.
 		if( ui.maxPermissableError )
 		{
-			float.TryParse( ui.maxPermissableError.text, out valf );
+			valf = float.TryParse( ui.maxPermissableError.text, out float parsedError ) ? parsedError : valf;
 			maxError = valf;
 		}
-		// This preset of 5 is overwritten by TryParse, which writes 0 on failure, so bad text
-		// stores 0 points, not 5.
+		// This preset of 5 is kept when the text is empty or not a whole number.
 		val = 5;
-		int.TryParse( ui.calibrationPoints.text, out val );
+		val = int.TryParse( ui.calibrationPoints.text, out int points ) ? points : val;
 		calibratoinPoints = val;
 		
 		notes = ui.notes.text;

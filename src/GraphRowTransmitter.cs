@@ -185,7 +185,7 @@ public class GraphRowTransmitter : GraphRow
             SetupListeners();
         }
         
-        inputPercentage.value.text = inputBar.value.text = "";
+        inputBar.value.text = inputPercentage.value.text = "";
     }
     /// <summary>
     /// In sight gauge mode a reading is compared with inputBar over the input range, otherwise with

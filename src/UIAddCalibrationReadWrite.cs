@@ -126,22 +126,21 @@ public class UIAddCalibrationReadWrite : MonoBehaviour
     {
         get
         {
-            // The defaults of 5 and 4 don't survive: TryParse always overwrites result, giving 0
-            // when the text isn't an integer.
+            // The defaults of 5 and 4 are kept when the text isn't an integer.
             int result = 5;
             if (Constants.currentCalibrationMode == CalibrationModesTypes.controlValve)
             {
-                int.TryParse(controlValveView.calibrationPoints.text, out result);
+                result = int.TryParse(controlValveView.calibrationPoints.text, out int parsed) ? parsed : result;
             }
             else if (Constants.currentCalibrationMode == CalibrationModesTypes.digitalSwitch)
             {
                 result = 4;
                 Debug.LogError("is > " + digitalSwitchView.calibrationPoints.text);
-                int.TryParse(digitalSwitchView.calibrationPoints.text, out result);
+                result = int.TryParse(digitalSwitchView.calibrationPoints.text, out int parsed) ? parsed : result;
             }
             else
             {
-                int.TryParse(transmitterView.calibrationPoints.text, out result);
+                result = int.TryParse(transmitterView.calibrationPoints.text, out int parsed) ? parsed : result;
             }
             return result;
         }

@@ -168,6 +168,35 @@ public class CalibrationTests
     }
 
     [Fact]
+    public void ABlankPointCountOrMaximumErrorKeepsItsDefault()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        InstrumentObject instrument = Start(host, "PT-101");
+        host.Run("type Canvas/Panels/Calibration/Form/Transmitter/calibrationPoints\ntype Canvas/Panels/Calibration/Form/Transmitter/maxPermissableError");
+        Assert.Equal(5, Constants.readWrite.CalibrationPoints);
+        host.Run("click Canvas/Toolbar/SaveChanges");
+        BaseCalibrationDataObject stored = instrument.performedTransmitterCalibrations.Single().baseObject;
+        Assert.Equal((5, 1f), (stored.calibratoinPoints, stored.maxError));
+
+        Start(host, "PS-301");
+        host.Run("type Canvas/Panels/Calibration/Form/DigitalSwitch/calibrationPoints x");
+        Assert.Equal(4, Constants.readWrite.CalibrationPoints);
+    }
+
+    [Fact]
+    public void SetBlankLeavesATransmitterRowsInputsBlank()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        Start(host, "PT-101");
+        Object.FindObjectsOfType<GraphRowTransmitter>().Single(r => r.inputPercentage.value.text == "25.00").SetBlank();
+        string row = host.Run($"show {Rows}#2");
+        Assert.Contains("inputPercentage [input \"\"]", row);
+        Assert.Contains("inputBar [input \"\"]", row);
+    }
+
+    [Fact]
     public void DiscardAsksAndClosesWithoutWritingAndBackCloses()
     {
         using var host = new TestHost();
