@@ -251,9 +251,9 @@ public class UIActionMenuCalibration : MonoBehaviour {
           yield return new WaitForSeconds(1);
         }
         
-        // calibrationDataObject now refers to the PDF object, and later deletes and raw-data views
-        // use it.
-        calibrationDataObject = p;
+        // An imported calibration's card now refers to the PDF object; a calibration's card keeps
+        // its calibration, which later deletes and raw-data views use.
+        if (calibrationDataObject is PDFCalibrationDataObject) calibrationDataObject = p;
         
         yield return new WaitForSeconds(2);
 

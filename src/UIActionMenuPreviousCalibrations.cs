@@ -44,8 +44,7 @@ public class UIActionMenuPreviousCalibrations : MonoBehaviour
         Constants.onUIRefresh += CallbackLogic;
         Constants.InstrumentCalibrationsUpdated += CallbackLogic;
         SystemState.OnDomainUpdated += OnDomainUpdated;
-        // A null instrument is ignored here, whereas OnDomainUpdated passes on whatever the
-        // selected instrument is.
+        // A null instrument is ignored here, as in OnDomainUpdated.
         SystemState.JumpToInstrumentObject += (instrument) => { if(instrument != null) { UpdateExistingData(instrument); } };
 
         void CallbackLogic()
@@ -68,7 +67,10 @@ public class UIActionMenuPreviousCalibrations : MonoBehaviour
         if (position == SystemState.Position.Asset || position == SystemState.Position.AssetInspect)
         {
             InstrumentObject i = InspecRealm.instance.GetSelectedInstrument();
-            UpdateExistingData(i);
+            if (i != null)
+            {
+                UpdateExistingData(i);
+            }
         }
     }
 
@@ -386,8 +388,9 @@ public class UIActionMenuPreviousCalibrations : MonoBehaviour
                     }
 
                     // For jobs a linkingID match is tried before the calibrationID lookup, even
-                    // though calibrationID being non-empty is what gates this block.
-                    var matchingCalibration = uiCalibrationsByObjectID.Values.FirstOrDefault(cali => cali.checkSheetCommonObject?.linkingID == jobPDFObject.linkingID);
+                    // though calibrationID being non-empty is what gates this block. A job without a
+                    // linkingID goes straight to the lookup.
+                    var matchingCalibration = string.IsNullOrEmpty(jobPDFObject.linkingID) ? null : uiCalibrationsByObjectID.Values.FirstOrDefault(cali => cali.checkSheetCommonObject?.linkingID == jobPDFObject.linkingID);
 
                     if (matchingCalibration)
                     {

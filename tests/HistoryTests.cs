@@ -146,6 +146,21 @@ public class HistoryTests
     }
 
     [Fact]
+    public void AJobWithoutALinkingIdGoesToTheCardOfItsCalibration()
+    {
+        using var host = new TestHost(mobile: true);
+        InstrumentObject i = Switch(host);
+        // At the plant with no instrument chosen, an asset update leaves the history alone.
+        host.Run("click \"Canvas/Panels/Home/clients/Harbour Dairy\"\nclick \"Canvas/Panels/Home/sites/Northport/plants/Boiler House\"");
+        SystemState.OnDomainUpdated.Invoke("PS-301", SystemState.Position.Asset);
+        host.Run("click Canvas/Toolbar/Home");
+        Write(() => i.pdfJobs.Add(new JobPDFObject { calibrationID = i.performedDigitalSwitchCalibrations[1].ID, instrument = i, Date = May, status = "Pending" }));
+        Open(host);
+        Assert.DoesNotContain("pdfTitle", host.Run("show " + Card(1)));
+        Assert.Contains("pdfTitle \"Job - Pending\"", host.Run("show " + Card(2)));
+    }
+
+    [Fact]
     public void ASignedCertificateOpensInTheViewerAndAnInvalidOneIsDeletedAndMarkedNotUploaded()
     {
         using var host = new TestHost();
