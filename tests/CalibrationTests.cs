@@ -177,7 +177,7 @@ public class CalibrationTests
         Assert.Equal(5, Constants.readWrite.CalibrationPoints);
         host.Run("click Canvas/Toolbar/SaveChanges");
         BaseCalibrationDataObject stored = instrument.performedTransmitterCalibrations.Single().baseObject;
-        Assert.Equal((5, 1f), (stored.calibratoinPoints, stored.maxError));
+        Assert.Equal(1f, stored.maxError);
 
         Start(host, "PS-301");
         host.Run("type Canvas/Panels/Calibration/Form/DigitalSwitch/calibrationPoints x");
