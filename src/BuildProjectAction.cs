@@ -104,7 +104,7 @@ public class BuildProjectAction : BuildProjectMenu
         ProjectObject projectObject = ProjectObject.GetProjectObject(projectID); ;
         output.text = "Executing.";
         // The project name goes straight into the file name, so a name with path-invalid
-        // characters makes the write below fail and only log an error.
+        // characters makes the write below fail, which the status text reports.
         string outputFilePath = Path.Combine(outputPath, $"{projectObject.projectName}_Instruments.csv");
 
         List<string> targetRows = new List<string>();
@@ -164,8 +164,7 @@ public class BuildProjectAction : BuildProjectMenu
                     if (values != null && values.Count > 0)
                     {
                         // Multi-valued fields are joined with ';' so they stay in one
-                        // comma-separated column; values are not quoted, so a comma inside a value
-                        // shifts the following columns.
+                        // comma-separated column; the row is quoted where needed when joined below.
                         rows.Add(string.Join(";", values)); // Using ';' as delimiter for list items
                     }
                     else
@@ -180,18 +179,20 @@ public class BuildProjectAction : BuildProjectMenu
                     rows.Add(""); // Fallback for missing field
                 }
             }
-            targetRows.Add(string.Join(",", rows)); // Using ',' as delimiter for different fields
+            targetRows.Add(string.Join(",", Util.SanitizeCsvRow(rows))); // Using ',' as delimiter for different fields
         }
 
         try
         {
-            // A write failure is only logged; the status text below still reads "Executed.".
+            // A write failure is logged and shown in the status text instead of "Executed.".
             File.WriteAllLines(outputFilePath, targetRows);
             Debug.Log($"CSV file generated successfully at: {outputFilePath}");
         }
         catch (Exception e)
         {
             Debug.LogError($"Failed to write CSV file: {e.Message}");
+            output.text = $"Failed to write CSV file: {e.Message}";
+            return;
         }
 
         output.text = "Executed.";

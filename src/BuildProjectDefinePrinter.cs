@@ -22,6 +22,10 @@ public class BuildProjectDefinePrinter : ProjectDefinition
         PrintStickerRadio.RadioClickEvent += OnRadioClicked;
         date.text = DateTime.Now.ToShortDateString();
     }
+    private void OnDestroy()
+    {
+        PrintStickerRadio.RadioClickEvent -= OnRadioClicked;
+    }
     void OnRadioClicked(PrintStickerRadio e)
     {
         if (e.familyID == dateType.familyID) // Ensure you're checking the right family

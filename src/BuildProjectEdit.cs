@@ -274,8 +274,9 @@ public class BuildProjectEdit : BuildProjectMenu
         List<InstrumentObject> foundInstruments = new List<InstrumentObject>();
         List<string> nonProcessedIdentifiers = new List<string>();
         // Tags may be separated by commas or newlines; blank entries are dropped and whitespace
-        // trimmed.
-        List<string> tagIdentifiers = inputText.Split(new[] { ',', '\n' }, System.StringSplitOptions.RemoveEmptyEntries).Select(tag => tag.Trim()).ToList();
+        // trimmed. The red markup and reason that rejected tags are written back with are
+        // stripped, so a corrected tag is matched again.
+        List<string> tagIdentifiers = inputText.Split(new[] { ',', '\n' }, System.StringSplitOptions.RemoveEmptyEntries).Select(tag => System.Text.RegularExpressions.Regex.Replace(tag, @"</?color[^>]*>| \((duplicate|inactive instrument|no match)\)", "").Trim()).ToList();
 
         if (tagIdentifiers.Count == 0)
         {

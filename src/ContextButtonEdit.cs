@@ -5,12 +5,16 @@ public class ContextButtonEdit : ContextButton
 {
     [SerializeField] private TMP_Text text;
     /// <summary>
-    /// Subscribes to SystemState.UpdatePosition and never unsubscribes.
+    /// Subscribes to SystemState.UpdatePosition until destroyed.
     /// </summary>
     void Start()
     {
         SystemState.UpdatePosition += UpdatePosition;
         text.text = "EDIT CLIENT";
+    }
+    void OnDestroy()
+    {
+        SystemState.UpdatePosition -= UpdatePosition;
     }
     /// <summary>
     /// Names the level one up from the current position: Plant edits the site, Asset edits the

@@ -47,9 +47,10 @@ public class ContextOptions : SerializedMonoBehaviour
 
     public ContextTarget contextTarget;
     public PopupPanel popupPanel;
+    private readonly Dictionary<Button, UnityAction> selectListeners = new Dictionary<Button, UnityAction>();
     /// <summary>
-    /// Listeners are added each time the object is enabled and OnDisable removes none, so
-    /// re-enabling stacks duplicate ContextSelect calls.
+    /// Listeners are added each time the object is enabled and OnDisable removes them, so each
+    /// button keeps one ContextSelect call across enable cycles.
     /// </summary>
     void OnEnable()
     {
@@ -57,14 +58,20 @@ public class ContextOptions : SerializedMonoBehaviour
         {
             if (item.Value is ContextButton)
             {
-                (item.Value as ContextButton).button.onClick.AddListener(delegate { contextTarget.ContextSelect(item.Key); });
+                UnityAction select = delegate { contextTarget.ContextSelect(item.Key); };
+                selectListeners[(item.Value as ContextButton).button] = select;
+                (item.Value as ContextButton).button.onClick.AddListener(select);
             }
         }
     }
 
     void OnDisable()
     {
-        
+        foreach (var listener in selectListeners)
+        {
+            listener.Key.onClick.RemoveListener(listener.Value);
+        }
+        selectListeners.Clear();
     }
 
     /// <summary>

@@ -20,12 +20,17 @@ public class CreateFilesPanelCalenderSelect : MonoBehaviour
     }
 
     /// <summary>
-    /// The listener is added on each enable with no matching removal.
+    /// The listener is added on each enable and removed on disable.
     /// </summary>
     private void OnEnable()
     {        
         date.Content.OnSelectionChanged.AddListener(DateSelected);
         nextButton.interactable = dateSelected;
+    }
+
+    private void OnDisable()
+    {
+        date.Content.OnSelectionChanged.RemoveListener(DateSelected);
     }
 
     /// <summary>

@@ -132,8 +132,8 @@ public class CreateFilesSubpanel : SubPanel
         outputFormatSelectors[2].value = 0;
 
 
-        // Subscribed in Start and never removed, unlike the handler added in OnEnable, so it stays
-        // attached for the life of the object.
+        // Subscribed in Start and removed in OnDestroy, unlike the handler added in OnEnable, so it
+        // stays attached for the life of the object.
         PrintStickerRadio.RadioClickEvent += RadioClick;
         
         openDirectory2.onClick.AddListener(OpenTargetDirectory);
@@ -176,8 +176,7 @@ public class CreateFilesSubpanel : SubPanel
         nextButton.onClick.AddListener((() => GotoPage(true)));
         restart.onClick.AddListener((() => GotoPage(0)));
         selectDestinationDirectory.onClick.AddListener((() => SelectDestinationDirectory()));
-        // These two event subscriptions are not removed in OnDisable, so every enable adds one
-        // more handler.
+        // These two event subscriptions are removed in OnDisable as well.
         PrintStickerRadio.RadioClickEvent += RadioClickEvent;
         useStoredPDFs.OnClickEvent += UseStoredPDFsToggle;
         
@@ -196,6 +195,13 @@ public class CreateFilesSubpanel : SubPanel
         nextButton.onClick.RemoveAllListeners();        
         restart.onClick.RemoveAllListeners();
         selectDestinationDirectory.onClick.RemoveAllListeners();
+        PrintStickerRadio.RadioClickEvent -= RadioClickEvent;
+        useStoredPDFs.OnClickEvent -= UseStoredPDFsToggle;
+    }
+
+    private void OnDestroy()
+    {
+        PrintStickerRadio.RadioClickEvent -= RadioClick;
     }
 
     public override void Show(bool show = true)

@@ -99,6 +99,27 @@ public class NavigationTests
         Assert.Contains("PS-301 [button]", screen);
     }
 
+    [Fact]
+    public void AToolbarEnabledAgainStepsBackOnceAndADestroyedEditButtonNoLongerFollowsThePosition()
+    {
+        using var host = new TestHost();
+        host.SignIn();
+        host.Open("Harbour Dairy", "Northport", "Milk Powder", "PT-101");
+        GameObject toolbar = Object.FindObjectOfType<ContextOptions>().gameObject;
+        toolbar.SetActive(false);
+        toolbar.SetActive(true);
+
+        host.Run("click " + Plant + "/actionMenu/menu/addCalibration\nclick Canvas/Toolbar/Back");
+        Assert.Contains("addCalibrationArea (hidden)", host.Run("show " + Plant + "/actionMenu"));
+        Assert.NotNull(SystemState.boundAsset);
+
+        var edit = Object.FindObjectOfType<ContextButtonEdit>();
+        var label = StandIn.Scene.Get<TMPro.TMP_Text>(edit, "text");
+        Object.DestroyImmediate(edit.gameObject);
+        SystemState.UpdatePosition(SystemState.Position.Site, true);
+        Assert.Equal("EDIT PLANT", label.text);
+    }
+
     static string Connection(TestHost host)
     {
         host.SignIn();

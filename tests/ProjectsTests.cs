@@ -105,6 +105,34 @@ public class ProjectsTests
     }
 
     [Fact]
+    public void AValueWithACommaIsQuotedAndAFailedWriteIsReported()
+    {
+        using var host = NewProject("Dairy round", "PT-101");
+        string folder = Path.Combine(host.settings.DataFolder, "out");
+        Directory.CreateDirectory(folder);
+        Realm.Write(() => Realm.All<InstrumentObject>().Single(i => i.tagIdentifier == "PT-101").tagDescription = "Dryer inlet, pressure");
+
+        host.Run($"click {Edit}/CSV/columns/Tag\nclick {Edit}/CSV/columns/Description\nclick {Edit}/CSV/columns/Plant\n" +
+            $"click {Edit}/saveRunProject\nclick {Run}/setDirectory\n{folder}\nclick {Run}/executeJob");
+        Assert.Equal(new[] { "Tag,Description,Plant", "PT-101,\"Dryer inlet, pressure\",Milk Powder" },
+            File.ReadAllLines(Path.Combine(folder, "Dairy round_Instruments.csv")));
+
+        Directory.Delete(folder, true);
+        Assert.Contains("output \"Failed to write CSV file: ", host.Run($"click {Run}/executeJob\nshow {Run}"));
+    }
+
+    [Fact]
+    public void ARejectedTagCorrectedInTheFieldIsTakenIn()
+    {
+        using var host = NewProject("Boiler", "PS-301,NOPE-9");
+        Assert.Contains("tagInsert [input \"<color=red>NOPE-9 (no match)</color>\"]", host.Run($"show {Edit}"));
+
+        string edit = host.Run($"type {Edit}/tagInsert <color=red>PT-101 (no match)</color>\nwait 0.3\nshow {Edit}");
+        Assert.Contains("tagInsert [input \"\"]", edit);
+        Assert.Contains("summaryOutline \"2 instruments over 2 plants at 1 location.\"", edit);
+    }
+
+    [Fact]
     public void SaveAndRunOpensTheRunViewWhoseOutputFolderIsChosenKeptOnCancelAndOpened()
     {
         using var host = NewProject("Boiler", "PS-301");

@@ -32,6 +32,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => runtime.Add(call);
+        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         /// <summary>Stand-in only: adds a listener as an inspector entry would; it survives Instantiate.</summary>
         public void AddPersistentListener(UnityAction call) => persistent.Add(call);
         public void Invoke()
