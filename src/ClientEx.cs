@@ -16,8 +16,8 @@ public static class ClientEx
     /// </summary>
     public static ClientDisplayResource.ClientDisplayInfomation GetWorkgroupInfomation(this UserGroup user)
     {
-        bool flag;
-        return Resources.Load<ClientDisplayResource>("ClientDecal").GetClientInfomation(user.identifier, out flag);
+        bool foundClient;
+        return Resources.Load<ClientDisplayResource>("ClientDecal").GetClientInfomation(user.identifier, out foundClient);
     }
 
     /// <summary>
@@ -27,12 +27,12 @@ public static class ClientEx
     public static ClientDisplayResource.ClientDisplayInfomation GetClientInfomation(string clientName)
     {
         var decalApsset = Resources.Load<ClientDisplayResource>("ClientDecal");
-        bool flag = false;
-        ClientDisplayResource.ClientDisplayInfomation infomation = decalApsset.GetClientInfomation(clientName, out flag);
+        bool foundClient = false;
+        ClientDisplayResource.ClientDisplayInfomation infomation = decalApsset.GetClientInfomation(clientName, out foundClient);
 
         // The local cache is consulted only when the bundled resource has no match for this client
         // name.
-        if (!flag)
+        if (!foundClient)
         {
             var localPath = GetLocalLogoPath(clientName);
             Debug.Log("After no match found - local path was" + localPath);
