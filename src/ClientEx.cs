@@ -14,10 +14,10 @@ public static class ClientEx
     /// The out flag is discarded, so this never falls back to a cached or downloaded logo the way
     /// GetClientInfomation(string) does.
     /// </summary>
-    public static ClientDisplayResource.ClientDisplayInfomation GetWorkgroupInfomation(this UserGroup user)
+    public static ClientDisplayResource.ClientDisplayInfomation GetWorkgroupInfomation(this UserGroup group)
     {
         bool foundClient;
-        return Resources.Load<ClientDisplayResource>("ClientDecal").GetClientInfomation(user.identifier, out foundClient);
+        return Resources.Load<ClientDisplayResource>("ClientDecal").GetClientInfomation(group.identifier, out foundClient);
     }
 
     /// <summary>
