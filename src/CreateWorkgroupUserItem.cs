@@ -25,9 +25,9 @@ public class CreateWorkgroupUserItem : MonoBehaviour
 
     public event Action OnFilled;
 
-    public delegate void DeleteItem(CreateWorkgroupUserItem i);
+    public delegate void DeleteItem(CreateWorkgroupUserItem item);
 
-    public DeleteItem onDelete = (CreateWorkgroupUserItem a) => { };
+    public DeleteItem onDelete = (CreateWorkgroupUserItem item) => { };
 
     public bool filledIn
     {
@@ -63,7 +63,7 @@ public class CreateWorkgroupUserItem : MonoBehaviour
         Destroy(gameObject);
     }
 
-    private void CheckAndNotifyFilled(string a)
+    private void CheckAndNotifyFilled(string text)
     {
         if (filledIn)
         {
