@@ -144,11 +144,11 @@ public class CreateWorkgroupDialog : MonoBehaviour
         UpdateUserItemsDeleteButtonVisibility();
     }
 
-    private void OnItemDeleted(CreateWorkgroupUserItem i)
+    private void OnItemDeleted(CreateWorkgroupUserItem item)
     {
-        if (usersBelongingToWorkgroup.Contains(i))
+        if (usersBelongingToWorkgroup.Contains(item))
         {
-            usersBelongingToWorkgroup.Remove(i);
+            usersBelongingToWorkgroup.Remove(item);
         }
     }
 
