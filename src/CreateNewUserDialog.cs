@@ -24,11 +24,11 @@ public class CreateNewUserDialog : MonoBehaviour
         cancelCreation.onClick.AddListener(() => OpenDialog(false));
     }
 
-    public void OpenDialog(bool b)
+    public void OpenDialog(bool open)
     {
         ShowCreateButtons(true);
         
-        gameObject.SetActive(b);
+        gameObject.SetActive(open);
         // Clears both fields whether the dialog is opening or closing, so no previous entry is
         // shown again.
         firstName.text = lastName.text = "";

@@ -113,16 +113,16 @@ public class CreateWorkgroupDialog : MonoBehaviour
         deleteWorkgroupButtonText.text = "DELETE";
     }
     
-    public void OpenDialog(bool b)
+    public void OpenDialog(bool open)
     {
         CancelDelete();
         ownerNoDeleteLabel.SetActive(false);
         ShowCreateButtons(true);
-        gameObject.SetActive(b);
-        Util.EnableCanvasGroup(this.canvas, b);
+        gameObject.SetActive(open);
+        Util.EnableCanvasGroup(this.canvas, open);
         workgroupName.text = workgroupIdentifier.text = "";
         Debug.Log(this.canvas.alpha + " " + gameObject.activeSelf);
-        if (b)
+        if (open)
         {
             // The row list starts again with a single empty row that grows as rows are filled in.
             Util.DestroyChildren(workgroupUserBuildPoint);
