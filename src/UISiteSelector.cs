@@ -18,15 +18,15 @@ public class UISiteSelector : MonoBehaviour, IPointerClickHandler
     /// Rebuilds the plant list from scratch, so calling Set again for another site leaves no stale
     /// entries.
     /// </summary>
-    public void Set(string s)
+    public void Set(string site)
     {
-        identifier = s;
-        gameObject.name = siteName.text = s;
+        identifier = site;
+        gameObject.name = siteName.text = site;
         Util.DestroyChildren(plantSelectorBuildPoint, false);
-        foreach (string c in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.plant, s, null, true))
+        foreach (string plant in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.plant, site, null, true))
         {
             // Each plant entry gets the site identifier too, so it can report both site and plant.
-            Instantiate(plantSelectorPrefab, plantSelectorBuildPoint).Set(identifier, c);
+            Instantiate(plantSelectorPrefab, plantSelectorBuildPoint).Set(identifier, plant);
         }
     }
 }
