@@ -5,11 +5,11 @@ using UnityEngine.UI.ProceduralImage;
 
 public class UIUserSelectable : MonoBehaviour , IPointerClickHandler
 {
-    public delegate void UserObjectSelected(UserObject o);
+    public delegate void UserObjectSelected(UserObject user);
     /// <summary>
     /// Starts with an empty handler, so invoking it with no subscribers never throws.
     /// </summary>
-    public static UserObjectSelected onUserObjectSelected = (UserObject a) => { };
+    public static UserObjectSelected onUserObjectSelected = (UserObject user) => { };
     public UserObject reference;
     public UnityEngine.UI.Button modify;
     [SerializeField]
@@ -32,9 +32,9 @@ public class UIUserSelectable : MonoBehaviour , IPointerClickHandler
         onUserObjectSelected -= OnSelect;
     }
 
-    public void OnSelect(UserObject o)
+    public void OnSelect(UserObject user)
     {
-        OnSelect(o.ID == reference.ID);
+        OnSelect(user.ID == reference.ID);
     }
     public void OnSelect(bool selected)
     {
