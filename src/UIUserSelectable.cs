@@ -46,13 +46,13 @@ public class UIUserSelectable : MonoBehaviour , IPointerClickHandler
     /// Adds a listener on each call without removing earlier ones, so repeated Set calls stack up
     /// ModifyUser calls.
     /// </summary>
-    internal void Set(UserObject item, CreateNewUserDialog d)
+    internal void Set(UserObject item, CreateNewUserDialog dialog)
     {
         Debug.Log(item.fullName + item.ID);
         reference = item;
         title.text = item.fullName;
         modify.onClick.AddListener(() => {
-            d.ModifyUser(item);
+            dialog.ModifyUser(item);
         });
     }
 
