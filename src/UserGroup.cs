@@ -32,9 +32,9 @@ public class UserGroup : RealmObject
         isActive = true;
     }
 
-    public UserGroup(string s)
+    public UserGroup(string identifier)
     {
-        identifier = s;
+        this.identifier = identifier;
         isActive = true;
     }
 
