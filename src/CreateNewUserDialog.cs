@@ -47,23 +47,23 @@ public class CreateNewUserDialog : MonoBehaviour
     }
 
     
-    public void DeleteUser(UserObject o)
+    public void DeleteUser(UserObject user)
     {
-        InspecRealm.instance.RemoveUserFromUseGroup(o);
+        InspecRealm.instance.RemoveUserFromUseGroup(user);
         gameObject.SetActive(false);
         // Reuses the created callback so listeners refresh their user list after a delete as well.
         onNewUserCreated?.Invoke();
     }
 
-    public void ModifyUser(UserObject o)
+    public void ModifyUser(UserObject user)
     {
         gameObject.SetActive(true);
         // Replaces the previous listener so Delete acts only on the user currently being edited.
         deleteUser.onClick.RemoveAllListeners();
-        deleteUser.onClick.AddListener(() => { DeleteUser(o); });
+        deleteUser.onClick.AddListener(() => { DeleteUser(user); });
         ShowCreateButtons(false);
-        firstName.text = o?.firstName;
-        lastName.text = o?.lastName;
+        firstName.text = user?.firstName;
+        lastName.text = user?.lastName;
     }
 
     private void ShowCreateButtons(bool create)
