@@ -58,16 +58,16 @@ public class ResetPasswordPanel : UIPanel
     {
         base.Start();
 
-        currentPlatform.emailAddress.onValueChanged.AddListener((e) => { EmailAddressUpdated(e); });
+        currentPlatform.emailAddress.onValueChanged.AddListener((email) => { EmailAddressUpdated(email); });
         currentPlatform.setNewPassword.onClick.AddListener(SetNewPassword);
 
         mobile.SetActive();
         desktop.SetActive();
     }
 
-    void EmailAddressUpdated(string e)
+    void EmailAddressUpdated(string email)
     {
-        currentPlatform.resetPasswordButton.interactable = e.Length > 0;
+        currentPlatform.resetPasswordButton.interactable = email.Length > 0;
     }
 
     void ResetForEntry()
@@ -85,7 +85,7 @@ public class ResetPasswordPanel : UIPanel
         currentPlatform.pleaseCheckToken.alpha = 0;
         currentPlatform.continueWithToken.interactable = false;
 
-        currentPlatform.tokenInput.onValueChanged.AddListener((e) => { OnTokenUpdated(e); });
+        currentPlatform.tokenInput.onValueChanged.AddListener((token) => { OnTokenUpdated(token); });
     }
 
     public override void OnOpen()
@@ -155,9 +155,9 @@ public class ResetPasswordPanel : UIPanel
         }
     }
 
-    void OnTokenUpdated(string s)
+    void OnTokenUpdated(string token)
     {
         currentPlatform.pleaseCheckToken.alpha = 0;
-        currentPlatform.continueWithToken.interactable = s.Length > 0;
+        currentPlatform.continueWithToken.interactable = token.Length > 0;
     }
 }
