@@ -105,9 +105,9 @@ public class ResetPasswordPanel : UIPanel
         Util.EnableCanvasGroup(currentPlatform.continueWithTokenCanvas, true);
         //this sets and mails the token
         currentPlatform.resetPasswordButton.interactable = false;
-        var resetPassword = await InspecRealm.instance.SetResetTokenAsync(currentPlatform.emailAddress.text);
+        var userFound = await InspecRealm.instance.SetResetTokenAsync(currentPlatform.emailAddress.text);
 
-        Debug.Log(resetPassword.ToString());
+        Debug.Log(userFound.ToString());
     }
 
     void PassToken()
