@@ -24,9 +24,9 @@ public class ConnectionStatusTypes : SerializedScriptableObject
     [SerializeField]
     private Dictionary<ConnectionStatus, ConnectionStatusDetail> connectionDetailByStatus;
 
-    public ConnectionStatusDetail GetStatusDetail(ConnectionStatus s)
+    public ConnectionStatusDetail GetStatusDetail(ConnectionStatus status)
     {
         // The indexer throws KeyNotFoundException when a status has no entry in the asset.
-        return connectionDetailByStatus[s];
+        return connectionDetailByStatus[status];
     }
 }
