@@ -74,13 +74,13 @@ public class CreateTestAssetDialog : MonoBehaviour
         if (creating)
         {
             var newTestGear = new TestGearSetDetail(assetValue.text, serialNumber.text, calibrationExpiry.text);
-            InspecRealm.instance.CurrentRealm.Write((Action)(() =>
+            InspecRealm.instance.CurrentRealm.Write(() =>
             {
                 useGroupTestObject.testGearSetDetails.Add(newTestGear);
                 // Adding with update set to true upserts the list object, so this also works when
                 // the gear list was not yet managed by the realm.
                 InspecRealm.instance.CurrentRealm.Add(useGroupTestObject, true);
-            }));
+            });
         }
         else
         {
