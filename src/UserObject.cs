@@ -142,7 +142,7 @@ public class UserObject : RealmObject
     [global::Realms.WovenProperty]
     public UserGroup useGroup
     {
-        get => IsManaged ? (UserGroup)((RealmObjectBase)GetValue("userGroup")) : _useGroup;
+        get => IsManaged ? (UserGroup)GetValue("userGroup") : _useGroup;
         set { if (IsManaged) SetValue("userGroup", value); else { _useGroup = value; RaisePropertyChanged("useGroup"); } }
     }
     [global::Realms.MapTo("lastSelectedUser")]
@@ -151,7 +151,7 @@ public class UserObject : RealmObject
     [global::Realms.WovenProperty]
     public UserObject lastSelectedUser
     {
-        get => IsManaged ? (UserObject)((RealmObjectBase)GetValue("lastSelectedUser")) : _lastSelectedUser;
+        get => IsManaged ? (UserObject)GetValue("lastSelectedUser") : _lastSelectedUser;
         set { if (IsManaged) SetValue("lastSelectedUser", value); else { _lastSelectedUser = value; RaisePropertyChanged("lastSelectedUser"); } }
     }
 
