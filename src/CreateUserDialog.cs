@@ -278,9 +278,6 @@ public class CreateUserDialog : MonoBehaviour
 
         if (currentUser != null)
         {
-            var realm = InspecRealm.instance.CurrentRealm;
-            var id = currentUser.ID;
-
             InspecRealm.instance.RemoveUserFromUseGroup(currentUser);
         }
 
