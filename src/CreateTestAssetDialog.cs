@@ -69,17 +69,17 @@ public class CreateTestAssetDialog : MonoBehaviour
         // The dialog hides itself before the write, so it closes even when the write throws.
         gameObject.SetActive(false);
 
-        var useGroupTestObject = InstrumentUtil.LoadTestGearListObject(Constants.clientIdentifier);
+        var testGearList = InstrumentUtil.LoadTestGearListObject(Constants.clientIdentifier);
 
         if (creating)
         {
             var newTestGear = new TestGearSetDetail(assetValue.text, serialNumber.text, calibrationExpiry.text);
             InspecRealm.instance.CurrentRealm.Write(() =>
             {
-                useGroupTestObject.testGearSetDetails.Add(newTestGear);
+                testGearList.testGearSetDetails.Add(newTestGear);
                 // Adding with update set to true upserts the list object, so this also works when
                 // the gear list was not yet managed by the realm.
-                InspecRealm.instance.CurrentRealm.Add(useGroupTestObject, true);
+                InspecRealm.instance.CurrentRealm.Add(testGearList, true);
             });
         }
         else
@@ -87,7 +87,7 @@ public class CreateTestAssetDialog : MonoBehaviour
             using var transaction = InspecRealm.instance.CurrentRealm.BeginWrite();
             // currentIndex refers to the sorted view, so the list must not be re-sorted between
             // Set and Save or a different entry is changed.
-            var modifyTarget = useGroupTestObject.SortedTestGearSetDetails[currentIndex];
+            var modifyTarget = testGearList.SortedTestGearSetDetails[currentIndex];
             modifyTarget.calibrationExpiry = calibrationExpiry.text;
             modifyTarget.serial = serialNumber.text;
             modifyTarget.humanReadable = assetValue.text;
@@ -119,16 +119,16 @@ public class CreateTestAssetDialog : MonoBehaviour
         deleteFirstClick = false;
         cancelDeleteButton.gameObject.SetActive(false);
 
-        var useGroupTestObject = InstrumentUtil.LoadTestGearListObject(null);
+        var testGearList = InstrumentUtil.LoadTestGearListObject(null);
 
         // The sorted index is turned into an ID so the matching item can be removed from the
         // unsorted list the realm owns.
-        var itemIdToDelete = useGroupTestObject.SortedTestGearSetDetails[currentIndex].ID;
-        var itemToDelete = useGroupTestObject.testGearSetDetails.FirstOrDefault((item) => item.ID == itemIdToDelete);
+        var itemIdToDelete = testGearList.SortedTestGearSetDetails[currentIndex].ID;
+        var itemToDelete = testGearList.testGearSetDetails.FirstOrDefault((item) => item.ID == itemIdToDelete);
 
         // When no item has that ID, nothing is written, but the dialog still closes and the list
         // refreshes.
-        if (itemToDelete != null) InspecRealm.instance.CurrentRealm.Write((() => { useGroupTestObject.testGearSetDetails.Remove(itemToDelete); }));
+        if (itemToDelete != null) InspecRealm.instance.CurrentRealm.Write((() => { testGearList.testGearSetDetails.Remove(itemToDelete); }));
 
         gameObject.SetActive(false);
 
