@@ -174,7 +174,7 @@ public class CreateEquipmentDialog : MonoBehaviour
     /// <summary>
     /// Opens the dialog in edit mode for the entry at index in sortedByEquipmentCode.
     /// </summary>
-    public void Set(EquipmentCodeDetailObject t, int index)
+    public void Set(EquipmentCodeDetailObject code, int index)
     {
         creating = false;
         Debug.Log("Index opned at " + index);
@@ -184,11 +184,11 @@ public class CreateEquipmentDialog : MonoBehaviour
         CancelDelete();
         title.text = "Modify Equipment Code";
         createSave.text = "SAVE";
-        equipmentCode.text = t.equipmentCode;
-        itemDescription.text = t.description;
-        calibrationCount.text = t.defaultCalibrationCount.ToString();
+        equipmentCode.text = code.equipmentCode;
+        itemDescription.text = code.description;
+        calibrationCount.text = code.defaultCalibrationCount.ToString();
         // The dropdown index is the enum value cast to int, so option order must follow
         // CalibrationModesTypes.
-        calibrationType.value = (int)t.CalibrationTypeEnum;
+        calibrationType.value = (int)code.CalibrationTypeEnum;
     }
 }
