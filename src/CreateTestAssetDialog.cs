@@ -157,22 +157,22 @@ public class CreateTestAssetDialog : MonoBehaviour
     /// Edit mode for a plain gear detail; only the text fields are copied, and Save still writes
     /// through the sorted set list at index.
     /// </summary>
-    public void Set(TestGearDetail t, int index)
+    public void Set(TestGearDetail gear, int index)
     {
         creating = false;
-        Debug.Log(t.humanReadable + " " + index);
+        Debug.Log(gear.humanReadable + " " + index);
         currentIndex = index;
         gameObject.SetActive(true);
         deleteButton.gameObject.SetActive(true);
         CancelDelete();
         title.text = "Modify Existing Asset";
         createSave.text = "SAVE";
-        assetValue.text = t.humanReadable;
-        serialNumber.text = t.serial;
-        calibrationExpiry.text = t.calibrationExpiry;
+        assetValue.text = gear.humanReadable;
+        serialNumber.text = gear.serial;
+        calibrationExpiry.text = gear.calibrationExpiry;
     }
     
-    public void Set(TestGearSetDetail t, int index)
+    public void Set(TestGearSetDetail gear, int index)
     {
         creating = false;
         currentIndex = index;
@@ -181,8 +181,8 @@ public class CreateTestAssetDialog : MonoBehaviour
         CancelDelete();
         title.text = "Modify Existing Asset";
         createSave.text = "SAVE";
-        assetValue.text = t.humanReadable;
-        serialNumber.text = t.serial;
-        calibrationExpiry.text = t.calibrationExpiry;
+        assetValue.text = gear.humanReadable;
+        serialNumber.text = gear.serial;
+        calibrationExpiry.text = gear.calibrationExpiry;
     }
 }
