@@ -236,20 +236,20 @@ public static class PDFInstrumentUtility
             int gotoIndex = 0;
             foreach (CheckSheetTableRow container in scriptable.rowSets)
             {
-                if (container is CheckSheetInspectionGroup peanut)
+                if (container is CheckSheetInspectionGroup inspectionGroup)
                 {
                     string head1 = "";
                     string head2 = "";
-                    if (peanut.customHeaderValues)
+                    if (inspectionGroup.customHeaderValues)
                     {
                         // Custom headers need at least two entries in headerValues.
-                        head1 = peanut.headerValues[0];
-                        head2 = peanut.headerValues[1];
+                        head1 = inspectionGroup.headerValues[0];
+                        head2 = inspectionGroup.headerValues[1];
                     }
 
                     PDFTableSet set1 = o.ReadCheckSheetGeneric(pair, gotoIndex,
-                        gotoIndex + peanut.inspectionGroupElements.Count, head1, head2);
-                    gotoIndex += peanut.inspectionGroupElements.Count;
+                        gotoIndex + inspectionGroup.inspectionGroupElements.Count, head1, head2);
+                    gotoIndex += inspectionGroup.inspectionGroupElements.Count;
 
                     c.CreateTable(set1, PDFCreatorUtilities.TableFormatType.autoFitSquares);
                     c.CreateSpacer(7f);
