@@ -386,14 +386,14 @@ public static class PDFInstrumentUtility
         //Date of calibration;
         row3.Add(new List<PDFColumn>() { new PDFColumn(p.Date.ToLocalDate(), 3) });
         //Container will contain the date of signing signed
-        string val1_1 = (p.signeeWitness.user != null && p.signeeWitness.user.Length > 0)
+        string witnessDate = (p.signeeWitness.user != null && p.signeeWitness.user.Length > 0)
             ? p.signeeWitness.dateTime.ToLocalDate()
             : "";
-        string val2_1 = (p.signeeThirdPartyInspector.user != null && p.signeeThirdPartyInspector.user.Length > 0)
+        string thirdPartyDate = (p.signeeThirdPartyInspector.user != null && p.signeeThirdPartyInspector.user.Length > 0)
             ? p.signeeThirdPartyInspector.dateTime.ToLocalDate()
             : "";
-        row3.Add(new List<PDFColumn>() { new PDFColumn(val1_1, 3) });
-        row3.Add(new List<PDFColumn>() { new PDFColumn(val2_1, 3) });
+        row3.Add(new List<PDFColumn>() { new PDFColumn(witnessDate, 3) });
+        row3.Add(new List<PDFColumn>() { new PDFColumn(thirdPartyDate, 3) });
 
         List<List<PDFColumn>> row4 = new List<List<PDFColumn>>();
         row4.Add(new List<PDFColumn>() { new PDFColumn("Signature:", 3) });
