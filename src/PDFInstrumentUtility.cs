@@ -1094,10 +1094,9 @@ public static class PDFInstrumentUtility
     {
         List<List<PDFColumn>> listOfCols = new List<List<PDFColumn>>();
 
-        DigitalSwitchCalibrationDataObject iid = c;
         // Reads values[0], which throws when the switch has no calibration rows. The read is
         // needed only for that precondition, since the variable is never used.
-        GraphRowDigitalSwitchDataObject graphRowDigitalSwitch = iid.values[0];
+        GraphRowDigitalSwitchDataObject graphRowDigitalSwitch = c.values[0];
 
         List<PDFColumn> outputRow = new List<PDFColumn>();
         outputRow.Add(new PDFColumn("Simulated"));
