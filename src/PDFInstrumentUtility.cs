@@ -247,11 +247,11 @@ public static class PDFInstrumentUtility
                         head2 = inspectionGroup.headerValues[1];
                     }
 
-                    PDFTableSet set1 = o.ReadCheckSheetGeneric(pair, gotoIndex,
+                    PDFTableSet groupTable = o.ReadCheckSheetGeneric(pair, gotoIndex,
                         gotoIndex + inspectionGroup.inspectionGroupElements.Count, head1, head2);
                     gotoIndex += inspectionGroup.inspectionGroupElements.Count;
 
-                    c.CreateTable(set1, PDFCreatorUtilities.TableFormatType.autoFitSquares);
+                    c.CreateTable(groupTable, PDFCreatorUtilities.TableFormatType.autoFitSquares);
                     c.CreateSpacer(7f);
                 }
             }
@@ -265,8 +265,8 @@ public static class PDFInstrumentUtility
             // Starts a new page if less than 150 points remain, so the signature table is not
             // split from its page.
             c.AutoAddPageIfNeeded(150, true);
-            PDFTableSet set2 = o.ReadSigningUsers(pair, signature);
-            c.CreateTable(set2, PDFCreatorUtilities.TableFormatType.signatureGroup);
+            PDFTableSet signatureTable = o.ReadSigningUsers(pair, signature);
+            c.CreateTable(signatureTable, PDFCreatorUtilities.TableFormatType.signatureGroup);
         }
     }
 
