@@ -206,7 +206,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
         var realm = InspecRealm.instance.CurrentRealm;
         realm.Write(() =>
         {
-            ICheckSheetCommonObject aac = null;
+            ICheckSheetCommonObject savedSheet = null;
             if (currentCheckSheet is CheckSheetBuildableHazard)
             {
                 CheckSheetHazardousArea hacs;
@@ -241,7 +241,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                     }
                 }
 
-                aac = hacs;
+                savedSheet = hacs;
 
             }
             else if (currentCheckSheet is CheckSheetBuildableLoop)
@@ -279,7 +279,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                     }
                 }
 
-                aac = loopData;
+                savedSheet = loopData;
             }
             else //!The else is for the scriptable sheet
             {
@@ -326,23 +326,23 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                         }
                     }
 
-                    aac = csData;
+                    savedSheet = csData;
                 }
             }
 
 
             // Attached files are stored against the saved sheet's baseData inside the same
             // transaction.
-            if (aac != null)
+            if (savedSheet != null)
             {
                 // The open sheet is now the stored one, so saving it again updates it.
-                currentCommonObject = aac;
+                currentCommonObject = savedSheet;
                 AttachPanel attachPanel = ContextTarget.GetPanel<AttachPanel>();
-                Util.HandleAttachedFiles(aac.baseData, attachPanel, realm);
+                Util.HandleAttachedFiles(savedSheet.baseData, attachPanel, realm);
             }
 
 
-            UnityEngine.Debug.Log("Count on close " + aac.baseData.attachedFileObjects.Count);
+            UnityEngine.Debug.Log("Count on close " + savedSheet.baseData.attachedFileObjects.Count);
         });
 
     }
