@@ -393,19 +393,19 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
         if (existingItem is CheckSheetHazardousArea existingItemHA && updatedItem is CheckSheetHazardousArea updatedItemHA)
         {
             existingItemHA.columnValues.Clear();
-            foreach (var nd in updatedItemHA.columnValues)
+            foreach (var column in updatedItemHA.columnValues)
             {
-                existingItemHA.columnValues.Add(nd);
+                existingItemHA.columnValues.Add(column);
             }
         }
 
         if (existingItem is CheckSheetLoop existingLoop && updatedItem is CheckSheetLoop updatedLoop)
         {
             existingLoop.columnValues.Clear();
-            foreach (var nd in updatedLoop.columnValues)
+            foreach (var column in updatedLoop.columnValues)
             {
-                existingLoop.columnValues.Add(nd);
-                UnityEngine.Debug.LogError("LOOP Comment " + nd.commentInputField);
+                existingLoop.columnValues.Add(column);
+                UnityEngine.Debug.LogError("LOOP Comment " + column.commentInputField);
             }
         }
 
