@@ -66,13 +66,13 @@ public abstract class CheckSheetBuildable
 
                 continue;
             }
-            if (scriptableRowSet is CheckSheetTable_PropertyDescriptor SingleSingle)
+            if (scriptableRowSet is CheckSheetTable_PropertyDescriptor descriptorSet)
             {
                 // Splits the fields across two columns on desktop. For 5 elements, evenNumber is
                 // 3, so indices 0-2 go left, 3-4 go right, and hasExtra adds a filler so both
                 // columns have 3.
-                bool hasExtra = SingleSingle.elements.Count % 2 != 0;
-                int evenNumber = Mathf.CeilToInt(SingleSingle.elements.Count / 2f);
+                bool hasExtra = descriptorSet.elements.Count % 2 != 0;
+                int evenNumber = Mathf.CeilToInt(descriptorSet.elements.Count / 2f);
                 //build a new row
                 HorizontalLayoutGroup columnInstance = Object.Instantiate(panel.columnTemplate, panel.buildPoint);
                 VerticalLayoutGroup rowInstance = Object.Instantiate(panel.rowTemplate, columnInstance.transform);
@@ -84,9 +84,9 @@ public abstract class CheckSheetBuildable
                     rowInstance2 = Object.Instantiate(panel.rowTemplate, columnInstance.transform);
                 }
 
-                for (int i = 0; i < SingleSingle.elements.Count; i++) //add two items to each new row
+                for (int i = 0; i < descriptorSet.elements.Count; i++) //add two items to each new row
                 {
-                    PropertyDescriptor pdElement = SingleSingle.elements[i];
+                    PropertyDescriptor pdElement = descriptorSet.elements[i];
 
                     UIBuildableElement element;
                     if (Constants.mobileBuild || i < evenNumber)
