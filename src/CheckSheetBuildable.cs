@@ -98,13 +98,13 @@ public abstract class CheckSheetBuildable
                     }
                     // Fields are prefilled from the instrument property of the same name; a
                     // missing property leaves the field empty.
-                    PropertyInfo obj = instrument.GetType().GetProperty(pdElement.ReflectedPropertyName);
+                    PropertyInfo property = instrument.GetType().GetProperty(pdElement.ReflectedPropertyName);
 
                     string fieldInfo = null;
 
-                    if (obj != null)
+                    if (property != null)
                     {
-                        fieldInfo = obj.GetValue(instrument)?.ToString();
+                        fieldInfo = property.GetValue(instrument)?.ToString();
                     }
                     // Date fields always start at today, whatever the instrument holds.
                     if (pdElement.InputType == CheckSheetScriptable.InputType.Date)
