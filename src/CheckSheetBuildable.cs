@@ -100,19 +100,19 @@ public abstract class CheckSheetBuildable
                     // missing property leaves the field empty.
                     PropertyInfo property = instrument.GetType().GetProperty(pdElement.ReflectedPropertyName);
 
-                    string fieldInfo = null;
+                    string fieldText = null;
 
                     if (property != null)
                     {
-                        fieldInfo = property.GetValue(instrument)?.ToString();
+                        fieldText = property.GetValue(instrument)?.ToString();
                     }
                     // Date fields always start at today, whatever the instrument holds.
                     if (pdElement.InputType == CheckSheetScriptable.InputType.Date)
                     {
-                        fieldInfo = DateTime.Now.ToShortDateString();
+                        fieldText = DateTime.Now.ToShortDateString();
                     }
 
-                    element.Set(pdElement, fieldInfo);
+                    element.Set(pdElement, fieldText);
                 }
 
                 //Add an invisible element to make sure this matches the model
