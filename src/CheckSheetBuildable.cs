@@ -172,12 +172,12 @@ public abstract class CheckSheetBuildable
     /// <summary>
     /// If we have a switch in the route then we populate the switch that was selected via a ButtonClick
     /// </summary>
-    /// <param name="e"></param>
-    public void PopulateCheckList(CheckSheetScriptable.SwitchValue e)
+    /// <param name="switchValue"></param>
+    public void PopulateCheckList(CheckSheetScriptable.SwitchValue switchValue)
     {
         DestroyChildrenExceptRetained(inplayCheckListBuildPoint);
 
-        foreach (CheckSheetTableRow element in scriptable.getSwitchSet.elementsBySwitchSet[e])
+        foreach (CheckSheetTableRow element in scriptable.getSwitchSet.elementsBySwitchSet[switchValue])
         {
             if(element is CheckSheetTableRowTitle title)
             {
