@@ -86,17 +86,17 @@ public class CheckSheetScriptable:SerializedScriptableObject
         for (var i = 0; i < parts.Length; i += 3)
             if (i + 2 < parts.Length)
             {
-                var temp = new CheckSheetInspectionGroup();
+                var group = new CheckSheetInspectionGroup();
                 // Every imported group shows numbering, pass/fail/NA and custom headers.
-                temp.showNumbering = temp.showPassFailNA = temp.customHeaderValues = true;
-                temp.headerValues = new() {parts[i].Trim(), parts[i + 1].Trim()};
+                group.showNumbering = group.showPassFailNA = group.customHeaderValues = true;
+                group.headerValues = new() {parts[i].Trim(), parts[i + 1].Trim()};
 
                 //Grab the rows tied to this header and build them.
                 var row = parts[i + 2].Trim();
-                temp.CreateElements(row);
+                group.CreateElements(row);
                 // Groups are appended, so running the import twice adds duplicates; rowSets must
                 // already exist.
-                rowSets.Add(temp);
+                rowSets.Add(group);
             }
     }
 }
