@@ -92,8 +92,7 @@ public class CheckSheetScriptable:SerializedScriptableObject
                 group.headerValues = new() {parts[i].Trim(), parts[i + 1].Trim()};
 
                 //Grab the rows tied to this header and build them.
-                var row = parts[i + 2].Trim();
-                group.CreateElements(row);
+                group.CreateElements(parts[i + 2].Trim());
                 // Groups are appended, so running the import twice adds duplicates; rowSets must
                 // already exist.
                 rowSets.Add(group);
