@@ -8,9 +8,9 @@ using SwitchValue = CheckSheetScriptable.SwitchValue;
 /// </summary>
 public static class CheckSheetScriptableEx
 {
-    public static void BuildForHazard(this CheckSheetScriptable e)
+    public static void BuildForHazard(this CheckSheetScriptable scriptable)
     {
-        e.rowSets = new List<CheckSheetTableRow>()
+        scriptable.rowSets = new List<CheckSheetTableRow>()
         {
             Fields("Equipment", ("Tag", "tagIdentifier"), ("Location", "location"), ("Area classification", "areaClassification"),
                 ("Manufacturer", "manufacturer"), ("Model", "model"), ("Serial number", "serialNumber"),
@@ -28,9 +28,9 @@ public static class CheckSheetScriptableEx
         };
     }
 
-    public static void BuildForLoop(this CheckSheetScriptable e)
+    public static void BuildForLoop(this CheckSheetScriptable scriptable)
     {
-        e.rowSets = new List<CheckSheetTableRow>()
+        scriptable.rowSets = new List<CheckSheetTableRow>()
         {
             Fields("Loop", ("Tag", "tagIdentifier"), ("Location", "location"), ("Manufacturer", "manufacturer"),
                 ("Model", "model"), ("Cable number", "cableNumber"), ("Date", "date")),
