@@ -118,13 +118,13 @@ public class ChecksheetConductee : MonoBehaviour
     /// Sets the dropdown and date and remembers them so later layout changes can redraw the same
     /// values.
     /// </summary>
-    public void Set(UserObject u, DateTimeOffset n)
+    public void Set(UserObject u, DateTimeOffset date)
     {
         Util.Set(conducteeDropdown, Util.SetToStringList(InspecRealm.instance.GetUsersBelongingToUserGroup()), u.fullName);
-        timeSet.text = Util.ToLocalDate(n, false);
+        timeSet.text = Util.ToLocalDate(date, false);
         
         prebuiltConductee = u.fullName;
-        prebuiltDate = n;
+        prebuiltDate = date;
 
         conducteeDropdown.gameObject.SetActive(true);
         timeSet.gameObject.SetActive(true);
