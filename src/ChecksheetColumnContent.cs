@@ -40,12 +40,11 @@ public class ChecksheetColumnContent : MonoBehaviour
     internal DataColumn ToRealmObject()
     {
         // Always makes a new record with a new id, so saving twice gives two separate rows.
-        DataColumn c = new DataColumn()
+        return new DataColumn()
         {
             row1 = inspectionBlurb.text,
             row2 = remarks.text,
             row3 = failPassNA.GetValue()
         };
-        return c;
     }
 }
