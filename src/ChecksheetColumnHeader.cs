@@ -25,18 +25,18 @@ public class ChecksheetColumnHeader : MonoBehaviour
     /// <summary>
     /// Set the columns header
     /// </summary>
-    internal void Set(CheckSheetInspectionGroup i)
+    internal void Set(CheckSheetInspectionGroup group)
     {
         // try update header titles
-        if (i.customHeaderValues)
+        if (group.customHeaderValues)
         {
             // Needs at least two header values whenever custom headers are on, or indexing throws.
-            columnTitle1.text = i.headerValues[0];
-            columnTitle2.text = i.headerValues[1];
+            columnTitle1.text = group.headerValues[0];
+            columnTitle2.text = group.headerValues[1];
         }
         
         // Titles stay as before when custom headers are off, but visibility is always reset.
-        number.SetActive(i.showNumbering);
-        passFallNA.SetActive(i.showPassFailNA);
+        number.SetActive(group.showNumbering);
+        passFallNA.SetActive(group.showPassFailNA);
     }
 }
