@@ -132,9 +132,9 @@ public class AttachPDFPanel : UIPanel
             Constants.instance.contextOptions.contextTarget.ContextSelect(ContextOptions.ContextOption.CloseWindow);
         }
     }
-    private void GeneratePDFAttachmentLinks(List<string> filePath)
+    private void GeneratePDFAttachmentLinks(List<string> filePaths)
     {
-        foreach (string p in filePath)
+        foreach (string p in filePaths)
         {
             AttachedPDFDetail attach = Instantiate(attachedPDFDetail, buildPoint);
             // The date is first guessed from the file path; the user can correct it in the date
