@@ -66,13 +66,13 @@ public abstract class CheckSheetBuildable
 
                 continue;
             }
-            if (scriptableRowSet is CheckSheetTable_PropertyDescriptor SingleSingle)
+            if (scriptableRowSet is CheckSheetTable_PropertyDescriptor descriptorSet)
             {
                 // Splits the fields across two columns on desktop. For 5 elements, evenNumber is
                 // 3, so indices 0-2 go left, 3-4 go right, and hasExtra adds a filler so both
                 // columns have 3.
-                bool hasExtra = SingleSingle.elements.Count % 2 != 0;
-                int evenNumber = Mathf.CeilToInt(SingleSingle.elements.Count / 2f);
+                bool hasExtra = descriptorSet.elements.Count % 2 != 0;
+                int evenNumber = Mathf.CeilToInt(descriptorSet.elements.Count / 2f);
                 //build a new row
                 HorizontalLayoutGroup columnInstance = Object.Instantiate(panel.columnTemplate, panel.buildPoint);
                 VerticalLayoutGroup rowInstance = Object.Instantiate(panel.rowTemplate, columnInstance.transform);
@@ -84,9 +84,9 @@ public abstract class CheckSheetBuildable
                     rowInstance2 = Object.Instantiate(panel.rowTemplate, columnInstance.transform);
                 }
 
-                for (int i = 0; i < SingleSingle.elements.Count; i++) //add two items to each new row
+                for (int i = 0; i < descriptorSet.elements.Count; i++) //add two items to each new row
                 {
-                    PropertyDescriptor pdElement = SingleSingle.elements[i];
+                    PropertyDescriptor pdElement = descriptorSet.elements[i];
 
                     UIBuildableElement element;
                     if (Constants.mobileBuild || i < evenNumber)
@@ -98,21 +98,21 @@ public abstract class CheckSheetBuildable
                     }
                     // Fields are prefilled from the instrument property of the same name; a
                     // missing property leaves the field empty.
-                    PropertyInfo obj = instrument.GetType().GetProperty(pdElement.ReflectedPropertyName);
+                    PropertyInfo property = instrument.GetType().GetProperty(pdElement.ReflectedPropertyName);
 
-                    string fieldInfo = null;
+                    string fieldText = null;
 
-                    if (obj != null)
+                    if (property != null)
                     {
-                        fieldInfo = obj.GetValue(instrument)?.ToString();
+                        fieldText = property.GetValue(instrument)?.ToString();
                     }
                     // Date fields always start at today, whatever the instrument holds.
                     if (pdElement.InputType == CheckSheetScriptable.InputType.Date)
                     {
-                        fieldInfo = DateTime.Now.ToShortDateString();
+                        fieldText = DateTime.Now.ToShortDateString();
                     }
 
-                    element.Set(pdElement, fieldInfo);
+                    element.Set(pdElement, fieldText);
                 }
 
                 //Add an invisible element to make sure this matches the model
@@ -172,12 +172,12 @@ public abstract class CheckSheetBuildable
     /// <summary>
     /// If we have a switch in the route then we populate the switch that was selected via a ButtonClick
     /// </summary>
-    /// <param name="e"></param>
-    public void PopulateCheckList(CheckSheetScriptable.SwitchValue e)
+    /// <param name="switchValue"></param>
+    public void PopulateCheckList(CheckSheetScriptable.SwitchValue switchValue)
     {
         DestroyChildrenExceptRetained(inplayCheckListBuildPoint);
 
-        foreach (CheckSheetTableRow element in scriptable.getSwitchSet.elementsBySwitchSet[e])
+        foreach (CheckSheetTableRow element in scriptable.getSwitchSet.elementsBySwitchSet[switchValue])
         {
             if(element is CheckSheetTableRowTitle title)
             {

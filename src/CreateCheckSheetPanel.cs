@@ -206,7 +206,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
         var realm = InspecRealm.instance.CurrentRealm;
         realm.Write(() =>
         {
-            ICheckSheetCommonObject aac = null;
+            ICheckSheetCommonObject savedSheet = null;
             if (currentCheckSheet is CheckSheetBuildableHazard)
             {
                 CheckSheetHazardousArea hacs;
@@ -241,7 +241,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                     }
                 }
 
-                aac = hacs;
+                savedSheet = hacs;
 
             }
             else if (currentCheckSheet is CheckSheetBuildableLoop)
@@ -279,7 +279,7 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                     }
                 }
 
-                aac = loopData;
+                savedSheet = loopData;
             }
             else //!The else is for the scriptable sheet
             {
@@ -326,23 +326,23 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
                         }
                     }
 
-                    aac = csData;
+                    savedSheet = csData;
                 }
             }
 
 
             // Attached files are stored against the saved sheet's baseData inside the same
             // transaction.
-            if (aac != null)
+            if (savedSheet != null)
             {
                 // The open sheet is now the stored one, so saving it again updates it.
-                currentCommonObject = aac;
+                currentCommonObject = savedSheet;
                 AttachPanel attachPanel = ContextTarget.GetPanel<AttachPanel>();
-                Util.HandleAttachedFiles(aac.baseData, attachPanel, realm);
+                Util.HandleAttachedFiles(savedSheet.baseData, attachPanel, realm);
             }
 
 
-            UnityEngine.Debug.Log("Count on close " + aac.baseData.attachedFileObjects.Count);
+            UnityEngine.Debug.Log("Count on close " + savedSheet.baseData.attachedFileObjects.Count);
         });
 
     }
@@ -393,19 +393,19 @@ public class CreateCheckSheetPanel : UIPanel, ISignable
         if (existingItem is CheckSheetHazardousArea existingItemHA && updatedItem is CheckSheetHazardousArea updatedItemHA)
         {
             existingItemHA.columnValues.Clear();
-            foreach (var nd in updatedItemHA.columnValues)
+            foreach (var column in updatedItemHA.columnValues)
             {
-                existingItemHA.columnValues.Add(nd);
+                existingItemHA.columnValues.Add(column);
             }
         }
 
         if (existingItem is CheckSheetLoop existingLoop && updatedItem is CheckSheetLoop updatedLoop)
         {
             existingLoop.columnValues.Clear();
-            foreach (var nd in updatedLoop.columnValues)
+            foreach (var column in updatedLoop.columnValues)
             {
-                existingLoop.columnValues.Add(nd);
-                UnityEngine.Debug.LogError("LOOP Comment " + nd.commentInputField);
+                existingLoop.columnValues.Add(column);
+                UnityEngine.Debug.LogError("LOOP Comment " + column.commentInputField);
             }
         }
 

@@ -236,22 +236,22 @@ public static class PDFInstrumentUtility
             int gotoIndex = 0;
             foreach (CheckSheetTableRow container in scriptable.rowSets)
             {
-                if (container is CheckSheetInspectionGroup peanut)
+                if (container is CheckSheetInspectionGroup inspectionGroup)
                 {
                     string head1 = "";
                     string head2 = "";
-                    if (peanut.customHeaderValues)
+                    if (inspectionGroup.customHeaderValues)
                     {
                         // Custom headers need at least two entries in headerValues.
-                        head1 = peanut.headerValues[0];
-                        head2 = peanut.headerValues[1];
+                        head1 = inspectionGroup.headerValues[0];
+                        head2 = inspectionGroup.headerValues[1];
                     }
 
-                    PDFTableSet set1 = o.ReadCheckSheetGeneric(pair, gotoIndex,
-                        gotoIndex + peanut.inspectionGroupElements.Count, head1, head2);
-                    gotoIndex += peanut.inspectionGroupElements.Count;
+                    PDFTableSet groupTable = o.ReadCheckSheetGeneric(pair, gotoIndex,
+                        gotoIndex + inspectionGroup.inspectionGroupElements.Count, head1, head2);
+                    gotoIndex += inspectionGroup.inspectionGroupElements.Count;
 
-                    c.CreateTable(set1, PDFCreatorUtilities.TableFormatType.autoFitSquares);
+                    c.CreateTable(groupTable, PDFCreatorUtilities.TableFormatType.autoFitSquares);
                     c.CreateSpacer(7f);
                 }
             }
@@ -265,8 +265,8 @@ public static class PDFInstrumentUtility
             // Starts a new page if less than 150 points remain, so the signature table is not
             // split from its page.
             c.AutoAddPageIfNeeded(150, true);
-            PDFTableSet set2 = o.ReadSigningUsers(pair, signature);
-            c.CreateTable(set2, PDFCreatorUtilities.TableFormatType.signatureGroup);
+            PDFTableSet signatureTable = o.ReadSigningUsers(pair, signature);
+            c.CreateTable(signatureTable, PDFCreatorUtilities.TableFormatType.signatureGroup);
         }
     }
 
@@ -386,14 +386,14 @@ public static class PDFInstrumentUtility
         //Date of calibration;
         row3.Add(new List<PDFColumn>() { new PDFColumn(p.Date.ToLocalDate(), 3) });
         //Container will contain the date of signing signed
-        string val1_1 = (p.signeeWitness.user != null && p.signeeWitness.user.Length > 0)
+        string witnessDate = (p.signeeWitness.user != null && p.signeeWitness.user.Length > 0)
             ? p.signeeWitness.dateTime.ToLocalDate()
             : "";
-        string val2_1 = (p.signeeThirdPartyInspector.user != null && p.signeeThirdPartyInspector.user.Length > 0)
+        string thirdPartyDate = (p.signeeThirdPartyInspector.user != null && p.signeeThirdPartyInspector.user.Length > 0)
             ? p.signeeThirdPartyInspector.dateTime.ToLocalDate()
             : "";
-        row3.Add(new List<PDFColumn>() { new PDFColumn(val1_1, 3) });
-        row3.Add(new List<PDFColumn>() { new PDFColumn(val2_1, 3) });
+        row3.Add(new List<PDFColumn>() { new PDFColumn(witnessDate, 3) });
+        row3.Add(new List<PDFColumn>() { new PDFColumn(thirdPartyDate, 3) });
 
         List<List<PDFColumn>> row4 = new List<List<PDFColumn>>();
         row4.Add(new List<PDFColumn>() { new PDFColumn("Signature:", 3) });
@@ -1094,10 +1094,9 @@ public static class PDFInstrumentUtility
     {
         List<List<PDFColumn>> listOfCols = new List<List<PDFColumn>>();
 
-        DigitalSwitchCalibrationDataObject iid = c;
         // Reads values[0], which throws when the switch has no calibration rows. The read is
         // needed only for that precondition, since the variable is never used.
-        GraphRowDigitalSwitchDataObject graphRowDigitalSwitch = iid.values[0];
+        GraphRowDigitalSwitchDataObject graphRowDigitalSwitch = c.values[0];
 
         List<PDFColumn> outputRow = new List<PDFColumn>();
         outputRow.Add(new PDFColumn("Simulated"));
