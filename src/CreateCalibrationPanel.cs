@@ -247,8 +247,6 @@ public class CreateCalibrationPanel : UIPanel, ISignable
 
     private void SaveCalibration()
     {
-        var selectedInstrument = InspecRealm.instance.GetSelectedInstrument();
-        
         CreateOrUpdateCalibration(currentlyHeldCalibration);
         var instrument = InspecRealm.instance.GetSelectedInstrument();
         if (instrument != null)
@@ -280,7 +278,6 @@ public class CreateCalibrationPanel : UIPanel, ISignable
         ObjectId carriedID = new ObjectId();
         if (calibration != null)
         {
-            var ccc = calibration.ID;
             carriedID = calibration.ID;
         }
 
@@ -293,19 +290,16 @@ public class CreateCalibrationPanel : UIPanel, ISignable
             {
                 newCalibration = calibration == null ? readWrite.GenerateCalibrationDataObject<ControlValveCalibrationDataObject>() : readWrite.GenerateCalibrationDataObject<ControlValveCalibrationDataObject>(carriedID);
                 selectedInstrument.performedControlValveCalibrations.Add((ControlValveCalibrationDataObject)newCalibration);
-                var test = newCalibration.baseObject.calibrationConductedBy;
             }
             else if (currentCalibrationMode == CalibrationModesTypes.digitalSwitch)
             {
                 newCalibration = calibration == null ? readWrite.GenerateCalibrationDataObject<DigitalSwitchCalibrationDataObject>() : readWrite.GenerateCalibrationDataObject<DigitalSwitchCalibrationDataObject>(carriedID);
                 selectedInstrument.performedDigitalSwitchCalibrations.Add((DigitalSwitchCalibrationDataObject)newCalibration);
-                var test = newCalibration.baseObject.calibrationConductedBy;
             }
             else if (currentCalibrationMode == CalibrationModesTypes.transmitter)
             {
                 newCalibration = calibration == null ? readWrite.GenerateCalibrationDataObject<TransmitterCalibrationDataObject>() : readWrite.GenerateCalibrationDataObject<TransmitterCalibrationDataObject>(carriedID);
                 selectedInstrument.performedTransmitterCalibrations.Add((TransmitterCalibrationDataObject)newCalibration);
-                var test = newCalibration.baseObject.calibrationConductedBy;
             }
             
             
@@ -340,7 +334,6 @@ public class CreateCalibrationPanel : UIPanel, ISignable
         {
             if (newCalibration != null && newCalibration.baseObject != null)
             {
-                var anewdate = newCalibration.baseObject.date;
                 InspecRealm.instance.UpdateLastSelectedDate(newCalibration.baseObject.date);
             }
         }
