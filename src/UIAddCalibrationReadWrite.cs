@@ -190,12 +190,10 @@ public class UIAddCalibrationReadWrite : MonoBehaviour
     {
         get
         {
-            var mode = Constants.currentCalibrationMode;
             var inputSignal = this.inputSignal;
             // Span is max minus min, for example an input of 4 to 20 gives 16. It is negative if
             // min is larger than max, and 0 when digital switch mode leaves the signal at (0,0).
-            var returnResult = inputSignal.y - inputSignal.x;
-            return returnResult;
+            return inputSignal.y - inputSignal.x;
         }
     }
 
