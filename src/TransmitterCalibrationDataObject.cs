@@ -72,7 +72,7 @@ public class TransmitterCalibrationDataObject : RealmObject, ICalibrationDataObj
         useTemperatureReading = u.useTemperatureReading.isOn;
         // Text that does not parse as a number, including empty text, is stored as 0.
         temperatureCalibrationFound = float.TryParse(u.temperatureCalibrationFound.text, out var tempF) ? tempF : 0;
-        temperatureCalibrationLeft = float.TryParse(u.temperatureCalibrationLeft.text, out var tempQ) ? tempQ : 0;
+        temperatureCalibrationLeft = float.TryParse(u.temperatureCalibrationLeft.text, out var tempL) ? tempL : 0;
         temperatureCalibrationUnit = u.temperatureCalibrationUnit.GetStringValue();
         Set(u);
     }
