@@ -161,8 +161,8 @@ public class GraphRowTransmitter : GraphRow
 
         leftMA.value.onValueChanged.AddListener(e =>
         {
-            var foundMaV = TryParseOrDefault(e);
-            leftUnits.value.text = XCalibration.FoundUnits(readWrite.inputSignal, foundMaV,
+            var leftMaV = TryParseOrDefault(e);
+            leftUnits.value.text = XCalibration.FoundUnits(readWrite.inputSignal, leftMaV,
                 readWrite.outputSignal.x, readWrite.outputSignalRange).ToString("N2");
              leftError.value.text = XCalibration.CalculateError(leftMA.parsed, idealMa.parsed, readWrite.outputSignalRange, false).ToString("N2");
         });
