@@ -317,9 +317,9 @@ public class CreateCalibrationPanel : UIPanel, ISignable
                 // the old ID are repointed at the new object's ID, so reports made before this
                 // save stay linked to the calibration.
                 var result = realm.All<PDFCalibrationDataObject>().Where(p => p.boundCalibration == carriedID);
-                foreach (var cali in result)
+                foreach (var pdf in result)
                 {
-                    cali.boundCalibration = newCalibration.ID;
+                    pdf.boundCalibration = newCalibration.ID;
                 }
                 
                 
