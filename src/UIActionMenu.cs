@@ -37,24 +37,24 @@ public class UIActionMenu : MonoBehaviour {
     /// Applies a state with no transition. The none state hides all three groups. A value that
     /// matches no branch leaves the groups unchanged.
     /// </summary>
-    public void FastSet(PlantPanel.ActionMenuState a) {
-        if (a == PlantPanel.ActionMenuState.none) {
+    public void FastSet(PlantPanel.ActionMenuState state) {
+        if (state == PlantPanel.ActionMenuState.none) {
             Util.EnableCanvasGroup(self, false);
             Util.EnableCanvasGroup(instrumentCalibration, false);
             Util.EnableCanvasGroup(instrumentModify, false);
         }
-        else if (a == PlantPanel.ActionMenuState.showSelf) {
+        else if (state == PlantPanel.ActionMenuState.showSelf) {
             Debug.LogError("here");
             Util.EnableCanvasGroup(self, true);
             Util.EnableCanvasGroup(instrumentCalibration, false);
             Util.EnableCanvasGroup(instrumentModify, false);
         }
-        else if (a == PlantPanel.ActionMenuState.showModify) {
+        else if (state == PlantPanel.ActionMenuState.showModify) {
             Util.EnableCanvasGroup(self, false);
             Util.EnableCanvasGroup(instrumentCalibration, false);
             Util.EnableCanvasGroup(instrumentModify, true);
         }
-        else if (a == PlantPanel.ActionMenuState.showCal) {
+        else if (state == PlantPanel.ActionMenuState.showCal) {
             Util.EnableCanvasGroup(self, false);
             Util.EnableCanvasGroup(instrumentCalibration, true);
             Util.EnableCanvasGroup(instrumentModify, false);
