@@ -263,7 +263,7 @@ public class UIActionMenuCalibration : MonoBehaviour {
         
     }
 
-    void GetPDFPath() {
+    void LogPDFPath() {
         if (linkedDataObject is PDFCalibrationDataObject {localAndS3Path: var v}) {
             var p = linkedDataObject as PDFCalibrationDataObject;
             Debug.Log(p.localAndS3Path);
