@@ -443,8 +443,8 @@ public class UIActionMenuCalibration : MonoBehaviour {
         ContextTarget.ShowPanel(typeof(CreateCalibrationPanel), ccp.revisitCalibrationContext);
     }
 
-    public void Set(PDFCalibrationDataObject e) {
-        SetDataObject(e);
+    public void Set(PDFCalibrationDataObject pdf) {
+        SetDataObject(pdf);
 
         // make sure button is showing as the pdf 
         pdfButton.gameObject.SetActive(true);
