@@ -88,10 +88,10 @@ public class UIActionMenuPreviousCalibrations : MonoBehaviour
         uiCalibrationsByObjectID = new Dictionary<ObjectId, UIActionMenuCalibration>();
 
         // Handle checksheets and calibrations first
-        foreach (IDataObject a in i.AllPerformedActivities)
+        foreach (IDataObject activity in i.AllPerformedActivities)
         {
-            Debug.Log(Util.ToLocalDate(a.Date) + "  " + a.isDeleted);
-            HandleChecksheetsAndCalibrations(a, i);
+            Debug.Log(Util.ToLocalDate(activity.Date) + "  " + activity.isDeleted);
+            HandleChecksheetsAndCalibrations(activity, i);
         }
 
         if (enableDetailedLogs)
@@ -105,15 +105,15 @@ public class UIActionMenuPreviousCalibrations : MonoBehaviour
         }
 
         // Handle PDF activities
-        foreach (IDataObject a in i.AllPerformedActivities)
+        foreach (IDataObject activity in i.AllPerformedActivities)
         {
-            HandlePDFActivities(a, i);
+            HandlePDFActivities(activity, i);
         }
 
         // then handle jobs
-        foreach (IDataObject a in i.AllPerformedActivities)
+        foreach (IDataObject activity in i.AllPerformedActivities)
         {
-            HandlePDFJobs(a, i);
+            HandlePDFJobs(activity, i);
         }
 
         // The empty-state panel is shown only when no row was instantiated under buildPoint.
