@@ -47,11 +47,11 @@ public class UIActionMenuPreviousCalibrationsViewSelect : SerializedMonoBehaviou
         ButtonClickable(this.buttonsByViewSelect[v], false);
     }
 
-    private void ButtonClickable(UIActionMenuPreviousCalibrationsViewSelectDataSet i, bool clickable)
+    private void ButtonClickable(UIActionMenuPreviousCalibrationsViewSelectDataSet buttonSet, bool clickable)
     {
-        i.backing.BorderWidth = clickable ? 0 : 5;
-        i.backing.color = !clickable ? this.selectedColor: this.nonSelectedColor;
-        i.title.color = !clickable ? this.selectedFontColor : this.nonSelectedFontColor;
+        buttonSet.backing.BorderWidth = clickable ? 0 : 5;
+        buttonSet.backing.color = !clickable ? this.selectedColor: this.nonSelectedColor;
+        buttonSet.title.color = !clickable ? this.selectedFontColor : this.nonSelectedFontColor;
     }
 }
 
