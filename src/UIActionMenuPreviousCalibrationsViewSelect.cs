@@ -25,11 +25,11 @@ public class UIActionMenuPreviousCalibrationsViewSelect : SerializedMonoBehaviou
 
     void Awake()
     {
-        foreach(KeyValuePair<ViewSelect, UIActionMenuPreviousCalibrationsViewSelectDataSet> i in this.buttonsByViewSelect)
+        foreach(KeyValuePair<ViewSelect, UIActionMenuPreviousCalibrationsViewSelectDataSet> entry in this.buttonsByViewSelect)
         {
             // The lambda captures the loop variable; since C# 5 each foreach iteration gets its
             // own copy, so each button reports its own key.
-            i.Value.button.onClick.AddListener(() => this.OnViewUpdated(i.Key));
+            entry.Value.button.onClick.AddListener(() => this.OnViewUpdated(entry.Key));
         }
 
         // This is added after the button listeners but runs on every invocation, so any listener
@@ -40,8 +40,8 @@ public class UIActionMenuPreviousCalibrationsViewSelect : SerializedMonoBehaviou
     public void ViewUpdate(ViewSelect v)
     {
         this.viewSelect = v;
-        foreach(KeyValuePair<ViewSelect, UIActionMenuPreviousCalibrationsViewSelectDataSet> i in this.buttonsByViewSelect)
-            ButtonClickable(i.Value, true);
+        foreach(KeyValuePair<ViewSelect, UIActionMenuPreviousCalibrationsViewSelectDataSet> entry in this.buttonsByViewSelect)
+            ButtonClickable(entry.Value, true);
         // Throws KeyNotFoundException if v has no button in buttonsByViewSelect. The selected
         // button is drawn as non-clickable, with a border of 5 and the selected colours.
         ButtonClickable(this.buttonsByViewSelect[v], false);
