@@ -155,7 +155,7 @@ public class GraphRowControlValve : GraphRow
     {
         if (float.TryParse(s, out var v))
         {
-            foundError.value.text = (v = XCalibration.CalculateError(foundPercentage.parsed, idealPercentage.parsed, Constants.readWrite.outputSignalRange, true)).ToString(N2);
+            foundError.value.text = XCalibration.CalculateError(foundPercentage.parsed, idealPercentage.parsed, Constants.readWrite.outputSignalRange, true).ToString(N2);
             QueryMaxError();
         }
         else
@@ -168,7 +168,7 @@ public class GraphRowControlValve : GraphRow
     {
         if (float.TryParse(s, out var v))
         {
-            leftError.value.text = (v = XCalibration.CalculateError(leftPercentage.parsed, idealPercentage.parsed, Constants.readWrite.outputSignalRange, true)).ToString(N2);
+            leftError.value.text = XCalibration.CalculateError(leftPercentage.parsed, idealPercentage.parsed, Constants.readWrite.outputSignalRange, true).ToString(N2);
             QueryMaxError();
         }
         else
