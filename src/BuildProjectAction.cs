@@ -149,7 +149,7 @@ public class BuildProjectAction : BuildProjectMenu
             // Uses the last performed calibration, or null when there is none; GetCSVValue
             // receives that null.
             ICalibrationDataObject data = instrument.performedCalibrationsExclPDF.LastOrDefault();
-            var rows = new List<string>();
+            var cells = new List<string>();
 
             // Printing happens inside the row loop, so stickers are sent even if the file write
             // later fails.
@@ -165,21 +165,21 @@ public class BuildProjectAction : BuildProjectMenu
                     {
                         // Multi-valued fields are joined with ';' so they stay in one
                         // comma-separated column; the row is quoted where needed when joined below.
-                        rows.Add(string.Join(";", values)); // Using ';' as delimiter for list items
+                        cells.Add(string.Join(";", values)); // Using ';' as delimiter for list items
                     }
                     else
                     {
                         // An empty cell is still added so every row keeps one cell per header
                         // column.
-                        rows.Add(""); // Fallback for empty or null data
+                        cells.Add(""); // Fallback for empty or null data
                     }
                 }
                 else
                 {
-                    rows.Add(""); // Fallback for missing field
+                    cells.Add(""); // Fallback for missing field
                 }
             }
-            targetRows.Add(string.Join(",", Util.SanitizeCsvRow(rows))); // Using ',' as delimiter for different fields
+            targetRows.Add(string.Join(",", Util.SanitizeCsvRow(cells))); // Using ',' as delimiter for different fields
         }
 
         try
