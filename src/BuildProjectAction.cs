@@ -157,10 +157,10 @@ public class BuildProjectAction : BuildProjectMenu
 
             foreach (string fieldName in inUseFieldNames)
             {
-                FileCreationCSVDataValue matchingRow = target.FirstOrDefault(f => f.fieldValue == fieldName);
-                if (matchingRow != null)
+                FileCreationCSVDataValue matchingField = target.FirstOrDefault(f => f.fieldValue == fieldName);
+                if (matchingField != null)
                 {
-                    List<string> values = matchingRow.GetCSVValue(data, instrument);
+                    List<string> values = matchingField.GetCSVValue(data, instrument);
                     if (values != null && values.Count > 0)
                     {
                         // Multi-valued fields are joined with ';' so they stay in one
