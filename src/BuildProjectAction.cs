@@ -108,7 +108,7 @@ public class BuildProjectAction : BuildProjectMenu
         string outputFilePath = Path.Combine(outputPath, $"{projectObject.projectName}_Instruments.csv");
 
         List<string> targetRows = new List<string>();
-        List<FileCreationCSVDataValue> target = csv.csvCells[UICSVCelloutput.ExportTypes.instrumentObject];
+        List<FileCreationCSVDataValue> fields = csv.csvCells[UICSVCelloutput.ExportTypes.instrumentObject];
 
         ProjectDefinitionObject csvDefinition = projectObject.GetDefinitionObject("CSV");
         ProjectDefinitionObject printerDefinition = projectObject.GetDefinitionObject("Printer");
@@ -137,7 +137,7 @@ public class BuildProjectAction : BuildProjectMenu
         // in the drag controller is written as is, keeping the column count equal to the rows.
         string header = string.Join(",", inUseFieldNames.Select(fieldName =>
         {
-            var field = target.FirstOrDefault(f => f.fieldValue == fieldName);
+            var field = fields.FirstOrDefault(f => f.fieldValue == fieldName);
             return field == null ? fieldName : field.humanReadable; // Fall back to field name if not found
         }));
 
@@ -157,7 +157,7 @@ public class BuildProjectAction : BuildProjectMenu
 
             foreach (string fieldName in inUseFieldNames)
             {
-                FileCreationCSVDataValue matchingField = target.FirstOrDefault(f => f.fieldValue == fieldName);
+                FileCreationCSVDataValue matchingField = fields.FirstOrDefault(f => f.fieldValue == fieldName);
                 if (matchingField != null)
                 {
                     List<string> values = matchingField.GetCSVValue(data, instrument);
