@@ -532,8 +532,8 @@ public class CreateFilesSubpanel : SubPanel
 
     void SelectAll(bool b)
     {
-        var pos = buildPoint.GetComponentsInChildren<FilesRadioButton>();
-        foreach (var centry in pos)
+        var entries = buildPoint.GetComponentsInChildren<FilesRadioButton>();
+        foreach (var centry in entries)
         {
             centry.Select(b);
         }
