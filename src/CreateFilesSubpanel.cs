@@ -533,9 +533,9 @@ public class CreateFilesSubpanel : SubPanel
     void SelectAll(bool b)
     {
         var entries = buildPoint.GetComponentsInChildren<FilesRadioButton>();
-        foreach (var centry in entries)
+        foreach (var entry in entries)
         {
-            centry.Select(b);
+            entry.Select(b);
         }
         StartCoroutine(FrameDelayCheckInteractivity());
         if (pages[currentIndex].page == FilesPages.Output)
