@@ -530,12 +530,12 @@ public class CreateFilesSubpanel : SubPanel
         StartCoroutine(FrameDelayCheckInteractivity());
     }
 
-    void SelectAll(bool b)
+    void SelectAll(bool select)
     {
         var entries = buildPoint.GetComponentsInChildren<FilesRadioButton>();
         foreach (var entry in entries)
         {
-            entry.Select(b);
+            entry.Select(select);
         }
         StartCoroutine(FrameDelayCheckInteractivity());
         if (pages[currentIndex].page == FilesPages.Output)
