@@ -584,9 +584,9 @@ public class CreateFilesSubpanel : SubPanel
             data.plantsBySitesByClients.Clear();
             foreach (string client in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.client))
             {
-                FilesRadioButton en = Instantiate(radioButton, buildPoint);
-                radioFamily.familyID = en.SetClient(client, client);
-                clientRadioButtons.Add(en);
+                FilesRadioButton entry = Instantiate(radioButton, buildPoint);
+                radioFamily.familyID = entry.SetClient(client, client);
+                clientRadioButtons.Add(entry);
             }
             // Clears the default selection at the end of the frame so no client starts selected
             // and Next starts disabled.
@@ -601,8 +601,8 @@ public class CreateFilesSubpanel : SubPanel
                 foreach (string site in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.site, client))
                 {
                     
-                    FilesRadioButton en = Instantiate(radioButton, buildPoint);
-                    radioFamily.familyID = en.SetSite(site, client + " - " + site);
+                    FilesRadioButton entry = Instantiate(radioButton, buildPoint);
+                    radioFamily.familyID = entry.SetSite(site, client + " - " + site);
                 }
             }
         }
@@ -620,8 +620,8 @@ public class CreateFilesSubpanel : SubPanel
 
                     foreach (string p in plants)
                     {
-                        FilesRadioButton en = Instantiate(radioButton, buildPoint);
-                        radioFamily.familyID = en.SetPlant(p, client + " - " + site + " - " + p);
+                        FilesRadioButton entry = Instantiate(radioButton, buildPoint);
+                        radioFamily.familyID = entry.SetPlant(p, client + " - " + site + " - " + p);
                     }
                 }
             }
