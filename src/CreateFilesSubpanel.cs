@@ -415,8 +415,7 @@ public class CreateFilesSubpanel : SubPanel
             // Stored-PDF calibrations never add a CSV row.
             if (csvButton.Selected && !(calObj is PDFCalibrationDataObject))
             {
-                List<string> l = Util.SanitizeCsvRow(csvSetup.CreateLine(calObj,parent));
-                csvValues.Add(l);
+                csvValues.Add(Util.SanitizeCsvRow(csvSetup.CreateLine(calObj,parent)));
             }
 
             reportCreationOutput.UpdateProgress(++i, total, parent, calObj);
@@ -424,8 +423,7 @@ public class CreateFilesSubpanel : SubPanel
 
         if (csvButton.Selected)
         {
-            string outputTitle = BuildOutputFileName();
-            CreateCSV(csvValues, outputPath, outputTitle);
+            CreateCSV(csvValues, outputPath, BuildOutputFileName());
         
             
         }
@@ -497,8 +495,7 @@ public class CreateFilesSubpanel : SubPanel
         {
             // Cells are joined with bare commas, so each row relies on SanitizeCsvRow having been
             // applied when it was built.
-            string rowStr = string.Join(",", row);
-            sb.AppendLine(rowStr);
+            sb.AppendLine(string.Join(",", row));
         }
 
         string fullPath = Util.GetPlatformPath(Path.Combine(outputPath, outputTitle + ".csv"));
