@@ -43,8 +43,8 @@ public class FormBoolean : FormItem
     {
     }
 
-    public override void SetValue(bool m)
+    public override void SetValue(bool value)
     {
-        toggle.isOn = m;
+        toggle.isOn = value;
     }
 }

@@ -31,5 +31,5 @@ public abstract class FormItem : MonoBehaviour
 
     public abstract void SetValue(Vector2 range, string rangeValue);
 
-    public abstract void SetValue(bool m);
+    public abstract void SetValue(bool value);
 }
