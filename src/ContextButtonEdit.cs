@@ -22,26 +22,26 @@ public class ContextButtonEdit : ContextButton
     /// </summary>
     private void UpdatePosition(SystemState.Position p, bool updateDomain)
     {
-        var pos = "";
+        var level = "";
         switch (p)
         {
             case SystemState.Position.Open:
-                pos = "Client";
+                level = "Client";
                 break;
             case SystemState.Position.Site:
-                pos = "Client";
+                level = "Client";
                 break;
             case SystemState.Position.Plant:
-                pos = "Site";
+                level = "Site";
                 break;
             case SystemState.Position.Asset:
             case SystemState.Position.AssetInspect:
-                pos = "Plant";
+                level = "Plant";
                 break;
             default:
-                pos = "Plant";
+                level = "Plant";
                 break;
         }
-        text.text = "EDIT " + pos.ToUpper();
+        text.text = "EDIT " + level.ToUpper();
     }
 }
