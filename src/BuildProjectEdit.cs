@@ -400,13 +400,13 @@ public class BuildProjectEdit : BuildProjectMenu
         // The list and the spawned item are added together so the summary and the visible tags
         // stay in step; clicking the item removes both.
         instruments.Add(o);
-        var v = Instantiate(tagItem, buildPoint);
-        v.Set(o).onClick.AddListener(() => { RemoveItem(o, v); });
+        var item = Instantiate(tagItem, buildPoint);
+        item.Set(o).onClick.AddListener(() => { RemoveItem(o, item); });
     }
-    private void RemoveItem(InstrumentObject o, ProjectTagItem v)
+    private void RemoveItem(InstrumentObject o, ProjectTagItem item)
     {
         instruments.Remove(o);
-        Destroy(v.gameObject);
+        Destroy(item.gameObject);
         UpdateSummaryView();
     }
 }
