@@ -25,38 +25,38 @@ public class PrintingUtility : MonoBehaviour
     public void Print(PrintStickerData sticker)
     {
         PDFFontResolver.Install();
-        BuildProjectAction.PrintDefinitionValue d = sticker.definition;
-        if (!float.TryParse(d.stickerWidth, NumberStyles.Float, CultureInfo.InvariantCulture, out float widthMM))
+        BuildProjectAction.PrintDefinitionValue definition = sticker.definition;
+        if (!float.TryParse(definition.stickerWidth, NumberStyles.Float, CultureInfo.InvariantCulture, out float widthMM))
         {
             widthMM = defaultWidth;
         }
         double width = XUnit.FromMillimeter(widthMM).Point, height = width / 2, margin = height / 10;
 
         var document = new PdfDocument();
-        document.Info.Title = d.tagID;
-        document.Info.Subject = d.date;
+        document.Info.Title = definition.tagID;
+        document.Info.Subject = definition.date;
         PdfPage page = document.AddPage();
         page.Width = XUnit.FromPoint(width);
         page.Height = XUnit.FromPoint(height);
         using (XGraphics g = XGraphics.FromPdfPage(page))
         {
             double x = margin, side = height - 2 * margin;
-            if (d.showQRCode)
+            if (definition.showQRCode)
             {
-                DrawQRCode(g, d.qrCode, margin, margin, side);
+                DrawQRCode(g, definition.qrCode, margin, margin, side);
                 x += side + margin;
             }
-            if (d.showDateAndTag)
+            if (definition.showDateAndTag)
             {
-                g.DrawString(d.tagID, new XFont("Arial", height / 6, XFontStyleEx.Bold), XBrushes.Black, x, margin + height / 6);
-                g.DrawString(d.date, new XFont("Arial", height / 8), XBrushes.Black, x, margin + height / 3);
+                g.DrawString(definition.tagID, new XFont("Arial", height / 6, XFontStyleEx.Bold), XBrushes.Black, x, margin + height / 6);
+                g.DrawString(definition.date, new XFont("Arial", height / 8), XBrushes.Black, x, margin + height / 3);
             }
             double logo = side / 3;
-            if (d.showEI)
+            if (definition.showEI)
             {
                 g.DrawRectangle(XPens.Gray, x, height - margin - logo, logo * 2, logo);
             }
-            if (d.showIANZ)
+            if (definition.showIANZ)
             {
                 g.DrawRectangle(XPens.Gray, width - margin - logo * 2, height - margin - logo, logo * 2, logo);
             }
@@ -64,7 +64,7 @@ public class PrintingUtility : MonoBehaviour
 
         string folder = Path.Combine(Application.persistentDataPath, "Stickers");
         Directory.CreateDirectory(folder);
-        string path = Path.Combine(folder, Util.SanitizeFileName(d.tagID) + ".pdf");
+        string path = Path.Combine(folder, Util.SanitizeFileName(definition.tagID) + ".pdf");
         document.Save(path);
         PDFPrinter.Print(path);
     }
