@@ -59,21 +59,21 @@ namespace UnityEngine
         class Store { public Dictionary<string, int> ints = new(); public Dictionary<string, string> strings = new(); }
         static Store store;
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-        static Store S => store ??= File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : new Store();
+        static Store Loaded => store ??= File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : new Store();
         internal static void Forget() => store = null;
 
-        public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static void SetInt(string key, int value) => Put(S.ints, key, value);
-        public static void SetString(string key, string value) => Put(S.strings, key, value);
+        public static int GetInt(string key, int defaultValue = 0) => Loaded.ints.TryGetValue(key, out int v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Loaded.strings.TryGetValue(key, out string v) ? v : defaultValue;
+        public static void SetInt(string key, int value) => Put(Loaded.ints, key, value);
+        public static void SetString(string key, string value) => Put(Loaded.strings, key, value);
         static void Put<T>(Dictionary<string, T> values, string key, T value)
         {
-            S.ints.Remove(key);
-            S.strings.Remove(key);
+            Loaded.ints.Remove(key);
+            Loaded.strings.Remove(key);
             values[key] = value;
             Save();
         }
-        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(S, Formatting.Indented));
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Loaded, Formatting.Indented));
     }
 
     public static class Resources
