@@ -33,10 +33,10 @@ public class FormBoolean : FormItem
     /// <summary>
     /// Only the exact text "True" turns the toggle on. Null, "true" or any other text turns it off.
     /// </summary>
-    public override void SetValue(string v)
+    public override void SetValue(string value)
     {
-        Debug.Log(v);
-        SetValue(v != null && v.Equals("True"));
+        Debug.Log(value);
+        SetValue(value != null && value.Equals("True"));
     }
 
     public override void SetValue(Vector2 range, string rangeValue)

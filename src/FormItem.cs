@@ -27,7 +27,7 @@ public abstract class FormItem : MonoBehaviour
         SetValue(item.value);
     }
 
-    public abstract void SetValue(string v);
+    public abstract void SetValue(string value);
 
     public abstract void SetValue(Vector2 range, string rangeValue);
 
