@@ -108,7 +108,7 @@ public class BuildProjectAction : BuildProjectMenu
         string outputFilePath = Path.Combine(outputPath, $"{projectObject.projectName}_Instruments.csv");
 
         List<string> targetRows = new List<string>();
-        List<FileCreationCSVDataValue> target = csv.csvCells[UICSVCelloutput.ExportTypes.instrumentObject];
+        List<FileCreationCSVDataValue> fields = csv.csvCells[UICSVCelloutput.ExportTypes.instrumentObject];
 
         ProjectDefinitionObject csvDefinition = projectObject.GetDefinitionObject("CSV");
         ProjectDefinitionObject printerDefinition = projectObject.GetDefinitionObject("Printer");
@@ -137,7 +137,7 @@ public class BuildProjectAction : BuildProjectMenu
         // in the drag controller is written as is, keeping the column count equal to the rows.
         string header = string.Join(",", inUseFieldNames.Select(fieldName =>
         {
-            var field = target.FirstOrDefault(f => f.fieldValue == fieldName);
+            var field = fields.FirstOrDefault(f => f.fieldValue == fieldName);
             return field == null ? fieldName : field.humanReadable; // Fall back to field name if not found
         }));
 
@@ -149,7 +149,7 @@ public class BuildProjectAction : BuildProjectMenu
             // Uses the last performed calibration, or null when there is none; GetCSVValue
             // receives that null.
             ICalibrationDataObject data = instrument.performedCalibrationsExclPDF.LastOrDefault();
-            var rows = new List<string>();
+            var cells = new List<string>();
 
             // Printing happens inside the row loop, so stickers are sent even if the file write
             // later fails.
@@ -157,29 +157,29 @@ public class BuildProjectAction : BuildProjectMenu
 
             foreach (string fieldName in inUseFieldNames)
             {
-                FileCreationCSVDataValue matchingRow = target.FirstOrDefault(f => f.fieldValue == fieldName);
-                if (matchingRow != null)
+                FileCreationCSVDataValue matchingField = fields.FirstOrDefault(f => f.fieldValue == fieldName);
+                if (matchingField != null)
                 {
-                    List<string> values = matchingRow.GetCSVValue(data, instrument);
+                    List<string> values = matchingField.GetCSVValue(data, instrument);
                     if (values != null && values.Count > 0)
                     {
                         // Multi-valued fields are joined with ';' so they stay in one
                         // comma-separated column; the row is quoted where needed when joined below.
-                        rows.Add(string.Join(";", values)); // Using ';' as delimiter for list items
+                        cells.Add(string.Join(";", values)); // Using ';' as delimiter for list items
                     }
                     else
                     {
                         // An empty cell is still added so every row keeps one cell per header
                         // column.
-                        rows.Add(""); // Fallback for empty or null data
+                        cells.Add(""); // Fallback for empty or null data
                     }
                 }
                 else
                 {
-                    rows.Add(""); // Fallback for missing field
+                    cells.Add(""); // Fallback for missing field
                 }
             }
-            targetRows.Add(string.Join(",", Util.SanitizeCsvRow(rows))); // Using ',' as delimiter for different fields
+            targetRows.Add(string.Join(",", Util.SanitizeCsvRow(cells))); // Using ',' as delimiter for different fields
         }
 
         try

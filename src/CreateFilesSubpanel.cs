@@ -415,8 +415,7 @@ public class CreateFilesSubpanel : SubPanel
             // Stored-PDF calibrations never add a CSV row.
             if (csvButton.Selected && !(calObj is PDFCalibrationDataObject))
             {
-                List<string> l = Util.SanitizeCsvRow(csvSetup.CreateLine(calObj,parent));
-                csvValues.Add(l);
+                csvValues.Add(Util.SanitizeCsvRow(csvSetup.CreateLine(calObj,parent)));
             }
 
             reportCreationOutput.UpdateProgress(++i, total, parent, calObj);
@@ -424,8 +423,7 @@ public class CreateFilesSubpanel : SubPanel
 
         if (csvButton.Selected)
         {
-            string outputTitle = BuildOutputFileName();
-            CreateCSV(csvValues, outputPath, outputTitle);
+            CreateCSV(csvValues, outputPath, BuildOutputFileName());
         
             
         }
@@ -497,8 +495,7 @@ public class CreateFilesSubpanel : SubPanel
         {
             // Cells are joined with bare commas, so each row relies on SanitizeCsvRow having been
             // applied when it was built.
-            string rowStr = string.Join(",", row);
-            sb.AppendLine(rowStr);
+            sb.AppendLine(string.Join(",", row));
         }
 
         string fullPath = Util.GetPlatformPath(Path.Combine(outputPath, outputTitle + ".csv"));
@@ -530,12 +527,12 @@ public class CreateFilesSubpanel : SubPanel
         StartCoroutine(FrameDelayCheckInteractivity());
     }
 
-    void SelectAll(bool b)
+    void SelectAll(bool select)
     {
-        var pos = buildPoint.GetComponentsInChildren<FilesRadioButton>();
-        foreach (var centry in pos)
+        var entries = buildPoint.GetComponentsInChildren<FilesRadioButton>();
+        foreach (var entry in entries)
         {
-            centry.Select(b);
+            entry.Select(select);
         }
         StartCoroutine(FrameDelayCheckInteractivity());
         if (pages[currentIndex].page == FilesPages.Output)
@@ -584,9 +581,9 @@ public class CreateFilesSubpanel : SubPanel
             data.plantsBySitesByClients.Clear();
             foreach (string client in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.client))
             {
-                FilesRadioButton en = Instantiate(radioButton, buildPoint);
-                radioFamily.familyID = en.SetClient(client, client);
-                clientRadioButtons.Add(en);
+                FilesRadioButton entry = Instantiate(radioButton, buildPoint);
+                radioFamily.familyID = entry.SetClient(client, client);
+                clientRadioButtons.Add(entry);
             }
             // Clears the default selection at the end of the frame so no client starts selected
             // and Next starts disabled.
@@ -601,8 +598,8 @@ public class CreateFilesSubpanel : SubPanel
                 foreach (string site in InspecRealm.instance.GetUniqueGroup(InspecRealm.GroupType.site, client))
                 {
                     
-                    FilesRadioButton en = Instantiate(radioButton, buildPoint);
-                    radioFamily.familyID = en.SetSite(site, client + " - " + site);
+                    FilesRadioButton entry = Instantiate(radioButton, buildPoint);
+                    radioFamily.familyID = entry.SetSite(site, client + " - " + site);
                 }
             }
         }
@@ -620,8 +617,8 @@ public class CreateFilesSubpanel : SubPanel
 
                     foreach (string p in plants)
                     {
-                        FilesRadioButton en = Instantiate(radioButton, buildPoint);
-                        radioFamily.familyID = en.SetPlant(p, client + " - " + site + " - " + p);
+                        FilesRadioButton entry = Instantiate(radioButton, buildPoint);
+                        radioFamily.familyID = entry.SetPlant(p, client + " - " + site + " - " + p);
                     }
                 }
             }

@@ -27,9 +27,9 @@ public abstract class FormItem : MonoBehaviour
         SetValue(item.value);
     }
 
-    public abstract void SetValue(string v);
+    public abstract void SetValue(string value);
 
     public abstract void SetValue(Vector2 range, string rangeValue);
 
-    public abstract void SetValue(bool m);
+    public abstract void SetValue(bool value);
 }
