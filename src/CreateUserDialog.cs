@@ -314,28 +314,28 @@ public class CreateUserDialog : MonoBehaviour
         SetSignatureView(false);
     }
 
-    public void Set(UserObject t)
+    public void Set(UserObject user)
     {
-        currentUser = t;
+        currentUser = user;
         creating = false;
         Util.EnableCanvasGroup(canvas, true);
         gameObject.SetActive(true);
         deleteButton.gameObject.SetActive(true);
         CancelDelete();
 
-        SetSignatureView(t.HasSignature);
+        SetSignatureView(user.HasSignature);
         title.text = "Modify Existing User";
         createSave.text = "SAVE";
-        firstName.text = t.firstName;
-        lastName.text = t.lastName;
-        emailAddress.text = t.email;
-        privledgeLevel.value = (int)t.PrivilegeLevel;
+        firstName.text = user.firstName;
+        lastName.text = user.lastName;
+        emailAddress.text = user.email;
+        privledgeLevel.value = (int)user.PrivilegeLevel;
         Debug.Log("FRom here");
         signaturePad.ClearSignature();
-        if (t.HasSignature)
+        if (user.HasSignature)
         {
-            Debug.Log(t.signatureData.Length);
-            signaturePad.SetSignature(t.signatureData);
+            Debug.Log(user.signatureData.Length);
+            signaturePad.SetSignature(user.signatureData);
         }
         EditSignatureMode(false);
     }
