@@ -105,10 +105,10 @@ public class DigitalSwitchCalibrationDataObject : RealmObject, ICalibrationDataO
             foreach (var val in values)
             {
                 if (val.foundPass != "True")
-                    return !true;
+                    return false;
             }
 
-            return !false;
+            return true;
         }
     }
     /// <summary>
