@@ -17,6 +17,6 @@ public partial class JobController
             return null;
         }
         MethodInfo find = typeof(Realm).GetMethod(nameof(Realm.Find), new[] { typeof(ObjectId?) }).MakeGenericMethod(type);
-        return find.Invoke(realm, new object[] { (ObjectId?)job.calibrationID });
+        return find.Invoke(realm, new object[] { job.calibrationID });
     }
 }
